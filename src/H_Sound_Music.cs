@@ -1,0 +1,104 @@
+using UnityEngine;
+
+public class H_Sound_Music : MonoBehaviour {
+
+	public static H_Sound_Music singletone;
+
+	public AudioSource[] AllTracks;
+
+	public bool AllowSlowMotionOnMusic;
+
+	public float StartMusicAfterSeconds = 3f;
+
+	public int PlayIt = -1;
+
+	/// <summary>
+	/// One-off sound on a temporary object that destroys itself after clip.length. A null clip
+	/// fails on that length read.
+	/// </summary>
+	public static void PlayClipAt(AudioClip clip, Vector3 pos, float _Volume = 1f, float minDst = 3f, float maxDst = 25f)
+	{
+		GameObject gameObject = new GameObject("s");
+		gameObject.transform.position = pos;
+		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+		audioSource.clip = clip;
+		audioSource.volume = _Volume;
+		// Mostly 3D. minDst and maxDst set the distance range over which it fades.
+		audioSource.spatialBlend = 0.9f;
+		audioSource.minDistance = minDst;
+		audioSource.maxDistance = maxDst;
+		audioSource.Play();
+		Object.Destroy(gameObject, clip.length);
+	}
+
+	public static void playTrack(int Index)
+	{
+		singletone.PlayIt = Index;
+	}
+
+	private void Awake()
+	{
+		singletone = this;
+		if (AllTracks.Length > 0)
+		{
+			if (AllowSlowMotionOnMusic)
+			{
+				// Moves the music object to a set place along z depending on
+				// AllowSlowMotionOnMusic.
+				base.transform.position = new Vector3(0f, 0f, 0.4f);
+			}
+			else
+			{
+				base.transform.position = new Vector3(0f, 0f, 0f);
+			}
+		}
+		else
+		{
+			base.enabled = false;
+		}
+	}
+
+	private void Update()
+	{
+		// Waits StartMusicAfterSeconds first, clamped to exactly 0 so this check ends.
+		if (StartMusicAfterSeconds != 0f)
+		{
+			StartMusicAfterSeconds -= Time.deltaTime;
+			if (StartMusicAfterSeconds <= 0f)
+			{
+				StartMusicAfterSeconds = 0f;
+			}
+			return;
+		}
+		for (int i = 0; i < AllTracks.Length; i++)
+		{
+			if (i == PlayIt)
+			{
+				if (!AllTracks[i].isPlaying && SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume != 0f)
+				{
+					AllTracks[i].volume = 0f;
+					AllTracks[i].Play();
+					AllTracks[i].ignoreListenerVolume = true;
+				}
+				float num = AllTracks[i].volume;
+				if (num != SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume)
+				{
+					// Moves toward the target by 0.15 each step.
+					H_math.Fade(ref num, SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume, 0.15f);
+					AllTracks[i].volume = num;
+				}
+			}
+			else if (AllTracks[i].isPlaying)
+			{
+				float num2 = AllTracks[i].volume;
+				H_math.Fade(ref num2, 0f, 0.15f);
+				AllTracks[i].volume = num2;
+				// Other tracks are stopped only after their fade reaches exactly 0.
+				if (num2 == 0f)
+				{
+					AllTracks[i].Stop();
+				}
+			}
+		}
+	}
+}
