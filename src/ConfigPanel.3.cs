@@ -80,7 +80,7 @@ public partial class ConfigPanel : MonoBehaviour
                         {
                             NewGlobalMap.singletone.ShowMap(true);
                         }
-                        ConfigPanel.PopBackActionMobile();
+                        ConfigPanel.Singleton.PopBackActionMobile();
                         NewGlobalMap.FallowShip = true;
                         NewGlobalMap.ShowPoint = true;
                         NewGlobalMap.PointToShow = tpp;

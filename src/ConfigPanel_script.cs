@@ -57,7 +57,7 @@ public partial class ConfigPanel : MonoBehaviour {
                 }
                 H_Message.ShowMessage(MessageLocalKey, "yes", "no", ShowShopForMoney, null, null);
             } else {
-                H_Message.ShowMessage("no_gold", "ok", null, null); 
+                H_Message.ShowMessage("no_gold", "ok"); 
             } 
         }
     }

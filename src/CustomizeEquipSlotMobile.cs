@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Models;
 
 /// <summary>
 /// Slot on the ship customize screen that accepts dragged cosmetic items and reports clicks and

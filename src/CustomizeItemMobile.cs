@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System;
 using System.Collections;
+using Models;
 
 /// <summary>
 /// Customization tile: a press previews the item on the ship, a short hold selects it, and when

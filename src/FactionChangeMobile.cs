@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Models;
 
 /// <summary>
 /// Faction picker: lists owned faction items as toggles, pads the grid to eight slots with locked

@@ -313,11 +313,11 @@ public class H_Core : MonoBehaviour
                 Events.Singletone.Refresh_small_icons(null);
             }
 
-            if (SavesManager.Settings.tutorial.TUT_shooting == true && SavesManager.Settings.tutorial.TUT_town_go == false && NewGlobalMap.MapShowed == true)
+            if (SavesManager.Instance.Settings.tutorial.TUT_shooting == true && SavesManager.Instance.Settings.tutorial.TUT_town_go == false && NewGlobalMap.MapShowed == true)
             {
                 TUT.TUT_town_enabled = true;
                 TUT.proc = 1000;
-                SavesManager.Settings.tutorial.step = 0;
+                SavesManager.Instance.Settings.tutorial.step = 0;
                 H_InterfacePresetup.singletone.NewTutorial.SetActive(true);
             }
             else
@@ -361,11 +361,11 @@ public class H_Core : MonoBehaviour
             NewGlobalMap.MapTargetShowed = true;
             NewGlobalMap.singletone.gameObject.SetActive(true);
 
-            if (SavesManager.Settings.tutorial.TUT_shooting == true && SavesManager.Settings.tutorial.TUT_town_go == false && NewGlobalMap.MapShowed == true)
+            if (SavesManager.Instance.Settings.tutorial.TUT_shooting == true && SavesManager.Instance.Settings.tutorial.TUT_town_go == false && NewGlobalMap.MapShowed == true)
             {
                 TUT.TUT_town_enabled = true;
                 TUT.proc = 1000;
-                SavesManager.Settings.tutorial.step = 0;
+                SavesManager.Instance.Settings.tutorial.step = 0;
                 H_InterfacePresetup.singletone.NewTutorial.SetActive(true);
             }
             else
@@ -499,6 +499,9 @@ public class H_Core : MonoBehaviour
         H_Menu.singletone.MM_ResumeOrPause(!focus);
     }
     public delegate void H_delegate();
+
+    /// <summary>Fraction indices (SaveDataFractions.fractionToPlayer); 0 is the neutral one, shown in no standings list.</summary>
+    public enum ID_FRACTION_TYPE { ID_NEUTRAL = 0 }
     public static Vector2 GetDefaultShipPosition(int mapNumber){
         switch(mapNumber){
             case -1: return new Vector2(0.13f, -0.26f);

@@ -141,13 +141,13 @@ public class H_Menu : MonoBehaviour
         settings.TUT_market = false;
         settings.step = 0;
         TownDetector.EnterCount = 0;
-        H_Core.GLOBAL_SAVE(saveProfile: true);
+        H_Core.GLOBAL_SAVE(save_base: true);
         if (H_Core.Main_Gameplay == false)
         {
             H_Core.H_delegate FuncJustDoIT = delegate ()
             {
                 SavesManager.Profile.tutorialAsked = true;
-                H_Core.GLOBAL_SAVE(saveGameMain: true);
+                H_Core.GLOBAL_SAVE(save_map: true);
                 TUT.TUT_enabled = true;
 
 
@@ -170,12 +170,12 @@ public class H_Menu : MonoBehaviour
         {
             if (TUT.TUT_enabled == true)
             {
-                H_Core.STRICT_LOAD(loadGameMain: false, loadProfile: false, loadTutorial: true);
+                H_Core.STRICT_LOAD(LoadTutor: true, LoadReset: false);
                 H_InterfacePresetup.singletone.NewTutorial.SetActive(false);
             }
             else
             {
-                H_Core.STRICT_LOAD(loadGameMain: true, loadProfile: false, loadTutorial: true);
+                H_Core.STRICT_LOAD(LoadTutor: true, LoadReset: false);
             }
         }
     }

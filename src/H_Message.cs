@@ -49,6 +49,9 @@ public class H_Message : BaseWindow
     private readonly Color btnColorTextEnabled = new Color(1f, 0.816f, 0.537f, 1f);
     private readonly Color btnColorTextDisabled = new Color(0.3f, 0.3f, 0.3f, 1f);
 
+    /// <summary>Indices into Btns and the numbers given to _callback; -1 is the back/locker press.</summary>
+    public const int ActButtonNumBack = -1, ActButtonNumOne = 0, ActButtonNumTwo = 1, ActButtonNumThree = 2;
+
     /// <summary>
     /// Values equal the indices into Btns, so a ButtonType cast to int can index the array and
     /// match the numbers passed to _callback.

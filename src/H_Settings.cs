@@ -460,7 +460,7 @@ public class H_Settings : MonoBehaviour
 		// system reads the same fresh data.
 		H_Core.STRICT_LOAD_INSTANT(false, true, false);
 		H_Core.GLOBAL_SAVE();
-		H_Core.GLOBAL_LOAD();
+		H_Core.GLOBAL_LOAD(true, true, true, true);
 		T_Core.MyShip.DEFEATED = false;
 		T_Core.MyShip.ESC_SURREND = false;
 		T_Core.MyShip.debuf_P_slow = false;

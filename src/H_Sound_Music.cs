@@ -16,7 +16,7 @@ public class H_Sound_Music : MonoBehaviour {
 	/// One-off sound on a temporary object that destroys itself after clip.length. A null clip
 	/// fails on that length read.
 	/// </summary>
-	public static void PlayClipAt(AudioClip clip, Vector3 pos, float _Volume = 1f, float minDst = 3f, float maxDst = 25f)
+	public static void PlayClipAt(AudioClip clip, Vector3 pos = default(Vector3), float _Volume = 1f, float minDst = 3f, float maxDst = 25f)
 	{
 		GameObject gameObject = new GameObject("s");
 		gameObject.transform.position = pos;

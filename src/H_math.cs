@@ -44,6 +44,8 @@ public class H_math : MonoBehaviour
 	public static float PI2 = Mathf.PI * 2;
     public static float PI = Mathf.PI;
 	public static float PI05 = Mathf.PI / 2;
+	public static float Deg2Rad = Mathf.Deg2Rad;
+	public static float Rad2Deg = Mathf.Rad2Deg;
 	public static Quaternion ZeroAngle = Quaternion.Euler(0, 0, 0);
 	public static bool In(int item, params int[] items)
 	{
@@ -172,7 +174,7 @@ public class H_math : MonoBehaviour
 		while (to - who > PI) who += PI2;
 		Flow(ref who, to, mul, div);
 	}
-	public static void AngularFlow_GRAD(ref float who, float to, int mul, int div, bool isUnscaledTime = false) {
+	public static void AngularFlow_GRAD(ref float who, float to, int mul = 1, int div = 2, bool isUnscaledTime = false) {
 		// Сделать угол по часовой стрелке в диапазоне '0...360'
 		while (to < 360) to += 360;
 		// Углы нормализуют - вычитают/прибавляют 360 градусов до тех пор, пока они не окажутся в диапазоне от 0 до 360.

@@ -16,7 +16,7 @@ public class Hold_Item : MonoBehaviour
 
 	private bool updateDescription;
 
-	public void SelectItem(bool buyEvent = false)
+	public void SelectItem(bool refreshSlot = false)
 	{
         // Moves the market tutorial on from step 7 when an item is first selected.
         if(TUT.TUT_market_enabled && SavesManager.Instance.Settings.tutorial.step == 7)
@@ -41,7 +41,7 @@ public class Hold_Item : MonoBehaviour
 		UI_Hold.singletne.AmountLeftBTN.gameObject.SetActive(UI_Hold.singletne.AmountCenterBTN.gameObject.activeSelf);
         // After a purchase the chosen amount is kept if enough remain. Otherwise it drops to
         // amount index 0.
-        if (!buyEvent)
+        if (!refreshSlot)
         {
             UI_Hold.singletne.SelectAmount(0);
         }

@@ -1095,7 +1095,7 @@ public class NewControlling : MonoBehaviour
             T_Core.MyShip.FindNearesShip(true, 2.5f, false, false);
             Ship ShipInAbordage = T_Core.MyShip.NearestEnemyShip;
 
-            T_Core.MyShip.RunArtefact(loc, 1, EnemyInBirzha, ShipInLastLook, ShipInAbordage, AnyAGR);
+            T_Core.MyShip.RunArtefact(loc, 1, EnemyInBirzha, ShipInLastLook, ShipInAbordage, AnyAGR, true);
             // A final scan restores EnemyInAGR to the 400 result that the rest of Update expects.
             T_Core.MyShip.FindNearesShip(true, 400, false, true);
             EnemyInAGR = T_Core.MyShip.NearestEnemyShip;

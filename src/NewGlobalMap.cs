@@ -27,6 +27,13 @@ public class NewGlobalMap : MonoBehaviour
     static List<Vector3> MyWay = new List<Vector3>();
 
     public static int lastPointWrite = 0;
+
+    /// <summary>The route on the map (MyWay). Setting it starts a new, empty route with room for that many points.</summary>
+    public static Vector3[] MapTrack { get { return MyWay.ToArray(); } set { MyWay = new List<Vector3>(value.Length); } }
+    /// <summary>Where the next route point is written (lastPointWrite).</summary>
+    public static int MapTrackIterator { get { return lastPointWrite; } set { lastPointWrite = value; } }
+    public static float MapMouseRotAVG;
+    public int LastMapLoaded;
     public static bool GainEnding = false;
     public static int SwimTo = 0;
 
@@ -919,7 +926,7 @@ public class NewGlobalMap : MonoBehaviour
         ConfigPanel.CalculateShipParametrs(false, true);
         ConfigPanel.Singleton.RefreshAvailableSkillPoint();
 
-        NewControlling.singletone.SetAmunition(SavesManager.Profile.selectedAmunition_index);
+        NewControlling.singletone.SetAmunition(SavesManager.Profile.selectedAmunition_index, false);
         // Guns start 85% reloaded after leaving the map.
         T_Core.MyShip.AUTO_reload_left = ConfigPanel.__ReloadSpeed * 0.85f;
         T_Core.MyShip.AUTO_reload_right = ConfigPanel.__ReloadSpeed * 0.85f;
@@ -1434,7 +1441,7 @@ public class NewGlobalMap : MonoBehaviour
         float sub = 90;
         // Queries nav mesh 0 with radius 0.49 (just under half a cell) and a sub value of 90; the
         // returned points stay in grid units until InterpolatePath converts them.
-        LctPath path = mesh.GetPath(0, lastSquare.x, lastSquare.z, target.x, target.z, 0.49f, sub);
+        LctPath path = mesh.GetPath(0, lastSquare.x, lastSquare.z, target.x, target.z, 0.49f, sub, false);
         List<Vector3> res = new List<Vector3>();
         // No path found: falls back to a straight line to the target, which may cross land; the
         // swimming step later stops the track when a waypoint lies on land.

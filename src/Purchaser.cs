@@ -8,7 +8,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 {
 	public enum IAPModes
 	{
-		None, F2P, Premium
+		None, F2P, Premium, Full
 	}
 
 	private static Purchaser instance;
@@ -286,7 +286,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			}
 			else
 			{
-				H_Message.ShowMessage("no_internet_connection", "Ok", null, null);
+				H_Message.ShowMessage("no_internet_connection", "Ok");
 				Debug.Log("BuyProduct: FAIL. No internet connection");
 
 				IsPurchaseInProcess = false;
@@ -584,7 +584,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 	{
 		if (dlcOfferButton)
 		{
-			dlcOfferButton.Hide();
+			dlcOfferButton.Hide(true);
 			dlcOfferButton = null;
 		}
 	}

@@ -105,7 +105,7 @@ public class QWEST_window : MonoBehaviour
         }
         else
         {
-            H_Message.ShowMessage("No such qwest in events list:\n" + Eventname, "ok", null);
+            H_Message.ShowMessage("No such qwest in events list:\n" + Eventname, "ok");
         }
     }
 
@@ -185,7 +185,7 @@ public class QWEST_window : MonoBehaviour
             // 9 are taken.
             if (team_xp < 4 * 3)
             {
-                H_Message.ShowMessage("no_xp_team", "ok", null);
+                H_Message.ShowMessage("no_xp_team", "ok");
             }
             else
             {
@@ -308,7 +308,7 @@ public class QWEST_window : MonoBehaviour
                 // 10 of 99 values find an artefact.
                 if (UnityEngine.Random.Range(1,100) <= 10)
                 {
-                    H_Message.ShowMessage("found_something", "ok", null);
+                    H_Message.ShowMessage("found_something", "ok");
 
                     Tovar artef = null;
                     // The loop ends only when an artefact is drawn, so the goods list must hold at
@@ -334,7 +334,7 @@ public class QWEST_window : MonoBehaviour
                 }
                 else
                 {
-                    H_Message.ShowMessage("nothing_found", "ok", null);
+                    H_Message.ShowMessage("nothing_found", "ok");
                 }
             }
         }
@@ -397,7 +397,7 @@ public class QWEST_window : MonoBehaviour
 
             if (changeCount == 0)
             {
-                H_Message.ShowMessage("no_slabak", "ok", null);
+                H_Message.ShowMessage("no_slabak", "ok");
             }
             else
             {
@@ -589,7 +589,7 @@ public class QWEST_window : MonoBehaviour
             }
             else
             {
-                H_Message.ShowMessage("no_wunded", "ok", null);
+                H_Message.ShowMessage("no_wunded", "ok");
             }
         }
     }
@@ -598,14 +598,14 @@ public class QWEST_window : MonoBehaviour
     {
         if (H_Network.TournamentMode)
         {
-            H_Message.ShowMessage("Exit_tournament_to_qwest", "ok", null);
+            H_Message.ShowMessage("Exit_tournament_to_qwest", "ok");
             return;
         }
 
         // The window opens only while a town event exists and the town UI is shown.
         if (Events.Town_Event == null || !NEW_UI_aditional.singletne.UI_town.activeSelf)
         {
-            H_Message.ShowMessage("InTownElseJourn", "ok", null);
+            H_Message.ShowMessage("InTownElseJourn", "ok");
             return;
         }
 

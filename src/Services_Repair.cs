@@ -144,7 +144,7 @@ public class Services_Repair : MonoBehaviour
             if (num != T_Core.MyShip.case_HP.Get() || num2 != T_Core.MyShip.parus_HP.Get())
             {
                 SavesManager.Profile.ChangePiastres(-num5, print: true);
-                ConfigPanel.CalculateShipParametrs(upd_parus: true, upd_caseHP: true);
+                ConfigPanel.CalculateShipParametrs(true, true);
                 ProgerssbarChanging();
                 T_Core.MyShip.RefreshShipDamageView();
             }
@@ -194,7 +194,7 @@ public class Services_Repair : MonoBehaviour
             if (num != T_Core.MyShip.case_HP.Get() || num2 != T_Core.MyShip.parus_HP.Get())
             {
                 SavesManager.Profile.ChangeGold(-num5);
-                ConfigPanel.CalculateShipParametrs(upd_parus: true, upd_caseHP: true);
+                ConfigPanel.CalculateShipParametrs(true, true);
                 ProgerssbarChanging();
                 T_Core.MyShip.RefreshShipDamageView();
             }

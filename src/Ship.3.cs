@@ -100,7 +100,7 @@ public partial class Ship : MonoBehaviour {
 						}
 					} else {
 
-						this.PlayerRespoun();
+						PlayerRespoun();
 					}
 				}
 			}
@@ -217,7 +217,7 @@ public partial class Ship : MonoBehaviour {
 					} else {
 						H_Core.H_delegate NewDel = delegate () {
 							NewGlobalMap.singletone.ClearOpenWorld();
-							H_Message.ShowMessage("loser_text", "ok", null, null );
+							H_Message.ShowMessage("loser_text", "ok");
 							H_Core.GLOBAL_SAVE(true, true, true, true);
 						};
 						NewGlobalMap.singletone.ShowMap(true, NewDel, false);

@@ -1855,7 +1855,7 @@ public partial class Ship : MonoBehaviour
                         {
                             NetworkCoordSmooth = ASD;
                         }
-                        H_math.Flow(ref NetworkCoordSmooth, ASD);
+                        H_math.Flow(ref NetworkCoordSmooth, ASD, 1, 2);
                         // Y is always taken from the rigidbody, so only x and z follow the
                         // network.
                         ASD.y = NetworkCoordSmooth.y = PREPOS.y;//special for map Y detail
@@ -1867,7 +1867,7 @@ public partial class Ship : MonoBehaviour
 
         // SyncTime keeps falling toward -10 when no update resets it. Once it passes -9.9, a
         // remote ship is handed to the local AI, or removed in tournament mode.
-        H_math.Fade(ref SyncTime, -10f);
+        H_math.Fade(ref SyncTime, -10f, 1f);
         if (SyncTime <= -9.9f && !is_AI && !is_Me && !NewGlobalMap.MapShowed)
         {
             is_AI = true;

@@ -36,7 +36,7 @@ public partial class Ship : MonoBehaviour
             for (int i = 0; i < WithCollisionsOrRigid.Length; i++) WithCollisionsOrRigid[i].SetActive(false);
 			for (int i = 0; i < LootChests.Length; i++) LootChests[i].SetActive(false);
         }
-        else if (viewType == ViewType.External)
+        else if (viewType == ViewType.Default)
         { for (int i = 0; i < LootChests.Length; i++) LootChests[i].SetActive(false);
 		
 		

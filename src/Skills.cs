@@ -72,7 +72,7 @@ public class Skills : SingletonMonoBehaviour<Skills> {
         // Learn does not check the balance itself. The only guard is that SelectSkill shows
         // LearnBtn only when the player holds at least SkillPrice.
         SavesManager.Profile.DecTowarUNIVERSAL(SkillCurrency._SysIndex,SkillPrice,0);//Remove Point
-        SavesManager.Profile.ChangeXpPoints(SkillCurrency._SysIndex,true);
+        SavesManager.Profile.ChangeXpPoints(0,true);
         H_Notify.AddNotify(SkillCurrencyIcon,3f,false,"-"+SkillPrice,false,true);
 
         //Выясним какое умение мы хотим увеличить

@@ -19,6 +19,11 @@ public class TUT : MonoBehaviour
 	public static bool TUT_swimming_enabled;
 	public static bool TUT_journal_enabled;
 	public static bool TUT_market_enabled;
+	// The running state of each guide under the names of the saved tutorial flags; the mail guide is part of the team guide.
+	public static bool TUT_mail { get { return TUT_team_enabled; } }
+	public static bool TUT_swimming { get { return TUT_swimming_enabled; } }
+	public static bool TUT_journal { get { return TUT_journal_enabled; } }
+	public static bool TUT_market { get { return TUT_market_enabled; } }
 	public GameObject[] TutorDatas = new GameObject[0];
 	public static bool TUT_controls_enable;
 	public GameObject TutorData;

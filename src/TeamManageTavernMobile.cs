@@ -52,7 +52,7 @@ public class TeamManageTavernMobile : BaseMonoBehaviour
 
 		if (availableSlots <= 0)
 		{
-			H_Message.ShowMessage ("full_team", "ok", null);
+			H_Message.ShowMessage ("full_team", "ok");
 		}
 		else
 		{

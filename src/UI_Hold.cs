@@ -395,30 +395,30 @@ public class UI_Hold : MonoBehaviour
 			All.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(25u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(25);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(25u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(25);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(25u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(25);
 			}
 			break;
 		case 2:
 			Cannons.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(6u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(6);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(6u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(6);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(6u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(6);
 			}
 			uniteCategorys = true;
 			break;
@@ -426,15 +426,15 @@ public class UI_Hold : MonoBehaviour
 			Rigging.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(3u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(3);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(3u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(3);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(3u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(3);
 			}
 			uniteCategorys = true;
 			break;
@@ -442,30 +442,30 @@ public class UI_Hold : MonoBehaviour
 			Artefacts.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(5u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(5);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(5u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(5);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(5u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(5);
 			}
 			break;
 		case 5:
 			Equipment.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(2u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(2);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(2u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(2);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(2u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(2);
 			}
 			uniteCategorys = true;
 			break;
@@ -473,15 +473,15 @@ public class UI_Hold : MonoBehaviour
 			Goods.transform.GetChild(0).GetComponent<UnityEngine.UI.Text>().color = Color.white;
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(0u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(0);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(0u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(0);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(0u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(0);
 			}
 			break;
 		}
@@ -556,45 +556,45 @@ public class UI_Hold : MonoBehaviour
 		{
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(7u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(7);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(7u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(7);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(7u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(7);
 			}
 		}
 		else if (selectedCategory == 3)
 		{
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(1u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(1);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(1u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(1);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(1u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(1);
 			}
 		}
 		else if (selectedCategory == 5)
 		{
 			if (WindowType == 0)
 			{
-				ConfigPanel.Singleton.Show_TRUMED_TOWAR(4u);
+				ConfigPanel.Singleton.Show_TRUMED_TOWAR(4);
 			}
 			else if (WindowType == 1)
 			{
-				ConfigPanel.Singleton.Show_MARKET_TOWAR(4u);
+				ConfigPanel.Singleton.Show_MARKET_TOWAR(4);
 			}
 			else
 			{
-				ConfigPanel.Singleton.Show_STORED_TOWAR(4u);
+				ConfigPanel.Singleton.Show_STORED_TOWAR(4);
 			}
 		}
 		addInlist = true;

@@ -44,8 +44,8 @@ public class UpgradeCrewmanWindowMobile : BaseMonoBehaviour
 
 		crewman1.HideControls();
 		crewman2.HideControls();
-		crewman1.RectTransform.MakeNonInteractable(includeGraphics: true);
-		crewman2.RectTransform.MakeNonInteractable(includeGraphics: true);
+		crewman1.RectTransform.MakeNonInteractable(disableTransitions: true);
+		crewman2.RectTransform.MakeNonInteractable(disableTransitions: true);
 		crewman1.ShowRank = crewman2.ShowRank = true;
 		crewman1.RectTransform.anchoredPosition = crewman2.RectTransform.anchoredPosition = Vector2.zero;
 

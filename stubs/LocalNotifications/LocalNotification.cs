@@ -7,4 +7,9 @@ public static class LocalNotification
     {
         Debug.Log("LocalNotification " + id + " in " + delayMs + " ms: " + title + " - " + message);
     }
+
+    public static void CancelNotification(int id)
+    {
+        Debug.Log("LocalNotification " + id + " cancelled");
+    }
 }

@@ -27,7 +27,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+        readonly List<AnimationState> m_States = new List<AnimationState>();
         public string clipName = "Default";
         public WrapMode wrapMode;
 
@@ -36,7 +36,8 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_States.TryGetValue(name, out var s)) m_States[name] = s = new AnimationState { name = name, wrapMode = wrapMode };
+                var s = m_States.Find(st => st.name == name);
+                if (s == null) m_States.Add(s = new AnimationState { name = name, wrapMode = wrapMode });
                 return s;
             }
         }
@@ -45,15 +46,15 @@ namespace UnityEngine
         /// <summary>Stops the other clips and starts this one from its beginning.</summary>
         public bool Play(string animation)
         {
-            foreach (var s in m_States.Values) s.playing = false;
+            foreach (var s in m_States) s.playing = false;
             var st = this[animation];
             st.playing = true; st.startTime = Time.time;
             return true;
         }
-        public void Stop() { foreach (var s in m_States.Values) s.playing = false; }
-        public void Stop(string name) { if (m_States.TryGetValue(name, out var s)) s.playing = false; }
-        public bool IsPlaying(string name) => m_States.TryGetValue(name, out var s) && s.IsRunning;
-        public bool isPlaying { get { foreach (var s in m_States.Values) if (s.IsRunning) return true; return false; } }
+        public void Stop() { foreach (var s in m_States) s.playing = false; }
+        public void Stop(string name) { var s = m_States.Find(st => st.name == name); if (s != null) s.playing = false; }
+        public bool IsPlaying(string name) => m_States.Find(st => st.name == name)?.IsRunning == true;
+        public bool isPlaying { get { foreach (var s in m_States) if (s.IsRunning) return true; return false; } }
     }
 
     public struct AnimatorStateInfo

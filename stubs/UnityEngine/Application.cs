@@ -17,6 +17,8 @@ namespace UnityEngine
 
     public enum RuntimePlatform { Android = 11 }
 
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
     public static class Application
     {
         /// <summary>The game runs as its Android build.</summary>
@@ -29,6 +31,8 @@ namespace UnityEngine
         public static bool quitRequested;
 
         public static bool isPlaying => true;
+        /// <summary>There is no network here.</summary>
+        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.example.navalgame";
 

@@ -35,7 +35,7 @@ namespace UnityEngine
             {
                 Time.s_FixedTime += Time.fixedDeltaTime;
                 Time.s_InFixedStep = true;
-                try { Broadcast("FixedUpdate"); }
+                try { Broadcast("FixedUpdate"); Physics.Step(Time.fixedDeltaTime); }
                 finally { Time.s_InFixedStep = false; }
             }
             Broadcast("Update");

@@ -111,6 +111,7 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
+        public float intensity = 1f, range = 10f;
         public LightShadows shadows;
         public float shadowBias = 0.05f;
     }
@@ -121,33 +122,25 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        Material m_Instance;
-        Material[] m_Shared = new Material[0];
+        Material m_Shared, m_Instance;
 
-        public Material sharedMaterial
-        {
-            get => m_Shared.Length > 0 ? m_Shared[0] : null;
-            set { if (m_Shared.Length == 0) m_Shared = new Material[1]; m_Shared[0] = value; m_Instance = null; }
-        }
-        public Material[] sharedMaterials { get => (Material[])m_Shared.Clone(); set { m_Shared = value ?? new Material[0]; m_Instance = null; } }
+        public Material sharedMaterial { get => m_Shared; set { m_Shared = value; m_Instance = null; } }
 
         /// <summary>This renderer's own copy of the shared material, made on first use.</summary>
         public Material material
         {
             get
             {
-                if (m_Instance == null)
+                if (m_Instance == null || m_Instance.m_Owner != this)
                 {
-                    var shared = sharedMaterial;
-                    m_Instance = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material((Shader)null);
-                    if (m_Shared.Length == 0) m_Shared = new Material[1];
-                    m_Shared[0] = m_Instance;
+                    m_Instance = m_Shared != null ? new Material(m_Shared) { name = m_Shared.name + " (Instance)" } : new Material();
+                    m_Instance.m_Owner = this;
+                    m_Shared = m_Instance;
                 }
                 return m_Instance;
             }
-            set { sharedMaterial = value; m_Instance = value; }
+            set { m_Shared = m_Instance = value; }
         }
-        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
 
         MaterialPropertyBlock m_Block;
         public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block = properties; }
@@ -229,6 +222,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         public Shader shader;
         public int renderQueue = -1;
+        internal Renderer m_Owner;
 
         public Material() : this((Shader)null) { }
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
@@ -296,5 +290,14 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Immediate-mode GUI: there is no renderer, so labels draw nothing.</summary>
+    public static class GUI
+    {
+        public static void Label(Rect position, string text) { }
     }
 }

@@ -1,0 +1,15 @@
+/// <summary>A plain (not a component) single instance, made on first use.</summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (instance == null)
+                instance = new T();
+            return instance;
+        }
+    }
+}
