@@ -16,16 +16,14 @@ public class DelayDamageProc : MonoBehaviour
     {
         Timer -= Time.deltaTime;
         if (Timer > 0f) return;
-        if (TargetShip != null)
-        {
-            Vector3 hit = TargetShip.transform.position;
-            Transform points = TargetShip.MyShootTargets;
-            if (!MiddleHit && points != null && points.childCount > 0)
-                hit = points.GetChild(Random.Range(0, points.childCount)).position;
-            T_Core.MySelf.PutEpicBoom(hit);
-            TargetShip.DamageShip(DAMAGE_case, DAMAGE_parus, DAMAGE_team, 0, true, OwnerShip != null && OwnerShip.is_Me);
-            if (OwnerShip != null) TargetShip.lastHitedBy = OwnerShip;
-        }
         Destroy(gameObject);
+        if (TargetShip == null) return;
+        Vector3 hit = TargetShip.transform.position;
+        Transform points = TargetShip.MyShootTargets;
+        if (!MiddleHit && points != null && points.childCount > 0)
+            hit = points.GetChild(Random.Range(0, points.childCount)).position;
+        TargetShip.DamageShip(DAMAGE_case, DAMAGE_parus, DAMAGE_team, 0, true, OwnerShip != null && OwnerShip.is_Me);
+        if (OwnerShip != null) TargetShip.lastHitedBy = OwnerShip;
+        T_Core.MySelf.PutEpicBoom(hit);
     }
 }

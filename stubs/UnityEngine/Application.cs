@@ -31,8 +31,8 @@ namespace UnityEngine
         public static bool quitRequested;
 
         public static bool isPlaying => true;
-        /// <summary>There is no network here.</summary>
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        /// <summary>The stand-in store, ad and sign-in services answer on this machine, so they count as reachable; WWW still fails.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.example.navalgame";
 
