@@ -42,8 +42,6 @@ public class Colossus : MonoBehaviour
         if (!Hit && Timer >= HitAfterSec)
         {
             Hit = true;
-            H_camera.ShakeOnce(AtPlayer ? 120 : 60);
-            T_Core.MySelf.PutEpicWaterSplash(transform.position, 1.2f);
             foreach (Ship ship in Ship.ShipsArray)
             {
                 if (ship == null || ship.IsTower || ship.DEFEATED) continue;
@@ -51,6 +49,8 @@ public class Colossus : MonoBehaviour
                 d.y = 0f;
                 if (d.sqrMagnitude <= HitRadius * HitRadius) ship.DamageShip(DamageCase, DamageParus, DamageTeam);
             }
+            H_camera.ShakeOnce(AtPlayer ? 120 : 60);
+            T_Core.MySelf.PutEpicWaterSplash(transform.position, 1.2f);
         }
         if (Timer >= StayForSec)
         {

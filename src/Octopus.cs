@@ -18,8 +18,8 @@ public class Octopus : MonoBehaviour
         }
         if (AttachTo == null || GoAway <= 0f)
         {
-            T_Core.MySelf.PutSinkinFast(transform.position);
             Destroy(gameObject);
+            T_Core.MySelf.PutSinkinFast(transform.position);
         }
     }
 }

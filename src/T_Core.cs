@@ -103,6 +103,8 @@ public class T_Core : MonoBehaviour
                                  bool isMe = true, bool isAI = false, float targetSpeed = 0f, bool isQuest = false)
     {
         Ship ship = SpawnShip(Location_Load.singletone.List.prefabs[shipIndex], x, z, rot);
+        // The hull's own class, which the ship's physics read from ParamsLink.
+        ship.ParamsLink = new ShipParams { CaseIndex = ship.CaseIndex };
         ship.is_Me = isMe;
         ship.is_AI = isAI;
         ship.IsQwest = isQuest;

@@ -1,0 +1,110 @@
+// The start: does the Unity player's part. Loads scene 0 and runs the player's commands from standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Scenes.Install();
+        if (Environment.GetEnvironmentVariable("HOST_TRACE") != null)
+            Application.logMessageReceived += (c, stack, type) => { if (type == LogType.Exception) Console.WriteLine(stack); };
+        Console.Write(Run(() => SceneManager.LoadScene(0)));
+        string line;
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+            Console.Write(Execute(line));
+    }
+
+    /// <summary>Runs one command line (frames N, key K, click PATH, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
+    public static string Execute(string commandLine)
+    {
+        var p = commandLine.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+        if (p.Length == 0 || p[0] == "quit") return "";
+        return Run(() =>
+        {
+            GameObject go = p.Length > 1 && p[0] != "frames" && p[0] != "key" && p[0] != "dbg" ? Scenes.Find(p[1]) : null;
+            if (go == null && p.Length > 1 && p[0] != "frames" && p[0] != "key") { Console.WriteLine("no object " + p[1]); return; }
+            switch (p[0])
+            {
+                case "frames":
+                    for (int i = int.Parse(p[1]); i > 0 && !Application.quitRequested; i--) EngineLoop.Step();
+                    break;
+                case "key":
+                    var key = Enum.Parse<KeyCode>(p[1], true);
+                    Input.SetKey(key, true);
+                    EngineLoop.Step();
+                    Input.SetKey(key, false);
+                    break;
+                case "click":
+                    if (go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
+                    else if (go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().Press();
+                    else Tap(go);
+                    break;
+                case "call":
+                    Call(go, p[2], p.Length > 3 ? p[3] : null);
+                    break;
+                case "show":
+                    Console.WriteLine(p[1] + " active=" + go.activeInHierarchy.ToString().ToLowerInvariant());
+                    foreach (var text in go.GetComponentsInChildren<Text>(true))
+                        if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text);
+                    break;
+                case "dbg": // TEMP
+                    Console.WriteLine("ship=" + (T_Core.MyShip ? T_Core.MyShip.transform.position.ToString() : "null") + " point=" + NewGlobalMap.singletone.ShipPoint.position + " mapShowed=" + NewGlobalMap.MapShowed + " events=" + Events.Singletone.NewEventsList.Count + " InTown=" + Events.InTown + " TUT=" + TUT.proc + " lock=" + TUT.Lock_MapMovement + " plane=" + H_input.PlaneIntersect[0] + " targ=" + NewGlobalMap.singletone.Drag_targ + " free=" + NewGlobalMap.singletone.Drag_free.Count + " cam=" + (H_camera.CurCamera ? H_camera.CurCamera.name + H_camera.CurCamera.transform.position + H_camera.CurCamera.transform.rotation.eulerAngles : "-") + " mouse=" + Input.mousePosition + " screen=" + Screen.width + "x" + Screen.height + " dex=" + H_input.IsDex);
+                    foreach (var e in Events.Singletone.NewEventsList) Console.WriteLine("  " + e.ID + " en=" + e.ENABLE.Get() + " vis=" + (e.SCR[0].visualComponent ? e.SCR[0].visualComponent.transform.position.ToString() : "-") + " loc=" + (e.loadedLocation ? e.loadedLocation.name : "-"));
+                    break;
+                default:
+                    Console.WriteLine("unknown command " + p[0]);
+                    break;
+            }
+        });
+    }
+
+    /// <summary>Calls the method on the object's scripts as an inspector-wired event does, the argument converted to its parameter.</summary>
+    static void Call(GameObject go, string method, string arg)
+    {
+        foreach (var script in go.GetComponents<MonoBehaviour>())
+            for (var t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var ps = m.GetParameters();
+                    int given = arg == null ? 0 : 1;
+                    if (m.Name != method || ps.Length < given || (ps.Length > given && !ps[given].IsOptional)) continue;
+                    var args = new object[ps.Length];
+                    for (int i = 0; i < ps.Length; i++) args[i] = i < given ? Arg(arg, ps[i].ParameterType) : ps[i].DefaultValue;
+                    try { m.Invoke(script, args); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                    return;
+                }
+        Debug.LogError("call " + method + " has no receiver on " + go.name);
+    }
+
+    /// <summary>A tap on a world object: the pointer is put on it as the current camera sees it, pressed for a frame and released.</summary>
+    static void Tap(GameObject go)
+    {
+        var cam = H_camera.CurCamera != null ? H_camera.CurCamera.GetComponent<Camera>() : Camera.main;
+        Input.mousePosition = cam.WorldToScreenPoint(go.transform.position);
+        Input.SetKey(KeyCode.Mouse0, true);
+        EngineLoop.Step();
+        Input.SetKey(KeyCode.Mouse0, false);
+        EngineLoop.Step();
+    }
+
+    static object Arg(string s, Type t) => t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+
+    /// <summary>Runs an action and returns what it wrote to the console, which is also printed.</summary>
+    static string Run(Action action)
+    {
+        var outer = Console.Out;
+        var captured = new StringWriter();
+        Console.SetOut(captured);
+        try { action(); }
+        catch (Exception e) { Console.WriteLine("error: " + (Environment.GetEnvironmentVariable("HOST_TRACE") != null ? e.ToString() : e.Message)); }
+        finally { Console.SetOut(outer); }
+        return captured.ToString();
+    }
+}

@@ -1,0 +1,474 @@
+// The start's scenes: builds the game's two scenes in code, as the scene files hold them, and fills the scripts' inspector fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Scenes
+{
+    /// <summary>Root objects of the scene being built and the scripts they hold, by type.</summary>
+    static readonly List<GameObject> roots = new List<GameObject>();
+    static readonly Dictionary<Type, Component> singles = new Dictionary<Type, Component>();
+    static readonly Dictionary<string, GameObject> placed = new Dictionary<string, GameObject>();
+    const int ArrayLength = 16, Depth = 8;
+    const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    /// <summary>The game scene's objects: named as the code finds them (GameObject.Find), in Awake order.
+    /// "Class.field": a window held in that field, which the code opens by activating it; it starts hidden and is named after its script.</summary>
+    static readonly (string name, Type[] scripts)[] Scene1 =
+    {
+        ("SavesManager", new[] { typeof(SavesManager) }),
+        ("TowarListLoad", new[] { typeof(TowarListLoad) }),
+        ("ShipListLoader", new[] { typeof(ShipListLoader) }),
+        ("Advertising", new[] { typeof(Advertising) }),
+        ("InternetChecker", new[] { typeof(InternetChecker) }),
+        ("H_Notify", new[] { typeof(H_Notify) }),
+        ("H_Message", new[] { typeof(H_Message) }),
+        ("H_blackScreen", new[] { typeof(H_blackScreen) }),
+        ("H_input", new[] { typeof(H_input) }),
+        ("H_UI_Resizer", new[] { typeof(H_UI_Resizer) }),
+        ("H_InterfacePresetup", new[] { typeof(H_InterfacePresetup) }),
+        ("H_Sound_Music", new[] { typeof(H_Sound_Music) }),
+        ("ConfigPanel", new[] { typeof(ConfigPanel) }),
+        ("T_Core", new[] { typeof(T_Core) }),
+        ("Location_Load", new[] { typeof(Location_Load) }),
+        ("Trum_managment_new", new[] { typeof(Trum_managment_new) }),
+        ("Team_managment_new", new[] { typeof(Team_managment_new) }),
+        ("H_Core", new[] { typeof(H_Core) }),
+        ("Events", new[] { typeof(Events) }),
+        ("Menu_Interface", new[] { typeof(H_Menu) }),
+        ("Settings_Interface", new[] { typeof(H_Settings) }),
+        ("NEW_UI_aditional", new[] { typeof(NEW_UI_aditional) }),
+        ("FogOfWarSystem", new[] { typeof(SimpleFogOfWar.FogOfWarSystem) }),
+        ("NewGlobalMap", new[] { typeof(NewGlobalMap) }),
+        ("MapLoader", new[] { typeof(MapLoader) }),
+        ("NewControlling", new[] { typeof(NewControlling) }),
+        ("TUT", new[] { typeof(TUT) }),
+        ("Journal", new[] { typeof(Journal) }),
+        ("Skills", new[] { typeof(Skills) }),
+        ("M_Event_ResultWin", new[] { typeof(M_Event_ResultWin) }),
+        ("H_Achieves", new[] { typeof(H_Achieves) }),
+        ("H_profile", new[] { typeof(H_profile) }),
+        ("H_Network", new[] { typeof(H_Network) }),
+        ("Auto_camera", new[] { typeof(Auto_camera) }),
+        ("GUIWindowsController", new[] { typeof(GUIWindowsController) }),
+        ("ButtonSpeedUpDown", new[] { typeof(ButtonSpeedUpDown) }),
+        ("Services_Repair", new[] { typeof(Services_Repair) }),
+        ("SeaHeightGrid", new[] { typeof(SeaHeightGrid) }),
+        ("WaterUltra", new[] { typeof(WaterUltra) }),
+        ("WeatherController", new[] { typeof(WeatherController) }),
+        ("PirateAnimation", new[] { typeof(PirateAnimation) }),
+        ("Explore", new[] { typeof(Explore) }),
+        ("InfoBar", new[] { typeof(InfoBar) }),
+        ("MainDirectionLight", new[] { typeof(Light) }),
+        ("_MainMenuBG", new Type[0]),
+        ("H_Camera_Main", Camera()),
+        ("H_Camera_Map", Camera()),
+        ("H_Camera_Zoom", Camera()),
+        ("H_Camera_Killed", Camera()),
+        ("CameraNPC", Camera()),
+        ("CameraNPCship", Camera()),
+        ("CameraEXPLORE", Camera()),
+        ("FreeCamera", Camera()),
+        ("NEW_UI_aditional.UI_Hold_Window", new[] { typeof(UI_Hold) }),
+        ("NEW_UI_aditional.UI_conf_equip", new[] { typeof(UI_Equip) }),
+        ("NEW_UI_aditional.UI_conf_team_mobile", new[] { typeof(ConfigTeamMobile) }),
+        ("M_Event_ResultWin.callit", new[] { typeof(QWEST_window) }),
+        ("Settings_mobile", new[] { typeof(Settings_mobile) }),
+    };
+
+    static Type[] Camera() => new[] { typeof(Camera), typeof(H_camera), typeof(AudioListener) };
+
+    /// <summary>Inspector fields that are prefab assets (the code Instantiates them): T_Core's, and names with "pref".</summary>
+    static readonly Regex PrefabField = new Regex("pref|^T_Core\\.|^CanonBall\\.HitFX|^NewGlobalMap\\.CONT_|^TUT\\.(TutorData|Location_tutor)|^Explore\\.(HitFromShip|ExitAreaPref|ExplosionPrefab|CrewPrefab)|^NewControlling\\.WindDirectionPrefab", RegexOptions.IgnoreCase);
+
+    /// <summary>What the filler leaves unset (types or "Class.field"): references the game sets as it runs.</summary>
+    static readonly HashSet<string> Never = new HashSet<string>
+    {
+        "Ship", "Hold_Item", "H_camera.FirstEyeCamera", "H_camera.SecondEyeCamera", "Explore.ExitAreaInited", "Explore.MainGate", "H_camera.Rot_As_Fallow_object", "TUT.TutorDatas",
+    };
+
+    /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
+    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew" };
+
+    /// <summary>Arrays of a set length (values arrays are otherwise empty, object arrays ArrayLength long), by "Class.field".</summary>
+    static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+    {
+        ["ConfigPanel.AllSlots_New"] = SaveDataProfile.SLOTS,
+        ["Team_managment_new.MoveBtns"] = 23,
+        ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
+        ["H_Notify.Notify"] = 5,
+        ["H_Settings.Resol"] = 9,
+        ["T_Core.Anim"] = 38,
+        ["DeckStatsMobile.extraStatsControls"] = 3,
+        ["Events.FightBAR*"] = 3, ["Events.init_*"] = 12,
+        ["SeaHeightGrid.HEIGHT_NEW"] = 80 * 80, ["SeaHeightGrid.HEIGHT80"] = 80 * 80,
+        ["Events.HoursColor_Light"] = 24, ["Events.HoursColor_HAZE"] = 24, ["Events.HoursColor_Fog"] = 24, ["Events.HoursColor_Shadow"] = 24,
+    };
+
+    /// <summary>Parts of the objects made for a field ("Class.field") or for a script ("Type"), before their scripts are filled.
+    /// A spec lists children in order: "T" a child holding T ("T|U" several), "-" a blank child, "T(spec)" a child with
+    /// its own children; "+T" adds T to the object itself; "^T(spec)" puts the object under a new parent holding T;
+    /// a leading "*" makes a GameObject field's object start active.</summary>
+    static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
+    {
+        ["NEW_UI_aditional.UI_monetization_bougth"] = "+Monetiz_Bought",
+        ["ConfigPanel.BackBtn"] = "Button|Image",
+        ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button",
+        ["EquipSlot_new"] = "+Image Image -",
+        ["H_Flag"] = "+MeshFilter +MeshRenderer",
+        ["SeaWaterAnim"] = "+MeshFilter +MeshRenderer",
+        ["SeaWaterAnim.Reflector"] = "+MeshRenderer",
+        ["SeaWaterAnim.MyWind"] = "+MeshRenderer",
+        ["PFX_Officers"] = "+ParticleSystem",
+        ["AchievementDescriptor"] = "+Image",
+        ["Ship.MapFP"] = "+MeshRenderer",
+        ["Ship.Decor_BORT"] = "+MeshRenderer",
+        ["Ship.Decor_AURA"] = "+ParticleSystem",
+        ["Ship.Decor_PTCH"] = "+ParticleSystem",
+        ["Ship.CaseDET"] = "+MeshRenderer",
+        ["Ship.DestructibleHolder"] = "+MeshFilter +MeshRenderer",
+        ["Ship.CaseLOD"] = "+MeshRenderer",
+        ["Ship.ParusJunk"] = "MeshRenderer|Cloth",
+        ["Ship.ParusesModelCloth"] = "+Cloth",
+        ["Ship.ArtefactPlacingGO"] = "MeshRenderer MeshRenderer MeshRenderer MeshRenderer",
+        ["T_Core.Marker"] = "- Slider((Image)) Slider((Image) - -) Slider((Image)) Image(- TextMesh) - - - Text -",
+        ["Team_managment_new.team_abor"] = "+Dragable",
+        ["Team_managment_new.team_case"] = "+Dragable",
+        ["Team_managment_new.team_paru"] = "+Dragable",
+        ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
+        ["H_Notify.Notify"] = "Image - - - Text",
+        ["H_Settings.Resol"] = "- Text",
+        ["QWEST_window.Fraction_spec_button"] = "+Image",
+        ["NewControlling.Morale"] = "(Image)",
+        ["M_Event_ResultWin.Accept"] = "+Image Text",
+        ["M_Event_ResultWin.Decline"] = "+Image Text",
+        ["M_Event_ResultWin.Choose"] = "+Image Text Image",
+        ["PirateAnimation"] = "(- -)",
+        ["NEW_UI_aditional.UI_journBtn"] = "-",
+        ["NEW_UI_aditional.UI_SwitchToMap"] = "Button",
+        ["NEW_UI_aditional.UI_SwitchToWorld"] = "Button",
+        ["NEW_UI_aditional.UI_map"] = "(Button)",
+        ["NEW_UI_aditional.FF_BuyPremium"] = "(Text)",
+        ["NEW_UI_aditional.FF_BuySimple"] = "- - - - (Text Text)",
+        ["NEW_UI_aditional.FF_Sell"] = "- (Text Text)",
+        ["Team_managment_new.team_hire"] = "Button",
+        ["TUT.TaskWindow"] = "Text -",
+        ["TUT.Coord_SwitchMap"] = "Button",
+        ["TUT.Lock_Journ"] = "+Button",
+        ["TUT.Coord_AmunChange"] = "+Button",
+        ["TUT.CamAlignBtn"] = "+Button",
+        ["TUT.Coord_TavernaBtn"] = "+Button",
+        ["TUT.Lock_MoveAllLeft"] = "+Image",
+        ["TUT.Lock_MoveAllRight"] = "+Image",
+        ["NewControlling.BTTN_ZOOM"] = "+Button",
+        ["Trum_managment_new.Trum_Categories"] = "+Button|Image Text",
+        ["Trum_managment_new.Market_Categories"] = "+Button|Image Text",
+        ["Trum_managment_new.Storage_Categories"] = "+Button|Image Text",
+        ["TUT.mobileTutorialButtonHighlight"] = "+Image Image",
+        ["Events.SkyBoxTranform"] = "-",
+        ["H_camera"] = "ParticleSystem ParticleSystem ParticleSystem",
+        ["TUT.MenuTutorBtnTitle"] = "+H_locaHolder",
+        ["TUT.MenuTutorBtnTitleShadow"] = "+H_locaHolder",
+        ["TUT.BackBTN"] = "+Button Button",
+        ["TUT.TutorData"] = "+LayoutElement Image Text",
+        ["QWEST_window.ReputatoionBar"] = "- - - (Image)",
+        ["Skills.ResetBtn"] = "+Button Text",
+        ["Skills.LearnBtn"] = "+Button Text",
+        ["Journal.Status_Progress"] = "- (Image)",
+        ["Journal.Goods_Tovars"] = "Text Image",
+        ["Journal.Task_List"] = "+Text Image",
+        ["Journal.Legend_List"] = "+Text",
+        ["Monetiz_Bought.TowImage"] = "Text Image",
+        ["ConfigPanel.MainSlotAll"] = "Image",
+        ["ConfigPanel.PerkSlotsAllToHideOrShow"] = "Image",
+        ["H_Message.Btns"] = "Text",
+        ["NewControlling.CamAlign"] = "+Button",
+        ["Events.FightBAR_icon"] = "+Button",
+        ["NewControlling.SpeedToggle_Icon"] = "^Button",
+        ["NewControlling.CANON_SHOOT_BUTTON_ICON"] = "^Button(- -)",
+        ["Journal.Legend_Describe"] = "^ScrollRect",
+        ["H_Menu.UserMainUI"] = "+CanvasGroup",
+        ["NewGlobalMap.MySelection"] = "+MeshRenderer",
+        ["Settings_mobile.googlePlayButton"] = "* +GPGSButton",
+        ["Settings_mobile.androidAchievesButton"] = "* +AchievementsButton",
+        ["Settings_mobile.Resolution"] = "+Dropdown",
+        ["Settings_mobile.WaterQ"] = "+Dropdown",
+    };
+
+    /// <summary>Prefabs that the game loads from its Resources folder, built as Parts specs.</summary>
+    static readonly Dictionary<string, string> Assets = new Dictionary<string, string>
+    {
+        ["Prefabs/Purchaser"] = "+Purchaser",
+        ["Events/MapPoint"] = "+SpriteRenderer +H_UI_button +PointOnMap - - - - SpriteRenderer - - - -",
+    };
+
+    public static void Install()
+    {
+        Resources.Provider = (path, type) => Assets.TryGetValue(path, out var spec) ? Prefab(path.Substring(path.LastIndexOf('/') + 1), spec) : null;
+        SceneManager.BuildScenes = new[] { "Logos", "Game" };
+        SceneManager.SceneBuilder = scene =>
+        {
+            if (scene.buildIndex == 0) BuildScene0();
+            else if (scene.buildIndex == 1) BuildScene1();
+        };
+    }
+
+    /// <summary>Scene 0: the splash logos, terms of use and loading bar of H_logos.</summary>
+    public static void BuildScene0()
+    {
+        Begin();
+        var logos = (H_logos)Add("Logos", typeof(H_logos)).GetComponent(typeof(H_logos));
+        FillAll();
+        logos.Show_Logo_Time = 1f;
+        Set(logos, "FadingSpeed_In", 0.5f);
+        Set(logos, "FadingSpeed_Out", 0.5f);
+        Set(logos, "android_logos", new[] { Child(logos.transform, "logo0", false), Child(logos.transform, "logo1", false) });
+        // The fourth emoji animation shows an emoji sprite on its third child.
+        var anims = new GameObject[4];
+        for (int i = 0; i < 4; i++) anims[i] = Child(logos.transform, "emoji_anim" + i, false);
+        for (int i = 0; i < 3; i++) Child(anims[3].transform, "emoji" + i, true).AddComponent<Image>();
+        logos.emoji_anims = anims;
+        logos.emoji = new[] { Child(logos.transform, "emoji", true).AddComponent<Image>().transform };
+    }
+
+    /// <summary>Scene 1: the game, one object for each of its scene scripts.</summary>
+    public static void BuildScene1()
+    {
+        Begin();
+        foreach (var (name, scripts) in Scene1)
+        {
+            var go = Add(name.Contains('.') ? scripts[0].Name : name, scripts);
+            if (name.Contains('.')) { placed[name] = go; go.SetActive(false); }
+        }
+        FillAll();
+        // Hull prefabs by CaseIndex - 1 (PrefabList puts towns at 121..123); the unused places share one.
+        var hulls = new GameObject[124];
+        for (int i = 0; i < hulls.Length; i++) hulls[i] = i < 16 ? ShipPrefab(i + 1) : hulls[0];
+        ((Location_Load)singles[typeof(Location_Load)]).List.prefabs = hulls;
+        ((H_camera)singles[typeof(H_camera)]).InitialCamera = true;
+        // The map camera looks down on the map from above it.
+        var mapCamera = roots.Find(r => r.name == "H_Camera_Map").transform;
+        mapCamera.position = new Vector3(0f, 3f, 0f);
+        mapCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
+        var quests = (QWEST_window)singles[typeof(QWEST_window)];
+        quests.MyWindow = quests.gameObject;
+    }
+
+    /// <summary>Finds an object by name or path ("a/b"), active or not.</summary>
+    public static GameObject Find(string path)
+    {
+        var found = GameObject.Find(path);
+        if (found != null) return found;
+        var parts = path.Trim('/').Split('/');
+        foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())
+            foreach (var t in root.GetComponentsInChildren<Transform>(true))
+            {
+                var p = t;
+                int i = parts.Length - 1;
+                while (i >= 0 && p != null && p.name == parts[i]) { p = p.parent; i--; }
+                if (i < 0) return t.gameObject;
+            }
+        return null;
+    }
+
+    static void Begin()
+    {
+        roots.Clear();
+        singles.Clear();
+        placed.Clear();
+    }
+
+    static GameObject Add(string name, params Type[] scripts)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        foreach (var t in scripts)
+        {
+            if (Parts.TryGetValue(t.Name, out var spec)) Build(go, spec);
+            singles[t] = go.AddComponent(t);
+        }
+        roots.Add(go);
+        return go;
+    }
+
+    static readonly Stack<Type> path = new Stack<Type>();
+    static GameObject Child(Transform parent, string name, bool active)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>A hull prefab: a model under child 0, shoot points and targets with renderers, the rest filled.</summary>
+    static GameObject ShipPrefab(int caseIndex)
+    {
+        var go = Prefab("Ship" + caseIndex);
+        Child(Child(go.transform, "Model", true).transform, "Visual", true).AddComponent<MeshRenderer>();
+        go.AddComponent<AudioSource>();
+        go.AddComponent<CapsuleCollider>();
+        go.AddComponent<Rigidbody>();
+        var ship = go.AddComponent<Ship>();
+        ship.CaseIndex = caseIndex;
+        ship.MyShootPoints = Child(go.transform, "ShootPoints", true).transform;
+        ship.MyShootTargets = Child(go.transform, "ShootTargets", true).transform;
+        for (int i = 0; i < 8; i++)
+        {
+            Child(ship.MyShootPoints, "Point" + i, true).AddComponent<MeshRenderer>();
+            Child(ship.MyShootTargets, "Target" + i, true).AddComponent<MeshRenderer>();
+        }
+        Fill(ship, go.transform, 1);
+        for (int i = 0; i < go.transform.childCount; i++) go.transform.GetChild(i).gameObject.SetActive(true);
+        return go;
+    }
+
+    /// <summary>The length set for an array ("Class.prefix*" keys cover several).</summary>
+    static int? Length(string key)
+    {
+        foreach (var pair in Lengths)
+            if (pair.Key == key || (pair.Key.EndsWith("*") && key.StartsWith(pair.Key.TrimEnd('*')))) return pair.Value;
+        return null;
+    }
+
+    /// <summary>Builds the parts that a spec of Parts lists.</summary>
+    static void Build(GameObject go, string spec)
+    {
+        int at = 0;
+        BuildList(go, spec, ref at);
+    }
+
+    static void BuildList(GameObject go, string spec, ref int at)
+    {
+        while (at < spec.Length && spec[at] != ')')
+        {
+            if (spec[at] == ' ' || spec[at] == '*') { at++; continue; }
+            char mode = spec[at];
+            if (mode == '+' || mode == '^') at++;
+            int start = at;
+            while (at < spec.Length && " ()".IndexOf(spec[at]) < 0) at++;
+            var target = mode == '+' ? go : mode == '^' ? Child(go.transform.parent, go.name + "_parent", true) : Child(go.transform, go.name + "_" + go.transform.childCount, true);
+            if (mode == '^') go.transform.SetParent(target.transform, false);
+            foreach (var name in spec.Substring(start, at - start).Split('|'))
+                if (name != "-" && name != "") AddPart(target, name);
+            if (at < spec.Length && spec[at] == '(') { at++; BuildList(target, spec, ref at); at++; }
+        }
+    }
+
+    static void AddPart(GameObject go, string typeName)
+        => AddPart(go, Array.Find(typeof(Ship).Assembly.GetTypes(), t => t.Name == typeName && typeof(Component).IsAssignableFrom(t)));
+
+    /// <summary>Adds a component; UI controls get the parts their inspector links: options and caption, scrollbars and content.</summary>
+    static Component AddPart(GameObject go, Type type)
+    {
+        var c = go.AddComponent(type);
+        if (c is Dropdown d)
+        {
+            for (int i = 0; i < 5; i++) d.options.Add(new Dropdown.OptionData { text = i.ToString() });
+            d.captionText = Child(go.transform, "Label", true).AddComponent<Text>();
+        }
+        if (c is ScrollRect r)
+        {
+            r.content = (RectTransform)Child(go.transform, "Content", true).transform;
+            r.horizontalScrollbar = Child(go.transform, "Horizontal", true).AddComponent<Scrollbar>();
+            r.verticalScrollbar = Child(go.transform, "Vertical", true).AddComponent<Scrollbar>();
+        }
+        return c;
+    }
+
+    /// <summary>A prefab asset with the parts of the spec, its scripts filled.</summary>
+    static GameObject Prefab(string name, string spec = "")
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        EngineLoop.MakePrefab(go);
+        Build(go, spec);
+        foreach (var script in go.GetComponentsInChildren<MonoBehaviour>(true)) Fill(script, script.transform, 1);
+        return go;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, Fields);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    static void FillAll()
+    {
+        foreach (var root in roots.ToArray())
+            foreach (var c in root.GetComponents<MonoBehaviour>()) Fill(c, c.transform, 0);
+    }
+
+    /// <summary>Fills the unset inspector fields of a script (or [Serializable] object) with blank scene objects.</summary>
+    static void Fill(object target, Transform holder, int depth)
+    {
+        for (var t = target.GetType(); t != null && !IsEngine(t); t = t.BaseType)
+            foreach (var f in t.GetFields(Fields))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                var value = f.GetValue(target);
+                if (value is Object o ? o : value != null && !(value is Array a && a.Length == 0)) continue;
+                var made = Make(f.FieldType, t.Name + "." + f.Name, f.Name, holder, depth);
+                if (made != null) f.SetValue(target, made);
+            }
+    }
+
+    static bool IsEngine(Type t) => t == typeof(MonoBehaviour) || t == typeof(object) || (t.Namespace ?? "").StartsWith("UnityEngine");
+
+    static object Make(Type type, string key, string name, Transform holder, int depth)
+    {
+        if (singles.TryGetValue(type, out var single)) return single;
+        if (placed.TryGetValue(key, out var window)) return type == typeof(GameObject) ? window : window.GetComponent(type);
+        if (Never.Contains(type.Name) || Never.Contains(key)) return null;
+        bool prefab = PrefabField.IsMatch(key);
+        if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+        {
+            if (depth > Depth || (typeof(MonoBehaviour).IsAssignableFrom(type) && path.Contains(type))) return null;
+            var go = prefab ? Prefab(name) : Child(holder, name, type != typeof(GameObject) && !Hidden.Contains(key));
+            if (Parts.TryGetValue(key, out var spec)) Build(go, spec);
+            if (spec != null && spec.StartsWith("*")) go.SetActive(true);
+            if (Parts.TryGetValue(type.Name, out spec)) Build(go, spec);
+            var c = type == typeof(GameObject) ? null : go.GetComponent(type) ?? AddPart(go, type);
+            path.Push(type);
+            foreach (var script in go.GetComponentsInChildren<MonoBehaviour>(true)) Fill(script, script.transform, depth + 1);
+            path.Pop();
+            return (object)c ?? go;
+        }
+        if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+        if (typeof(Object).IsAssignableFrom(type))
+        {
+            if (type.IsAbstract) return null;
+            var blank = (Object)Activator.CreateInstance(type, true);
+            blank.name = name;
+            return blank;
+        }
+        if (type == typeof(string)) return "";
+        if (type.IsArray)
+        {
+            var e = type.GetElementType();
+            bool objects = typeof(Object).IsAssignableFrom(e);
+            var array = Array.CreateInstance(e, Length(key) ?? (objects ? ArrayLength : 0));
+            for (int i = 0; i < array.Length; i++) array.SetValue(Make(e, key, name + i, holder, depth), i);
+            return array;
+        }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && depth <= Depth && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+            var obj = Activator.CreateInstance(type);
+            Fill(obj, holder, depth + 1);
+            return obj;
+        }
+        return null;
+    }
+}
