@@ -27,7 +27,7 @@ public static class Program
         if (p.Length == 0 || p[0] == "quit") return "";
         return Run(() =>
         {
-            GameObject go = p.Length > 1 && p[0] != "frames" && p[0] != "key" && p[0] != "dbg" ? Scenes.Find(p[1]) : null;
+            GameObject go = p.Length > 1 && p[0] != "frames" && p[0] != "key" ? Scenes.Find(p[1]) : null;
             if (go == null && p.Length > 1 && p[0] != "frames" && p[0] != "key") { Console.WriteLine("no object " + p[1]); return; }
             switch (p[0])
             {
@@ -52,10 +52,6 @@ public static class Program
                     Console.WriteLine(p[1] + " active=" + go.activeInHierarchy.ToString().ToLowerInvariant());
                     foreach (var text in go.GetComponentsInChildren<Text>(true))
                         if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text);
-                    break;
-                case "dbg": // TEMP
-                    Console.WriteLine("ship=" + (T_Core.MyShip ? T_Core.MyShip.transform.position.ToString() : "null") + " point=" + NewGlobalMap.singletone.ShipPoint.position + " mapShowed=" + NewGlobalMap.MapShowed + " events=" + Events.Singletone.NewEventsList.Count + " InTown=" + Events.InTown + " TUT=" + TUT.proc + " lock=" + TUT.Lock_MapMovement + " plane=" + H_input.PlaneIntersect[0] + " targ=" + NewGlobalMap.singletone.Drag_targ + " free=" + NewGlobalMap.singletone.Drag_free.Count + " cam=" + (H_camera.CurCamera ? H_camera.CurCamera.name + H_camera.CurCamera.transform.position + H_camera.CurCamera.transform.rotation.eulerAngles : "-") + " mouse=" + Input.mousePosition + " screen=" + Screen.width + "x" + Screen.height + " dex=" + H_input.IsDex);
-                    foreach (var e in Events.Singletone.NewEventsList) Console.WriteLine("  " + e.ID + " en=" + e.ENABLE.Get() + " vis=" + (e.SCR[0].visualComponent ? e.SCR[0].visualComponent.transform.position.ToString() : "-") + " loc=" + (e.loadedLocation ? e.loadedLocation.name : "-"));
                     break;
                 default:
                     Console.WriteLine("unknown command " + p[0]);

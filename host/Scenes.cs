@@ -1,8 +1,6 @@
 // The start's scenes: builds the game's two scenes in code, as the scene files hold them, and fills the scripts' inspector fields.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -16,6 +14,8 @@ public static class Scenes
     static readonly List<GameObject> roots = new List<GameObject>();
     static readonly Dictionary<Type, Component> singles = new Dictionary<Type, Component>();
     static readonly Dictionary<string, GameObject> placed = new Dictionary<string, GameObject>();
+    /// <summary>Script types being filled, so that a script's fields never build that script again.</summary>
+    static readonly Stack<Type> path = new Stack<Type>();
     const int ArrayLength = 16, Depth = 8;
     const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
@@ -23,6 +23,7 @@ public static class Scenes
     /// "Class.field": a window held in that field, which the code opens by activating it; it starts hidden and is named after its script.</summary>
     static readonly (string name, Type[] scripts)[] Scene1 =
     {
+        ("H_math", new[] { typeof(H_math) }),
         ("SavesManager", new[] { typeof(SavesManager) }),
         ("TowarListLoad", new[] { typeof(TowarListLoad) }),
         ("ShipListLoader", new[] { typeof(ShipListLoader) }),
@@ -38,12 +39,11 @@ public static class Scenes
         ("ConfigPanel", new[] { typeof(ConfigPanel) }),
         ("T_Core", new[] { typeof(T_Core) }),
         ("Location_Load", new[] { typeof(Location_Load) }),
-        ("Trum_managment_new", new[] { typeof(Trum_managment_new) }),
         ("Team_managment_new", new[] { typeof(Team_managment_new) }),
+        ("Settings_Interface", new[] { typeof(H_Settings) }),
         ("H_Core", new[] { typeof(H_Core) }),
         ("Events", new[] { typeof(Events) }),
         ("Menu_Interface", new[] { typeof(H_Menu) }),
-        ("Settings_Interface", new[] { typeof(H_Settings) }),
         ("NEW_UI_aditional", new[] { typeof(NEW_UI_aditional) }),
         ("FogOfWarSystem", new[] { typeof(SimpleFogOfWar.FogOfWarSystem) }),
         ("NewGlobalMap", new[] { typeof(NewGlobalMap) }),
@@ -66,6 +66,11 @@ public static class Scenes
         ("PirateAnimation", new[] { typeof(PirateAnimation) }),
         ("Explore", new[] { typeof(Explore) }),
         ("InfoBar", new[] { typeof(InfoBar) }),
+        ("ColossusAttack", new[] { typeof(ColossusAttack) }),
+        ("MapController", new[] { typeof(MapController) }),
+        ("RenderSettingsSaver", new[] { typeof(RenderSettingsSaver) }),
+        ("RecourcesFactoriesManager", new[] { typeof(RecourcesFactoriesManager) }),
+        ("OurTownScript", new[] { typeof(OurTownScript) }),
         ("MainDirectionLight", new[] { typeof(Light) }),
         ("_MainMenuBG", new Type[0]),
         ("H_Camera_Main", Camera()),
@@ -76,6 +81,8 @@ public static class Scenes
         ("CameraNPCship", Camera()),
         ("CameraEXPLORE", Camera()),
         ("FreeCamera", Camera()),
+        ("SkyBox", new[] { typeof(MeshRenderer), typeof(SkyBoxAlign) }),
+        ("NEW_UI_aditional.UI_trum_storage_market", new[] { typeof(Trum_managment_new) }),
         ("NEW_UI_aditional.UI_Hold_Window", new[] { typeof(UI_Hold) }),
         ("NEW_UI_aditional.UI_conf_equip", new[] { typeof(UI_Equip) }),
         ("NEW_UI_aditional.UI_conf_team_mobile", new[] { typeof(ConfigTeamMobile) }),
@@ -94,6 +101,13 @@ public static class Scenes
         "Ship", "Hold_Item", "H_camera.FirstEyeCamera", "H_camera.SecondEyeCamera", "Explore.ExitAreaInited", "Explore.MainGate", "H_camera.Rot_As_Fallow_object", "TUT.TutorDatas",
     };
 
+    /// <summary>Fields that name one of several objects of the scene (the cameras), by "Class.field".</summary>
+    static readonly Dictionary<string, string> Links = new Dictionary<string, string>
+    {
+        ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
+        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC",
+    };
+
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
     static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew" };
 
@@ -104,8 +118,10 @@ public static class Scenes
         ["Team_managment_new.MoveBtns"] = 23,
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
+        ["QWEST_window.qwests_*"] = 10,
         ["H_Settings.Resol"] = 9,
         ["T_Core.Anim"] = 38,
+        ["NewGlobalMap.WayPoints"] = 256,
         ["DeckStatsMobile.extraStatsControls"] = 3,
         ["Events.FightBAR*"] = 3, ["Events.init_*"] = 12,
         ["SeaHeightGrid.HEIGHT_NEW"] = 80 * 80, ["SeaHeightGrid.HEIGHT80"] = 80 * 80,
@@ -122,12 +138,15 @@ public static class Scenes
         ["ConfigPanel.BackBtn"] = "Button|Image",
         ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button",
         ["EquipSlot_new"] = "+Image Image -",
+        ["UI_Equip.Slots"] = "+EquipSlot_new +Button",
+        ["UI_Equip.SlotsExtentions"] = "+EquipSlot_new +Button",
         ["H_Flag"] = "+MeshFilter +MeshRenderer",
         ["SeaWaterAnim"] = "+MeshFilter +MeshRenderer",
-        ["SeaWaterAnim.Reflector"] = "+MeshRenderer",
-        ["SeaWaterAnim.MyWind"] = "+MeshRenderer",
+        ["SeaWaterAnim.Reflector"] = "+MeshFilter +MeshRenderer",
+        ["SeaWaterAnim.MyWind"] = "+MeshFilter +MeshRenderer",
         ["PFX_Officers"] = "+ParticleSystem",
         ["AchievementDescriptor"] = "+Image",
+        ["Ship.LeftRightDamageCamera"] = "+AudioListener +H_camera",
         ["Ship.MapFP"] = "+MeshRenderer",
         ["Ship.Decor_BORT"] = "+MeshRenderer",
         ["Ship.Decor_AURA"] = "+ParticleSystem",
@@ -138,20 +157,30 @@ public static class Scenes
         ["Ship.ParusJunk"] = "MeshRenderer|Cloth",
         ["Ship.ParusesModelCloth"] = "+Cloth",
         ["Ship.ArtefactPlacingGO"] = "MeshRenderer MeshRenderer MeshRenderer MeshRenderer",
+        ["T_Core.AllSnarTypeList"] = "+CanonBall",
         ["T_Core.Marker"] = "- Slider((Image)) Slider((Image) - -) Slider((Image)) Image(- TextMesh) - - - Text -",
         ["Team_managment_new.team_abor"] = "+Dragable",
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
+        ["ConfigPanel.ItemPredlogPrefab"] = "+PredlogItem Image Text",
+        ["ConfigPanel.ItemsPredlog_LIST"] = "-",
+        ["UI_Equip.ItemList"] = "Equip_Item|PredlogItem(- Image)",
+        ["NEW_UI_aditional"] = "+CanvasGroup",
         ["H_Notify.Notify"] = "Image - - - Text",
         ["H_Settings.Resol"] = "- Text",
         ["QWEST_window.Fraction_spec_button"] = "+Image",
+        ["QWEST_window.qwests_buttons"] = "- - - -",
         ["NewControlling.Morale"] = "(Image)",
         ["M_Event_ResultWin.Accept"] = "+Image Text",
         ["M_Event_ResultWin.Decline"] = "+Image Text",
         ["M_Event_ResultWin.Choose"] = "+Image Text Image",
+        ["M_Event_ResultWin.closeWinText"] = "Text",
         ["PirateAnimation"] = "(- -)",
         ["NEW_UI_aditional.UI_journBtn"] = "-",
+        ["NEW_UI_aditional.ui_InfoBar_Mobile"] = "+InfoBarMobile",
+        ["NEW_UI_aditional.UI_Compass"] = "+Compass",
+        ["NEW_UI_aditional.UI_monetization"] = "+Monetiz",
         ["NEW_UI_aditional.UI_SwitchToMap"] = "Button",
         ["NEW_UI_aditional.UI_SwitchToWorld"] = "Button",
         ["NEW_UI_aditional.UI_map"] = "(Button)",
@@ -186,8 +215,8 @@ public static class Scenes
         ["Journal.Task_List"] = "+Text Image",
         ["Journal.Legend_List"] = "+Text",
         ["Monetiz_Bought.TowImage"] = "Text Image",
-        ["ConfigPanel.MainSlotAll"] = "Image",
-        ["ConfigPanel.PerkSlotsAllToHideOrShow"] = "Image",
+        ["ConfigPanel.MainSlotAll"] = "Image -",
+        ["ConfigPanel.PerkSlotsAllToHideOrShow"] = "Image -",
         ["H_Message.Btns"] = "Text",
         ["NewControlling.CamAlign"] = "+Button",
         ["Events.FightBAR_icon"] = "+Button",
@@ -236,6 +265,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++) Child(anims[3].transform, "emoji" + i, true).AddComponent<Image>();
         logos.emoji_anims = anims;
         logos.emoji = new[] { Child(logos.transform, "emoji", true).AddComponent<Image>().transform };
+        Activate();
     }
 
     /// <summary>Scene 1: the game, one object for each of its scene scripts.</summary>
@@ -245,7 +275,7 @@ public static class Scenes
         foreach (var (name, scripts) in Scene1)
         {
             var go = Add(name.Contains('.') ? scripts[0].Name : name, scripts);
-            if (name.Contains('.')) { placed[name] = go; go.SetActive(false); }
+            if (name.Contains('.')) placed[name] = go;
         }
         FillAll();
         // Hull prefabs by CaseIndex - 1 (PrefabList puts towns at 121..123); the unused places share one.
@@ -259,6 +289,54 @@ public static class Scenes
         mapCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
         var quests = (QWEST_window)singles[typeof(QWEST_window)];
         quests.MyWindow = quests.gameObject;
+        SlotTable(((ConfigPanel)singles[typeof(ConfigPanel)]).AllSlots_New);
+        // The event window is one object that two scripts name.
+        var events = (M_Event_ResultWin)singles[typeof(M_Event_ResultWin)];
+        ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_evnt_revard = events.MySelf;
+        // The tutorial overlay that the game shows and hides is the tutorial's own object.
+        ((H_InterfacePresetup)singles[typeof(H_InterfacePresetup)]).NewTutorial = singles[typeof(TUT)].gameObject;
+        // The message window is the body that H_Message opens.
+        var message = (H_Message)singles[typeof(H_Message)];
+        Set(message, "windowBody", message.MsgWin);
+        // The own town: a location per level, then the price and the quests done needed for each upgrade.
+        var town = singles[typeof(OurTownScript)];
+        Set(town, "townLocations", new List<string> { "OurTown_0", "OurTown_1", "OurTown_2", "OurTown_3" });
+        Set(town, "piastrsForUpgrade", new List<int> { 5000, 10000, 20000 });
+        Set(town, "questsRequirdForNextLevel", new List<int> { 1, 2, 3 });
+        // The repair slider picks a percentage.
+        ((Services_Repair)singles[typeof(Services_Repair)]).RepairVal.maxValue = 100f;
+        // Morale runs from 0 to 100 (saved as 100 minus it).
+        ((NewControlling)singles[typeof(NewControlling)]).Morale.maxValue = 100f;
+        Activate();
+    }
+
+    /// <summary>Wakes the built scene as Unity does on load: every root but the hidden windows becomes active.</summary>
+    static void Activate()
+    {
+        foreach (var root in roots)
+            if (!placed.ContainsValue(root)) root.SetActive(true);
+    }
+
+    /// <summary>The equipment slot table, as the code numbers it (sails 0-8, spyglass 9, hulls 12-20, artefacts 24-35,
+    /// shot 36, cannons 39-44 and 60-62, the hull item 59): groups of three, a main slot and its two perk slots,
+    /// then single slots.</summary>
+    static void SlotTable(EquipSlot_new[] slots)
+    {
+        string[] groups = { "Parus", "Parus", "Parus", "Zoom", "Case", "Case", "Case", "Guns", "Artefact", "Artefact", "Artefact", "Artefact",
+            "Canonballs", "Canon", "Canon", "Officer_Parus", "Officer_Canon", "Officer_Abordage", "Flag", "Fraction", "Herb",
+            "Case_color", "decor_aura", "SHIP", "Canon", "Canon", "Canon", "decor_water" };
+        for (int i = 0; i < slots.Length; i++)
+        {
+            bool single = i >= 54 && i < 60 || i == 63;
+            int main = single ? i : i - i % 3;
+            var slot = slots[i];
+            slot.EquipType = Enum.Parse<AWE_global.SlotType>(groups[i < 54 ? i / 3 : i - 36]);
+            slot.Auto_InedxNumber = i;
+            slot.MyMainLink = main;
+            slot.MyPerkLink_1 = single ? -1 : main + 1;
+            slot.MyPerkLink_2 = single ? -1 : main + 2;
+            slot.MyPerkLink_3 = -1;
+        }
     }
 
     /// <summary>Finds an object by name or path ("a/b"), active or not.</summary>
@@ -285,20 +363,21 @@ public static class Scenes
         placed.Clear();
     }
 
+    /// <summary>A root object, inactive until its scene is built.</summary>
     static GameObject Add(string name, params Type[] scripts)
     {
         var go = new GameObject(name);
+        go.SetActive(false);
         go.AddComponent<RectTransform>();
         foreach (var t in scripts)
         {
-            if (Parts.TryGetValue(t.Name, out var spec)) Build(go, spec);
-            singles[t] = go.AddComponent(t);
+            var c = AddPart(go, t);
+            if (!IsEngine(t)) singles[t] = c;
         }
         roots.Add(go);
         return go;
     }
 
-    static readonly Stack<Type> path = new Stack<Type>();
     static GameObject Child(Transform parent, string name, bool active)
     {
         var go = new GameObject(name);
@@ -368,6 +447,7 @@ public static class Scenes
     /// <summary>Adds a component; UI controls get the parts their inspector links: options and caption, scrollbars and content.</summary>
     static Component AddPart(GameObject go, Type type)
     {
+        if (Parts.TryGetValue(type.Name, out var spec)) Build(go, spec);
         var c = go.AddComponent(type);
         if (c is Dropdown d)
         {
@@ -410,7 +490,9 @@ public static class Scenes
             foreach (var c in root.GetComponents<MonoBehaviour>()) Fill(c, c.transform, 0);
     }
 
-    /// <summary>Fills the unset inspector fields of a script (or [Serializable] object) with blank scene objects.</summary>
+    /// <summary>Fills the unset inspector fields of a script (or [Serializable] object) with blank scene objects.
+    /// Objects for GameObject fields start inactive (windows and panels that the code activates); objects for component
+    /// fields start active (widgets and scripts that run at load).</summary>
     static void Fill(object target, Transform holder, int depth)
     {
         for (var t = target.GetType(); t != null && !IsEngine(t); t = t.BaseType)
@@ -429,6 +511,7 @@ public static class Scenes
     static object Make(Type type, string key, string name, Transform holder, int depth)
     {
         if (singles.TryGetValue(type, out var single)) return single;
+        if (Links.TryGetValue(key, out var linked)) return roots.Find(r => r.name == linked).GetComponent(type);
         if (placed.TryGetValue(key, out var window)) return type == typeof(GameObject) ? window : window.GetComponent(type);
         if (Never.Contains(type.Name) || Never.Contains(key)) return null;
         bool prefab = PrefabField.IsMatch(key);
@@ -438,7 +521,6 @@ public static class Scenes
             var go = prefab ? Prefab(name) : Child(holder, name, type != typeof(GameObject) && !Hidden.Contains(key));
             if (Parts.TryGetValue(key, out var spec)) Build(go, spec);
             if (spec != null && spec.StartsWith("*")) go.SetActive(true);
-            if (Parts.TryGetValue(type.Name, out spec)) Build(go, spec);
             var c = type == typeof(GameObject) ? null : go.GetComponent(type) ?? AddPart(go, type);
             path.Push(type);
             foreach (var script in go.GetComponentsInChildren<MonoBehaviour>(true)) Fill(script, script.transform, depth + 1);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -25,6 +26,7 @@ public class MapLoader : MonoBehaviour
         SavesManager.Profile.map.currentMapNumber = mapNumber;
 
         ResetLayout();
+        BuildNavMesh();
         LoadMapTexture();
 
         float x = 0f;
@@ -59,6 +61,26 @@ public class MapLoader : MonoBehaviour
                 NewGlobalMap.prefQ_RGHT[x, y] = false;
                 NewGlobalMap.waterIndex[x, y] = false;
             }
+    }
+
+    /// <summary>
+    /// Builds the nav mesh that FindPath queries, in grid units: one outline per run of land cells
+    /// (grid 1 or 2) in a row.
+    /// </summary>
+    static void BuildNavMesh()
+    {
+        List<List<Vector3>> contours = new List<List<Vector3>>();
+        for (int y = 0; y < NewGlobalMap.grid.GetLength(1); y++)
+            for (int x = 0; x < NewGlobalMap.grid.GetLength(0); x++)
+            {
+                if (NewGlobalMap.grid[x, y] != 1 && NewGlobalMap.grid[x, y] != 2) continue;
+                int start = x;
+                while (x + 1 < NewGlobalMap.grid.GetLength(0) && (NewGlobalMap.grid[x + 1, y] == 1 || NewGlobalMap.grid[x + 1, y] == 2)) x++;
+                contours.Add(new List<Vector3> { new Vector3(start, 0, y), new Vector3(start, 0, y + 1), new Vector3(x + 1, 0, y + 1), new Vector3(x + 1, 0, y) });
+            }
+        NewGlobalMap.mesh = new LctNavMesh();
+        NewGlobalMap.mesh.CleanUp();
+        NewGlobalMap.mesh.CreateMesh(contours);
     }
 
     public void LoadMapTexture()

@@ -177,6 +177,9 @@ public class T_Core : MonoBehaviour
         if (MyShip == null) return;
         if (!onlyStore)
         {
+            // A sunk ship is afloat again (the map heals it after a defeat).
+            MyShip.DEFEATED = false;
+            MyShip.sinkin = 0f;
             int skillValue = (int)SavesManager.Skills.repairValue;
             int limit = 50 + 10 * (int)SavesManager.Skills.repairLimit;
             RepairPart(MyShip.case_HP, MyShip.Max_HP_case.Get(), ConfigPanel.__RepairCase * (4 + skillValue) / 4, limit);
