@@ -109,7 +109,7 @@ public static class Scenes
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
-    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile" };
 
     /// <summary>Arrays of a set length (values arrays are otherwise empty, object arrays ArrayLength long), by "Class.field".</summary>
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
@@ -119,6 +119,7 @@ public static class Scenes
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
         ["QWEST_window.qwests_*"] = 10,
+        ["Journal.Task_List"] = 10,
         ["H_Settings.Resol"] = 9,
         ["T_Core.Anim"] = 38,
         ["NewGlobalMap.WayPoints"] = 256,
@@ -137,6 +138,8 @@ public static class Scenes
         ["NEW_UI_aditional.UI_monetization_bougth"] = "+Monetiz_Bought",
         ["ConfigPanel.BackBtn"] = "Button|Image",
         ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button",
+        ["ConfigPanel.townUpgradeBtn"] = "+ConfigButtonParams +Button",
+        ["NewGlobalMap.ShipPoint"] = "(- - - H_Flag H_Flag)",
         ["EquipSlot_new"] = "+Image Image -",
         ["UI_Equip.Slots"] = "+EquipSlot_new +Button",
         ["UI_Equip.SlotsExtentions"] = "+EquipSlot_new +Button",
@@ -158,13 +161,16 @@ public static class Scenes
         ["Ship.ParusesModelCloth"] = "+Cloth",
         ["Ship.ArtefactPlacingGO"] = "MeshRenderer MeshRenderer MeshRenderer MeshRenderer",
         ["T_Core.AllSnarTypeList"] = "+CanonBall",
+        ["T_Core.PickUp_Pref"] = "+PickUp +MeshRenderer",
+        ["T_Core.Mine"] = "+MineOnWaves",
         ["T_Core.Marker"] = "- Slider((Image)) Slider((Image) - -) Slider((Image)) Image(- TextMesh) - - - Text -",
         ["Team_managment_new.team_abor"] = "+Dragable",
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
         ["ConfigPanel.ItemPredlogPrefab"] = "+PredlogItem Image Text",
-        ["ConfigPanel.ItemsPredlog_LIST"] = "-",
+        ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
+        ["ConfigPanel.OffersOutput"] = "^-",
         ["UI_Equip.ItemList"] = "Equip_Item|PredlogItem(- Image)",
         ["NEW_UI_aditional"] = "+CanvasGroup",
         ["H_Notify.Notify"] = "Image - - - Text",
@@ -180,6 +186,7 @@ public static class Scenes
         ["NEW_UI_aditional.UI_journBtn"] = "-",
         ["NEW_UI_aditional.ui_InfoBar_Mobile"] = "+InfoBarMobile",
         ["NEW_UI_aditional.UI_Compass"] = "+Compass",
+        ["Compass.TownsPoints"] = "+Image",
         ["NEW_UI_aditional.UI_monetization"] = "+Monetiz",
         ["NEW_UI_aditional.UI_SwitchToMap"] = "Button",
         ["NEW_UI_aditional.UI_SwitchToWorld"] = "Button",
@@ -197,6 +204,7 @@ public static class Scenes
         ["TUT.Lock_MoveAllLeft"] = "+Image",
         ["TUT.Lock_MoveAllRight"] = "+Image",
         ["NewControlling.BTTN_ZOOM"] = "+Button",
+        ["NewControlling.Artefact_ICON"] = "+Image",
         ["Trum_managment_new.Trum_Categories"] = "+Button|Image Text",
         ["Trum_managment_new.Market_Categories"] = "+Button|Image Text",
         ["Trum_managment_new.Storage_Categories"] = "+Button|Image Text",
@@ -212,7 +220,7 @@ public static class Scenes
         ["Skills.LearnBtn"] = "+Button Text",
         ["Journal.Status_Progress"] = "- (Image)",
         ["Journal.Goods_Tovars"] = "Text Image",
-        ["Journal.Task_List"] = "+Text Image",
+        ["Journal.Task_List"] = "+Text Image -",
         ["Journal.Legend_List"] = "+Text",
         ["Monetiz_Bought.TowImage"] = "Text Image",
         ["ConfigPanel.MainSlotAll"] = "Image -",
@@ -293,6 +301,8 @@ public static class Scenes
         // The event window is one object that two scripts name.
         var events = (M_Event_ResultWin)singles[typeof(M_Event_ResultWin)];
         ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_evnt_revard = events.MySelf;
+        // Floating loot is found by its tag.
+        ((T_Core)singles[typeof(T_Core)]).PickUp_Pref.tag = "PickUp";
         // The tutorial overlay that the game shows and hides is the tutorial's own object.
         ((H_InterfacePresetup)singles[typeof(H_InterfacePresetup)]).NewTutorial = singles[typeof(TUT)].gameObject;
         // The message window is the body that H_Message opens.
@@ -394,9 +404,14 @@ public static class Scenes
         Child(Child(go.transform, "Model", true).transform, "Visual", true).AddComponent<MeshRenderer>();
         go.AddComponent<AudioSource>();
         go.AddComponent<CapsuleCollider>();
-        go.AddComponent<Rigidbody>();
+        // Water resistance: at full sail a ship settles near a unit per second and turns a few degrees per second.
+        var body = go.AddComponent<Rigidbody>();
+        body.drag = body.angularDrag = 20f;
+        go.tag = "Ship";
         var ship = go.AddComponent<Ship>();
         ship.CaseIndex = caseIndex;
+        // One group of artefact slots (a main slot and its two perk slots) on every hull.
+        ship.ArtefactsLimit = 1;
         ship.MyShootPoints = Child(go.transform, "ShootPoints", true).transform;
         ship.MyShootTargets = Child(go.transform, "ShootTargets", true).transform;
         for (int i = 0; i < 8; i++)

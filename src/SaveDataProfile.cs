@@ -400,6 +400,16 @@ public class SaveDataProfile : SaveDataBase
         {
             if (totemBuffs[i].Get() < 0) totemBuffs[i].Set(0);
         }
+        // A profile with no hull fitted gets the starter ship of the ship list: its hull (slot 59), sails
+        // (slot 0), a crew and its shot. Goods of these already in the hold are used.
+        ShipParams starter = ShipListLoader.SingletoneEnemy == null ? null : ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Player_Sloop");
+        if (allSlotsEqIndx[59].Get() < 0 && starter != null && ConfigPanel.Singleton != null && ConfigPanel.Singleton.TowarListLoad.Tovars.Count > 0)
+        {
+            allSlotsEqIndx[59].Set(StarterGoods(starter.NameLang, 1));
+            if (allSlotsEqIndx[0].Get() < 0) allSlotsEqIndx[0].Set(StarterGoods("Sails_Linen", 1));
+            StarterGoods("TP_1", 10);
+            if (starter.Amunition_case != null) StarterGoods(starter.Amunition_case._ID, 50);
+        }
 
         if (map == null) map = new SaveDataMap();
         if (statistics == null) statistics = new SaveDataStatistics();
@@ -418,6 +428,22 @@ public class SaveDataProfile : SaveDataBase
         advertisements.CheckValues();
         fractions.CheckValues();
         town.CheckValues();
+    }
+
+    /// <summary>
+    /// The hold entry of the goods with this _ID, count of them put in the hold first when it has
+    /// none; -1 for unknown goods.
+    /// </summary>
+    int StarterGoods(string id, int count)
+    {
+        Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == id);
+        if (tovar == null) return -1;
+        if (GetTowarCountUNIVERSAL(tovar._SysIndex) == 0) AddTovarUNIVERSAL(tovar._SysIndex, count, 0, false);
+        for (int i = 0; i < itemProduct.Length; i++)
+        {
+            if (itemProduct[i].Get() == tovar._SysIndex && itemWhere[i].Get() == 0 && itemCount[i].Get() > 0) return i;
+        }
+        return -1;
     }
 
     /// <summary>
