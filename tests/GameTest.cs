@@ -1,0 +1,92 @@
+// The tests' fixture: a fresh engine, game statics, scenes and save folder per test, and the start's commands.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(DataPath);
+        Application.persistentDataPath = DataPath;
+        EngineLoop.Reset();
+        ResetGameStatics();
+        Scenes.Install();
+        UnityEngine.Random.InitState(1);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+
+    /// <summary>The game's statics as the first test found them (the engine's are reset by EngineLoop.Reset).</summary>
+    static readonly (FieldInfo field, object value)[] Initial = GameStatics().Where(f => !f.IsInitOnly).Select(f => (f, Fresh(f.GetValue(null)))).ToArray();
+
+    static IEnumerable<FieldInfo> GameStatics()
+    {
+        var types = typeof(SavesManager).Assembly.GetTypes();
+        return types.Concat(types.Select(t => t.BaseType).Where(b => b != null && b.IsConstructedGenericType)).Distinct()
+            .Where(t => !(t.Namespace ?? "").StartsWith("UnityEngine") && !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)).Where(f => !f.IsLiteral);
+    }
+
+    /// <summary>A copy to start from: arrays cloned, empty collections new, other objects shallow-copied.</summary>
+    static object Fresh(object v) => v == null || v is string || v is Delegate || v is UnityEngine.Object || v.GetType().IsValueType ? v
+        : v is Array a ? a.Clone()
+        : v is IEnumerable e ? (e.GetEnumerator().MoveNext() ? v : Activator.CreateInstance(v.GetType()))
+        : typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+
+    static void ResetGameStatics()
+    {
+        foreach (var (f, v) in Initial) f.SetValue(null, Fresh(v));
+        foreach (var f in GameStatics().Where(f => f.IsInitOnly && !(f.GetValue(null) is Array)))
+            f.FieldType.GetMethod("Clear", Type.EmptyTypes)?.Invoke(f.GetValue(null), null);
+    }
+
+    /// <summary>Runs the start's commands (Program.Execute) and returns what they printed.</summary>
+    protected string Run(params string[] commands) => string.Concat(commands.Select(Program.Execute));
+
+    /// <summary>Scene 0 until the terms show, accept them, then scene 1 with the main menu up.</summary>
+    protected void ToMenu()
+    {
+        SceneManager.LoadScene(0);
+        Run("frames 600", "call Logos OnTermsOfUseAcceptClick", "frames 300");
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.False(Application.quitRequested);
+    }
+
+    /// <summary>ToMenu, then the menu's Play until the player's ship is on the world map.</summary>
+    protected void ToWorldMap()
+    {
+        ToMenu();
+        Run("call Menu_Interface MM_Play", "frames 300");
+        Assert.NotNull(T_Core.MyShip);
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.False(Application.quitRequested);
+    }
+
+    /// <summary>Skips the first-run tutorial from its button, answers yes and closes its text window.</summary>
+    protected void SkipTutorial()
+    {
+        Run("call NEW_UI_aditional OnSkipTutorBtnClick", "call H_Message Act_Btn_1", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 60");
+        Assert.False(TUT.singletone.enabled);
+    }
+
+    /// <summary>Map hours pass one by one, as sailing passes them (events are checked each hour).</summary>
+    protected static void PassHours(int hours)
+    {
+        for (int i = 0; i < hours; i++) NewGlobalMap.DayProcAdd(1f, true);
+    }
+}

@@ -1,0 +1,135 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SessionTests : GameTest
+{
+    [Fact]
+    public void Job01_SplashChainReachesSceneOneAfterTheTermsAreAccepted()
+    {
+        SceneManager.LoadScene(0);
+        Run("frames 600");
+        Assert.True(Scenes.Find("termsOfUseWindow").activeSelf);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Run("call Logos OnTermsOfUseAcceptClick", "frames 300");
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.True(PlayerPrefsExtra.GetBool("IsTermsOfUseAccepted"));
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job02_PlayOpensTheWorldMapAtNormalDifficulty()
+    {
+        ToWorldMap();
+        Assert.True(H_Core.Main_Gameplay);
+        Assert.True(SavesManager.Profile.difficultyAsked);
+        Assert.Equal(1f, SavesManager.Instance.Settings.difficulty);
+        Assert.Null(GameObject.Find("_MainMenuBG"));
+    }
+
+    [Fact]
+    public void Job03_SaveThenLoadGivesBackTheProfile()
+    {
+        ToWorldMap();
+        SavesManager.Profile.playerName = "Anne";
+        SavesManager.Profile.piastresAmount.Set(1234);
+        Run("frames 90");
+        H_Core.GLOBAL_SAVE();
+        SavesManager.Profile.playerName = "Bob";
+        SavesManager.Profile.piastresAmount.Set(0);
+        H_Core.GLOBAL_LOAD(true, true, true, true);
+        Assert.Equal("Anne", SavesManager.Profile.playerName);
+        Assert.Equal(1234, SavesManager.Profile.piastresAmount.Get());
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job04_NewerCloudSaveGivesBackItsProfile()
+    {
+        ToWorldMap();
+        SavesManager.Profile.piastresAmount.Set(777);
+        H_Core.timeInGame = System.TimeSpan.FromHours(10);
+        var cloud = SavesManager.Instance.CreateCloudSave();
+        SavesManager.Profile.piastresAmount.Set(5);
+        SavesManager.Instance.Settings.timeInGame = System.TimeSpan.FromHours(1);
+        SavesManager.Instance.Settings.tutorial.Completed = false;
+        File.Delete(Path.Combine(DataPath, "nw_save10.save"));
+        Assert.True(SavesManager.Instance.LoadCloudSave(cloud));
+        Assert.Equal(777, SavesManager.Profile.piastresAmount.Get());
+        Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
+        Assert.True(File.Exists(Path.Combine(DataPath, "nw_save10.save")));
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job05_ResetKeepsTheNameAndPurchases()
+    {
+        ToWorldMap();
+        SavesManager.Profile.playerName = "Anne";
+        SavesManager.Profile.purchases.mapsPurchased.Set(1);
+        SavesManager.Profile.piastresAmount.Set(9999);
+        SavesManager.Profile.achievements.achievementValues[0].Set(5);
+        Run("call Menu_Interface MM_CallMenu", "frames 90", "call Settings_Interface ResetSaves", "call H_Message Act_Btn_1", "frames 120");
+        Assert.Equal("Anne", SavesManager.Profile.playerName);
+        Assert.Equal(1, SavesManager.Profile.purchases.mapsPurchased.Get());
+        Assert.Equal(5, SavesManager.Profile.achievements.achievementValues[0].Get());
+        Assert.NotEqual(9999, SavesManager.Profile.piastresAmount.Get());
+        Assert.False(TUT.TUT_enabled);
+        Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job06_SettingIsAppliedAtOnceAndSavedOnClose()
+    {
+        ToWorldMap();
+        Run("frames 90", "call Settings_mobile OnSoundChanged false", "call Settings_Interface SetDifficulty 1.4");
+        Assert.Equal(0f, AudioListener.volume);
+        Run("call Settings_Interface CloseSettings");
+        var saves = new GameObject("Reader").AddComponent<SavesManager>();
+        saves.LoadSettings();
+        Assert.Equal((0f, 1.4f), (saves.Settings.soundVolume, saves.Settings.difficulty));
+    }
+
+    [Fact]
+    public void Job07_LanguageChangeRereadsTheTexts()
+    {
+        ToWorldMap();
+        Assert.Equal("1 June 1715", Scenes.Find("DateOutput").GetComponent<UnityEngine.UI.Text>().text);
+        Run("call Settings_Interface SetLanguage 0");
+        Assert.Equal("1 июня 1715", Scenes.Find("DateOutput").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(GameLanguage.Russian, SavesManager.Instance.Settings.language);
+    }
+
+    [Fact]
+    public void Job08_SailingToAMapPointMovesTheShipAndAdvancesTheDate()
+    {
+        ToWorldMap();
+        SkipTutorial();
+        var map = NewGlobalMap.singletone;
+        var start = map.ShipPointVirtual;
+        Input.mousePosition = H_camera.CurCamera.GetComponent<Camera>().WorldToScreenPoint(start + new Vector3(0.3f, 0f, 0f));
+        SavesManager.Profile.map.time = 23.5f;
+        Run("key Mouse0", "frames 300");
+        Assert.InRange(map.ShipPointVirtual.x - start.x, 0.02f, 0.3f);
+        Assert.Equal("2 June 1715", Scenes.Find("DateOutput").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job09_EncounterBarLeadsIntoABattle()
+    {
+        ToWorldMap();
+        SkipTutorial();
+        SavesManager.Instance.Settings.tutorial.TUT_market = true;
+        PassHours(48);
+        Assert.True(Events.Singletone.FightBAR[0].activeSelf);
+        Run("call M_Event_ResultWin AcceptBtnAct", "call Events FightBarAct 0", "frames 180");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.Contains(Ship.ShipsArray, s => s.is_AI && s.FracIndex >= 100);
+        Assert.Equal(1, Events.RequestEscape);
+        Assert.False(Application.quitRequested);
+    }
+}
