@@ -321,6 +321,9 @@ public static class Scenes
         ((Services_Repair)singles[typeof(Services_Repair)]).RepairVal.maxValue = 100f;
         // Morale runs from 0 to 100 (saved as 100 minus it).
         ((NewControlling)singles[typeof(NewControlling)]).Morale.maxValue = 100f;
+        // The hero's health bar on deck or ashore runs from 0 to 100 and starts full.
+        var hp = ((Explore)singles[typeof(Explore)]).UI_HP;
+        hp.maxValue = hp.value = 100f;
         Activate();
     }
 

@@ -1,0 +1,85 @@
+using UnityEngine.UI;
+using Xunit;
+
+public class QuestTests : TownTest
+{
+    /// <summary>In Janetta the cargo quest's letter is read and its offer accepted.</summary>
+    void TakeCargoQuest()
+    {
+        ToTown();
+        Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf);
+        Run("call ConfigPanel Call_MAIL", "frames 5");
+        Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf);
+        Run("call M_Event_ResultWin AcceptBtnAct", "frames 5");
+    }
+
+    [Fact]
+    public void Job30_TheChosenOutcomeOfAnAcceptedQuestGivesItsReward()
+    {
+        TakeCargoQuest();
+        SailOn("Amelia");
+        int standing = SavesManager.Fractions.fractionToPlayer[5].Get();
+        Run("call ConfigPanel Call_MAIL", "frames 5");
+        Assert.True(H_Message.singletone.MsgWin.activeSelf);
+        Run("call H_Message Act_Btn_1", "frames 5");
+        Assert.Equal(10000 + 500, Piastres);
+        Assert.Equal(standing + 50, SavesManager.Fractions.fractionToPlayer[5].Get());
+    }
+
+    [Fact]
+    public void Job31_TheJournalListsTheTakenQuest()
+    {
+        TakeCargoQuest();
+        Run("call NEW_UI_aditional Call_Journal", "call Journal Task_refresh");
+        Assert.True(Journal.singletone.Task_List[0].activeSelf);
+        Assert.Equal(H_Localization.GetTextLang("Quest_Cargo"), Journal.singletone.Task_List[0].GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void Job32_TheMarketLessonStartsInPortAndAdvancesWhenItsTextIsRead()
+    {
+        SailTo("Amelia", onMap: () => SavesManager.Instance.Settings.tutorial.TUT_market = false);
+        var lesson = SavesManager.Instance.Settings.tutorial;
+        Assert.True(TUT.TUT_market_enabled);
+        Assert.Equal(1f, lesson.step);
+        Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf);
+        Run("call M_Event_ResultWin AcceptBtnAct", "frames 60");
+        Assert.Equal(2f, lesson.step);
+    }
+
+    [Fact]
+    public void Job33_AnAchievementUnlocksAtItsThreshold()
+    {
+        ToWorldMap();
+        Profile.AddTovarUNIVERSAL(TowarListLoad.Oscar._SysIndex, 2, 0);
+        Run("frames 400");
+        Assert.False(H_Achieves.singletone.IsAchUnlocked(Achievement.Oscars));
+        Profile.AddTovarUNIVERSAL(TowarListLoad.Oscar._SysIndex, 1, 0);
+        Run("frames 400");
+        Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.Oscars));
+    }
+
+    [Fact]
+    public void Job34_AnUnpaidPurchaseGrantsNothingAndAPaidOneIsGranted()
+    {
+        ToWorldMap();
+        Purchaser.Instance.BuyProduct(Purchaser.pBuyFreeCash1);
+        Assert.Equal(0, Piastres);
+        UnityEngine.Purchasing.StandInStore.MarkPaidForTest(Purchaser.pBuyFreeCash1);
+        Purchaser.Instance.BuyProduct(Purchaser.pBuyFreeCash1);
+        Assert.Equal(100000, Piastres);
+    }
+
+    [Fact]
+    public void Job35_AWatchedVideoHealsAWoundedSailor()
+    {
+        ToTown();
+        Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_Wund1._SysIndex, 1, 0);
+        int healthy = Count(TowarListLoad.TEAM_rank_C1) + Count(TowarListLoad.TEAM_rank_P1) + Count(TowarListLoad.TEAM_rank_A1);
+        Run("call ConfigPanel Call_TeamWindow", "frames 2");
+        Advertising.singleton.IfRewardVideoSeen(Advertising.RewardType.Heal, 1);
+        Run("call H_Message Act_Btn_1", "frames 60");
+        Assert.Equal(0, Count(TowarListLoad.TEAM_rank_Wund1));
+        Assert.Equal(healthy + 1, Count(TowarListLoad.TEAM_rank_C1) + Count(TowarListLoad.TEAM_rank_P1) + Count(TowarListLoad.TEAM_rank_A1));
+    }
+}

@@ -1,0 +1,237 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Town tests start on the world map with the lessons done, and sail to a town's map point.</summary>
+public abstract class TownTest : GameTest
+{
+    protected static SaveDataProfile Profile => SavesManager.Profile;
+    protected static int Piastres => Profile.piastresAmount.Get();
+    protected static int Count(Tovar t, int where = 0) => Profile.GetTowarCountUNIVERSAL(t._SysIndex, where);
+    protected static Tovar Goods(string id) => ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == id);
+
+    /// <summary>The world map, the town lessons done, then the map left at the town's point: TownDetector asks or lets the ship in.</summary>
+    protected void SailTo(string town, int piastres = 10000, int standing = 0, Action onMap = null)
+    {
+        ToWorldMap();
+        var lessons = SavesManager.Instance.Settings.tutorial;
+        lessons.Completed = lessons.TUT_shooting = lessons.TUT_town_go = lessons.TUT_swimming = lessons.TUT_journal = lessons.TUT_team_main
+            = lessons.TUT_team_toverna = lessons.TUT_team_upgrade = lessons.TUT_market = lessons.TUT_mail = lessons.TUT_battle_event = true;
+        onMap?.Invoke();
+        Profile.piastresAmount.Set(piastres);
+        var e = Events.Singletone.NewEventsList.Find(n => n.ID == town);
+        SavesManager.Fractions.fractionToPlayer[e.SCR[0].param_int[1]].Set(standing);
+        LeaveMapAt(e);
+    }
+
+    /// <summary>The ship on the town's map point, then the map's sail button: the sea around the town.</summary>
+    void LeaveMapAt(NewEvent town)
+    {
+        NewGlobalMap.singletone.ShipPoint.position = new Vector3(town.SCR[0].param_flo[0], 0, town.SCR[0].param_flo[1]);
+        Run("call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 200");
+    }
+
+    /// <summary>Clicks the row of the goods in the list the config panel shows (market, hold or storage).</summary>
+    protected static void Pick(Tovar goods)
+    {
+        EngineLoop.Step();
+        var list = ConfigPanel.Singleton.ItemsPredlog_LIST;
+        for (int i = 0; i < list.childCount; i++)
+        {
+            var item = list.GetChild(i).GetComponent<PredlogItem>();
+            if (item == null || item.MyIndex_Slot < 0) continue;
+            var t = ConfigPanel.LAST_ListStore ? Events.InTown_sale_list[item.MyIndex_Slot] : ConfigPanel.Singleton.TowarListLoad.Tovars[Profile.itemProduct[item.MyIndex_Slot]];
+            if (t == goods) { item.ClickOnMe(); return; }
+        }
+        Assert.Fail("no row for " + goods._ID);
+    }
+
+    /// <summary>From a town: the exit to the map, then the map left at the next town's point.</summary>
+    protected void SailOn(string town)
+    {
+        Run("call ConfigPanel Call_Exit", "frames 60");
+        Assert.True(NewGlobalMap.MapShowed);
+        LeaveMapAt(Events.Singletone.NewEventsList.Find(n => n.ID == town));
+        Assert.Equal(town, Events.Town_Event.ID);
+    }
+
+    protected void ToTown(string town = "Janetta", int piastres = 10000)
+    {
+        SailTo(town, piastres);
+        Assert.True(Events.InTown);
+        Assert.Equal(town, Events.Town_Event.ID);
+    }
+}
+
+public class TownTests : TownTest
+{
+    [Fact]
+    public void Job19_EnteringIsFreeForAWelcomingFactionAndRecordsTheVisit()
+    {
+        ToTown("Amelia");
+        Assert.Equal(10000, Piastres);
+        Assert.Equal(1.1f, Events.InTown_serv_OFFER, 3);
+        Assert.True(Events.InTown_serv_repair && Events.InTown_serv_storage && Events.InTown_serv_market && Events.InTown_serv_tabern);
+        Assert.False(Events.InTown_serv_reconfig);
+        Assert.Equal(1, Count(TowarListLoad.I_was_Here, 1102));
+        Assert.Equal("Amelia", Profile.lastVisitedTown);
+    }
+
+    [Fact]
+    public void Job19_AnUnwelcomingFactionAsksThePortFeeFirst()
+    {
+        SailTo("Janetta", standing: -50);
+        Assert.False(Events.InTown);
+        Assert.True(H_Message.singletone.MsgWin.activeSelf);
+        Run("call H_Message Act_Btn_1", "call H_Message Act_Btn_1", "frames 5");
+        Assert.True(Events.InTown);
+        Assert.Equal(10000 - AdvCnfg.PortEnterPrice, Piastres);
+    }
+
+    [Fact]
+    public void Job22_ARepairRaisesTheHullForItsPrice()
+    {
+        ToTown();
+        var ship = T_Core.MyShip;
+        int max = ship.Max_HP_case.Get(), sails = ship.Max_HP_parus.Get();
+        ship.case_HP.Set(max - 40);
+        ship.parus_HP.Set(sails);
+        Services_Repair.singletone.RepairVal.value = 50;
+        Run("call Services_Repair ProgerssbarChanging", "call Services_Repair Repair_Act_Btn");
+        Assert.Equal(max - 20, ship.case_HP.Get());
+        Assert.Equal(10000 - 40, Piastres);
+        Assert.Equal(max - 20, Profile.shipCaseHP[ship.CaseIndex - 1].Get());
+    }
+
+    [Fact]
+    public void Job26_HiringAndPromotingCrew()
+    {
+        ToTown();
+        Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, 6, 0);
+        Run("call Team_managment_new Refresh");
+        int crew = Team_managment_new.cnt_summ, price = TowarListLoad.TEAM_rank_C1._Price.Get();
+        Run("call ConfigPanel Click_HIRE_BTN 1");
+        Assert.Equal(crew + 1, Team_managment_new.cnt_summ);
+        Assert.Equal(10000 - price, Piastres);
+        Profile.ChangeXpPoints(5);
+        int rank1 = Count(TowarListLoad.TEAM_rank_C1);
+        Run("call Team_managment_new GradeIt 8");
+        Assert.Equal(rank1 - 1, Count(TowarListLoad.TEAM_rank_C1));
+        Assert.Equal(1, Count(TowarListLoad.TEAM_rank_C2));
+        Assert.Equal(4, Count(TowarListLoad.XP_pointTowar));
+    }
+
+    [Fact]
+    public void Job27_LearningASkillSpends50XP()
+    {
+        ToTown();
+        Profile.AddTovarUNIVERSAL(Skills.SkillCurrency._SysIndex, 120, 0);
+        Run("call ConfigPanel CallHeroXP", "call Skills SelectSkill 0");
+        Assert.True(Skills.Instance.LearnBtn.activeSelf);
+        Run("call Skills Learn");
+        Assert.Equal(70, Count(Skills.SkillCurrency));
+        Assert.Equal(1, (int)Profile.skills.repairValue);
+    }
+
+    [Fact]
+    public void Job20_BuyingCostsPriceTimesOfferAndSellingPaysRoundedSellPriceTimesOffer()
+    {
+        ToTown("Amelia");
+        var coffee = Goods("Coffee");
+        Run("call ConfigPanel Call_Trum_Store_Storage", "call ConfigPanel Show_MARKET_TOWAR 0");
+        Pick(coffee);
+        int mass = ConfigPanel.__Mass;
+        Run("call ConfigPanel BUY_DEFAULT 10");
+        Assert.Equal(10000 - Mathf.RoundToInt(coffee._Price.Get() * 1.1f * 10), Piastres);
+        Assert.Equal(10, Count(coffee));
+        Assert.Equal(mass + 10 * coffee._Mass, ConfigPanel.__Mass);
+        int before = Piastres;
+        Run("call ConfigPanel Show_TRUMED_TOWAR 0");
+        Pick(coffee);
+        Run("call ConfigPanel SELL_Selected 4");
+        Assert.Equal(before + Mathf.RoundToInt(coffee._Price_SELL.Get() * 1.1f) * 4, Piastres);
+        Assert.Equal(6, Count(coffee));
+    }
+
+    [Fact]
+    public void Job21_GoodsMoveBetweenTheHoldAndThisTownsWarehouse()
+    {
+        ToTown("Amelia");
+        var coffee = Goods("Coffee");
+        Profile.AddTovarUNIVERSAL(coffee._SysIndex, 10, 0);
+        Run("call ConfigPanel Call_Trum_Store_Storage", "call ConfigPanel Show_TRUMED_TOWAR 0");
+        Pick(coffee);
+        Run("call ConfigPanel Click_To_STORAGE 7");
+        Assert.Equal(3, Count(coffee));
+        Assert.Equal(7, Count(coffee, 1102));
+        Run("call ConfigPanel Show_STORED_TOWAR 0");
+        Pick(coffee);
+        Run("call ConfigPanel Click_To_TRUM 2");
+        Assert.Equal(5, Count(coffee));
+        Assert.Equal(5, Count(coffee, 1102));
+    }
+
+    [Fact]
+    public void Job23_EquippingACannonChangesTheShipsParameters()
+    {
+        ToTown();
+        var cannon = Goods("Canon_Long");
+        Profile.AddTovarUNIVERSAL(cannon._SysIndex, 1, 0);
+        int shots = ConfigPanel.__CanonsShootCount, range = ConfigPanel.__distance_addon;
+        Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New39 ClickME");
+        Pick(cannon);
+        Run("call ConfigPanel Click_Change_or_Equip");
+        Assert.Equal(cannon._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[39]].Get());
+        Assert.Equal(shots + cannon._CanonsShootCount, ConfigPanel.__CanonsShootCount);
+        Assert.Equal(range + cannon._distance, ConfigPanel.__distance_addon);
+    }
+
+    [Fact]
+    public void Job28_TheFactionBoardStartsItsQuestEvent()
+    {
+        ToTown();
+        Run("call QWEST_window CallWindow", "call QWEST_window Run_QWEST 0", "frames 5");
+        var quest = Events.Singletone.NewEventsList.Find(e => e.ID == "Frac_3_1");
+        Assert.Equal(1, quest.ENABLE.Get());
+        Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf);
+        Assert.False(QWEST_window.singletone.qwests_buttons[0].interactable);
+    }
+
+    [Fact]
+    public void Job24_APaintRecoloursTheHull()
+    {
+        ToTown();
+        var paint = Goods("Paint_Black");
+        Profile.AddTovarUNIVERSAL(paint._SysIndex, 1, 0);
+        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New57 ClickME");
+        Pick(paint);
+        Assert.Equal(paint._UnvrsalSysIndex, T_Core.MyShip.CaseColor);
+        Assert.Equal(paint._UnvrsalSysIndex, ConfigPanel.CaseColorIndex);
+    }
+
+    [Fact]
+    public void Job25_ChoosingAFactionFlagMakesTheShipSailUnderIt()
+    {
+        ToTown();
+        var flag = Goods("Frac_Free");
+        Profile.AddTovarUNIVERSAL(flag._SysIndex, 1, 0);
+        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New55 ClickME");
+        Pick(flag);
+        Assert.Equal(flag._UnvrsalSysIndex, ConfigPanel.FracIndex);
+        Assert.Equal(flag._UnvrsalSysIndex, T_Core.MyShip.FracIndex);
+    }
+
+    [Fact]
+    public void Job29_PayingAndDoneQuestsRaiseTheOwnTown()
+    {
+        UnityEngine.Purchasing.StandInStore.MarkPaidForTest(Purchaser.pBuyDLC3);
+        SailTo("OurTown", onMap: () => Purchaser.Instance.BuyProduct(Purchaser.pBuyDLC3));
+        Assert.True(H_Core.DLC_TOWN);
+        Assert.True(OurTownScript.Singleton.InOurTown());
+        Profile.town.QuestsDone[0] = true;
+        Run("call OurTownScript UpgradeBtnAct", "call H_Message Act_Btn_1", "frames 60");
+        Assert.Equal(1, Profile.town.TownLevel);
+        Assert.Equal(10000 - 5000, Piastres);
+        Assert.Contains("5", Events.Town_Event.SCR[0].param_str);
+    }
+}
