@@ -1,0 +1,232 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SeaTests : GameTest
+{
+    static SaveDataProfile Profile => SavesManager.Profile;
+    static Ship Me => T_Core.MyShip;
+    static Tovar Item(string id) => ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == id);
+    static int Count(string id) => Profile.GetTowarCountUNIVERSAL(Item(id)._SysIndex);
+
+    /// <summary>Gives the profile an item in the hold and, for slot >= 0, equips it there.</summary>
+    static void Give(string id, int count, int slot = -1)
+    {
+        Profile.AddTovarUNIVERSAL(Item(id)._SysIndex, count);
+        if (slot >= 0) Profile.allSlotsEqIndx[slot].Set(Enumerable.Range(0, Profile.itemProduct.Length).First(i => Profile.itemProduct[i].Get() == Item(id)._SysIndex));
+    }
+
+    /// <summary>A game saved with a fitted sloop (crew and shot in the hold) and the game scene loaded again from it,
+    /// then the world map closed: the 3D sea.</summary>
+    void ToSea(string artefact = null)
+    {
+        ToWorldMap();
+        Give("Ship_Sloop", 1, 59); Give("TC_5", 10); Give("TP_5", 10); Give("Ball_Iron", 100);
+        if (artefact != null) Give(artefact, 1, 24);
+        Profile.shipCaseHP[0].Set(SaveDataProfile.FULL_HP);
+        H_Core.GLOBAL_SAVE();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+        Run("frames 120", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.False(Me.DEFEATED);
+    }
+
+    /// <summary>A pirate sloop from the ship list, spawned as the event code does, at share of the left broadside's reach.</summary>
+    static Ship Enemy(float share)
+    {
+        var arc = Me.Telegraph_LEFT.transform;
+        var p = arc.position + arc.forward * share * Me.Telegraph_LEFT.Radius;
+        return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, 0, false, true, 0f, false, false, 105);
+    }
+
+    static float ReloadTime => ConfigPanel.__ReloadSpeed / (0.1f + ConfigPanel.Efective_Case * 0.9f);
+
+    /// <summary>Frames until the left side is reloaded and, with aim, aimed in full.</summary>
+    void Ready(bool aim = true)
+    {
+        for (int i = 0; i < 100 && (Me.AUTO_reload_left <= ReloadTime || aim && Me.PrecissionTime_LEFT < NewControlling.PrecissionShootTime); i++) Run("frames 10");
+    }
+
+    [Fact]
+    public void Job10_SailsAndHelmDriveAndTurnTheShip()
+    {
+        ToSea();
+        var start = Me.transform.position;
+        float heading = Me.Ship_RotationCurr360;
+        Run("call NewControlling Toggle_Speed", "frames 180");
+        Assert.Equal(1f, Me.Ship_TargetSpeed);
+        Assert.True((Me.transform.position - start).magnitude > 0.1f);
+        Run("call NewControlling setRight_touch true", "frames 60", "call NewControlling setRight_touch false");
+        Assert.True(Mathf.DeltaAngle(heading, Me.Ship_RotationCurr360) > 3f);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job11_BroadsideSinksABatteredEnemyInItsArcAndTheLootIsPickedUp()
+    {
+        ToSea();
+        var enemy = Enemy(0.5f);
+        Run("frames 5");
+        NewControlling.singletone.SetAmunition(0, true);
+        enemy.case_HP.Set(40);
+        Ready();
+        int shot = Count("Ball_Iron");
+        Run("call NewControlling Manual_Shoot", "frames 120");
+        Assert.True(Count("Ball_Iron") < shot);
+        Assert.True(enemy.DEFEATED);
+        Assert.True(Profile.piastresAmount.Get() > 0);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job12_ShieldArtefactSpendsPowerAndRaisesTheShield()
+    {
+        ToSea("Art_Shield");
+        Profile.currentArtefactPower = 30;
+        Run("call NewControlling DownArtefacet 0");
+        Assert.Equal(10, Profile.currentArtefactPower);
+        Assert.True(Me.Artef_Shld > 0f);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job13_MineDamagesTheShipItDriftsInto()
+    {
+        ToSea();
+        var enemy = Enemy(0.5f);
+        Run("frames 5");
+        int hp = enemy.case_HP.Get();
+        T_Core.MySelf.PutMine(enemy.transform.position, Me.gameObject, 1f);
+        Run("frames 90");
+        Assert.True(enemy.case_HP.Get() < hp);
+        Assert.Empty(Object.FindObjectsOfType<MineOnWaves>());
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job14_ContactStartsBoardingAndAWonMeleeGivesThePlunder()
+    {
+        ToSea();
+        var enemy = Enemy(0.1f);
+        Run("frames 80");
+        Assert.Equal(enemy, Me.UnderAbordage);
+        Assert.True(Explore.AbordageMode);
+        foreach (var crew in Explore.AllEnemOrAllay.Where(s => !s.Allay)) crew.DamageIt(1000f, true, true, null, false);
+        Run("frames 10");
+        Assert.True(NewControlling.singletone.BoardingResult.activeSelf);
+        int shot = Count("Ball_Iron");
+        Run("call NewControlling EndBoardingWithDestroy", "frames 10");
+        Assert.InRange(Profile.piastresAmount.Get(), 100, 299);
+        Assert.InRange(Count("Ball_Iron") - shot, 30, 39);
+        Assert.Equal(0, enemy.case_HP.Get());
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job15_RumPartyTakesBottlesAndRaisesMorale()
+    {
+        ToWorldMap();
+        Give("Rum", 10); Give("TC_5", 12);
+        Team_managment_new.singletone.Refresh();
+        NewControlling.singletone.ChangeMorale(-80, -80, -80);
+        float morale = NewControlling.singletone.Morale.value;
+        int need = 1 + Team_managment_new.cnt_summ / 6;
+        Run("call NewControlling DringRum", "call H_Message Act_Btn_1");
+        Assert.Equal(10 - need, Count("Rum"));
+        Assert.Equal(morale + 45, NewControlling.singletone.Morale.value);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job18_HourlyWeatherRollsHalveByDayAndSetTheAimPenalty()
+    {
+        ToWorldMap();
+        int Rains(float hour)
+        {
+            Profile.map.time = hour;
+            int rains = 0;
+            for (int i = 0; i < 400; i++)
+            {
+                Events.SetWeather(true);
+                if (Events.RAIN) rains++;
+                Assert.Equal(1f - (Events.WIND ? 0.05f : 0f) - (Events.RAIN ? 0.15f : 0f), WeatherController.WEA_PrecissinOffset, 3);
+            }
+            return rains;
+        }
+        int night = Rains(2f), day = Rains(12f);
+        Assert.InRange(night, 160, 240);
+        Assert.InRange(day, 70, 130);
+    }
+
+    [Fact]
+    public void Job11Rule_HitChanceGrowsFromThirtyPercentWithAimTime()
+    {
+        ToSea();
+        Enemy(0.5f);
+        Run("frames 5");
+        NewControlling.singletone.SetAmunition(0, true);
+        Ready(false);
+        NewControlling.singletone.SetPrecission();
+        Run("call NewControlling Manual_Shoot");
+        float snap = Me.ZalpLeft_Precission;
+        Ready();
+        Run("call NewControlling Manual_Shoot");
+        Assert.Equal(0.3f, snap / Me.ZalpLeft_Precission, 2);
+    }
+
+    [Fact]
+    public void Job11Rule_AReloadingSideDoesNotFire()
+    {
+        ToSea();
+        Enemy(0.5f);
+        Run("frames 5");
+        NewControlling.singletone.SetAmunition(0, true);
+        Ready();
+        Run("call NewControlling Manual_Shoot");
+        Assert.True(Me.ZalpLeft > 0);
+        Run("frames 60");
+        Assert.True(Me.AUTO_reload_left < ReloadTime && Me.Telegraph_LEFT.MyTargets[0] != null);
+        Run("call NewControlling Manual_Shoot");
+        Assert.Equal(0, Me.ZalpLeft);
+    }
+
+    [Fact]
+    public void Job15Rule_DailyPayGrowsAsMoraleFalls()
+    {
+        ToWorldMap();
+        Give("TC_5", 10);
+        Team_managment_new.singletone.Refresh();
+        foreach (var (morale, halves) in new[] { (80, 1), (50, 2), (20, 3) })
+        {
+            NewControlling.singletone.Morale.value = morale;
+            int pay = Profile.teamPay;
+            NewGlobalMap.singletone.NextDay();
+            Assert.Equal(pay + halves * (Team_managment_new.cnt_summ / 2), Profile.teamPay);
+        }
+    }
+
+    [Fact]
+    public void Job15Rule_RumNeedsABottlePerSixCrewPlusOne()
+    {
+        ToWorldMap();
+        Give("TC_5", 12);
+        Team_managment_new.singletone.Refresh();
+        NewControlling.singletone.ChangeMorale(-80, -80, -80);
+        int need = 1 + Team_managment_new.cnt_summ / 6;
+        Give("Rum", need - 1);
+        NewControlling.singletone.ChangeMorale(0, 0, 0);
+        Assert.False(NewControlling.AllowDrinkRum);
+        Give("Rum", 1);
+        NewControlling.singletone.ChangeMorale(0, 0, 0);
+        Assert.True(NewControlling.AllowDrinkRum);
+    }
+
+    [Theory]
+    [InlineData(1, 1000)]
+    [InlineData(5, 15000)]
+    [InlineData(10, 55000)]
+    public void Job17Rule_ArenaBonusSumsAThousandPerWave(int wave, int points)
+    {
+        Assert.Equal(points, ExploreLandingArena.GetPointsForWave(wave));
+    }
+}
