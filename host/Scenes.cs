@@ -1,6 +1,7 @@
 // The start's scenes: builds the game's two scenes in code, as the scene files hold them, and fills the scripts' inspector fields.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -253,12 +254,40 @@ public static class Scenes
     public static void Install()
     {
         Resources.Provider = (path, type) => Assets.TryGetValue(path, out var spec) ? Prefab(path.Substring(path.LastIndexOf('/') + 1), spec) : null;
-        SceneManager.BuildScenes = new[] { "Logos", "Game" };
+        // The landing locations that the events name follow the two scenes.
+        var landings = Regex.Matches(Resources.Load<TextAsset>("StarterSave/EventsScriptableObject").text, "LOCATION_LAND_\\w+");
+        SceneManager.BuildScenes = new[] { "Logos", "Game" }.Concat(landings.Select(m => m.Value)).Distinct().ToArray();
         SceneManager.SceneBuilder = scene =>
         {
             if (scene.buildIndex == 0) BuildScene0();
             else if (scene.buildIndex == 1) BuildScene1();
+            else BuildLanding(scene.name);
         };
+    }
+
+    /// <summary>A landing location, loaded over the game scene: a blank ground whose root holds the central backdrop (its last
+    /// child the opened gates), the fire camp where the player starts, a chest on the way ahead, the escape point, the main gate
+    /// and, but in the arena whose enemies come in waves, two skeletons of Explore's crew prefab further behind it.</summary>
+    public static void BuildLanding(string name)
+    {
+        var root = new GameObject(name).transform;
+        var backdrop = Child(root, "CentralBG", true);
+        Child(backdrop.transform, "GatesOpened", false);
+        root.gameObject.AddComponent<TotemsMissionAdditionalData>().CentralBG = new[] { backdrop };
+        Point(root, "FireCamp", 0f, 0f);
+        var chest = Point(root, "Chest", -0.2f, 0.2f).AddComponent<ChestOpening>();
+        chest.OpenArea = chest.transform;
+        Point(root, "EscapeLand", 0.3f, 0.3f);
+        Point(root, "MainGateFnd", 0f, 1f).AddComponent<Gates>();
+        for (int i = 0; i < 2 && !name.EndsWith("arena"); i++)
+            Object.Instantiate(Explore.Singletone.CrewPrefabSkel, new Vector3(0.6f + 0.05f * i, 0f, -0.65f + 0.05f * i), Quaternion.identity, root).name = "Skeleton" + i;
+    }
+
+    static GameObject Point(Transform root, string name, float x, float z)
+    {
+        var go = Child(root, name, true);
+        go.transform.position = new Vector3(x, 0f, z);
+        return go;
     }
 
     /// <summary>Scene 0: the splash logos, terms of use and loading bar of H_logos.</summary>
@@ -322,8 +351,18 @@ public static class Scenes
         // Morale runs from 0 to 100 (saved as 100 minus it).
         ((NewControlling)singles[typeof(NewControlling)]).Morale.maxValue = 100f;
         // The hero's health bar on deck or ashore runs from 0 to 100 and starts full.
-        var hp = ((Explore)singles[typeof(Explore)]).UI_HP;
-        hp.maxValue = hp.value = 100f;
+        var explore = (Explore)singles[typeof(Explore)];
+        explore.UI_HP.maxValue = explore.UI_HP.value = 100f;
+        // The hero ashore is one body: its rigidbody (slowed by the ground) and capsule on it, the turning model under it.
+        explore.PersonagueRig = explore.Personague.gameObject.AddComponent<Rigidbody>();
+        explore.PersonagueRig.drag = 10f;
+        explore.PersonagueCol = explore.Personague.gameObject.AddComponent<CapsuleCollider>();
+        explore.PersonagueSubRot.SetParent(explore.Personague, false);
+        // Skeletons have a body of the hero's size, which the sword turns to.
+        explore.CrewPrefabSkel.AddComponent<CapsuleCollider>().radius = explore.PersonagueCol.radius = 0.02f;
+        // The arena buys skeletons of the crew prefab for two wave points each, around the player's start.
+        explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
+        explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
         Activate();
     }
 

@@ -221,6 +221,68 @@ public class SeaTests : GameTest
         Assert.True(NewControlling.AllowDrinkRum);
     }
 
+    /// <summary>Holds the key bound to the game's action (0 forward, 1 back) for some frames.</summary>
+    void Hold(int action, int frames)
+    {
+        var key = (KeyCode)SavesManager.Instance.Settings.keys[action];
+        Input.SetKey(key, true);
+        Run("frames " + frames);
+        Input.SetKey(key, false);
+    }
+
+    static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    [Fact]
+    public void Job16_TreasureLandIsWonByOpeningTheChestAndBeatingTheSkeletonsThenLeftByTheGate()
+    {
+        ToSea();
+        UnityEngine.Purchasing.StandInStore.MarkPaidForTest(Purchaser.pBuyDLC1);
+        Purchaser.Instance.BuyProduct(Purchaser.pBuyDLC1);
+        PassHours(1);
+        Run("frames 120");
+        var hero = Explore.Singletone;
+        Assert.True(Explore.ExploreMode);
+        Assert.Equal("LOCATION_LAND_1", Scene);
+        Hold(0, 60);
+        Run("frames 150");
+        Assert.True(Explore.AllChests.Single().Take1);
+        Hold(1, 240);
+        for (int i = 0; i < 20 && Explore.AllEnemOrAllay.Any(s => s.HP > 0); i++) Run("call Explore SetUISignal 0", "frames 30");
+        Assert.True(hero.UI_HP.value > 0);
+        Assert.True(hero.Winner && hero.MainGate.Opened);
+        hero.Personague.position = hero.ExitAreaInited.transform.position;
+        Run("frames 60");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal("Game", Scene);
+        Assert.Equal(0, Events.Singletone.NewEventsList.Find(e => e.ID == "DLC_Land_1").ENABLE.Get());
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job17_ArenaWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
+    {
+        ToSea();
+        Run("call googlePlayButton OnClick", "frames 60", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        Events.Singletone.EnableQuest("Arena");
+        PassHours(3);
+        Run("frames 60");
+        Assert.Equal("LOCATION_LAND_arena", Scene);
+        int cost = Explore.Singletone.ArenaEnemyList[0].CostPoints;
+        for (int wave = 1; wave <= 5; wave++)
+        {
+            var alive = Explore.AllEnemOrAllay.Where(s => s.HP > 0).ToArray();
+            Assert.Equal((wave * 4 + 5) / cost, alive.Length);
+            Assert.All(alive, s => Assert.Equal(100f + wave - 1, s.HP, 3));
+            foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
+            Run("frames 30");
+        }
+        Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
+        Explore.Singletone.Personague.position = GameObject.Find("EscapeLand").transform.position;
+        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 90"));
+        Assert.False(Explore.ExploreMode);
+        Assert.False(Application.quitRequested);
+    }
+
     [Theory]
     [InlineData(1, 1000)]
     [InlineData(5, 15000)]
