@@ -18,4 +18,15 @@ public abstract class AbstractExploreLogic : MonoBehaviour
     /// The root object of the loaded location, or null when the landing has none.
     /// </summary>
     public abstract GameObject GetMainLand();
+
+    /// <summary>Jungle sounds over a quieter sea, and the loaded land's units, chests and destructible foliage gathered for Explore.</summary>
+    protected static void StartLand(Explore explore)
+    {
+        explore.JungleSound.Play();
+        explore.SeaAmbient.volume = 0.11f;
+        explore.BoardingSound.Stop();
+        Explore.AllEnemOrAllay = FindObjectsOfType(typeof(Skeleton)) as Skeleton[];
+        Explore.AllChests = FindObjectsOfType(typeof(ChestOpening)) as ChestOpening[];
+        Explore.AllFoliageDestr = FindObjectsOfType(typeof(FoliageDestr)) as FoliageDestr[];
+    }
 }

@@ -60,13 +60,7 @@ public class ExploreLandingQuest : AbstractExploreLogic
         T_Core.MyShip.GetComponent<CapsuleCollider>().enabled = false;
         T_Core.MyShip.enabled = false;
 
-        this.explore.JungleSound.Play();
-        this.explore.SeaAmbient.volume = 0.11f;
-        this.explore.BoardingSound.Stop();
-
-        Explore.AllEnemOrAllay = FindObjectsOfType(typeof(Skeleton)) as Skeleton[];
-        Explore.AllChests = FindObjectsOfType(typeof(ChestOpening)) as ChestOpening[];
-        Explore.AllFoliageDestr = FindObjectsOfType(typeof(FoliageDestr)) as FoliageDestr[];
+        StartLand(this.explore);
         NEW_UI_aditional.singletne.UI_Compass.SetActive(false);
         NEW_UI_aditional.singletne.UI_top_title_parent.gameObject.SetActive(false);
         NEW_UI_aditional.singletne.UI_fight_pickup.SetActive(false);

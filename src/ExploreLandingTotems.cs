@@ -57,13 +57,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
         this.explore.LandQwestCounter.SetActive(true);
         this.explore.CntBar.value = this.explore.CntBar.minValue;
 
-        this.explore.JungleSound.Play();
-        this.explore.SeaAmbient.volume = 0.11f;
-        this.explore.BoardingSound.Stop();
-
-        Explore.AllEnemOrAllay = FindObjectsOfType(typeof(Skeleton)) as Skeleton[];
-        Explore.AllChests = FindObjectsOfType(typeof(ChestOpening)) as ChestOpening[];
-        Explore.AllFoliageDestr = FindObjectsOfType(typeof(FoliageDestr)) as FoliageDestr[];
+        StartLand(this.explore);
         goals = CountLeft();
         NEW_UI_aditional.singletne.UI_Compass.SetActive(false);
         NEW_UI_aditional.singletne.UI_top_title_parent.gameObject.SetActive(false);
