@@ -97,7 +97,7 @@ public class H_Notify : MonoBehaviour
         {
             image.sprite = icon;
             image.enabled = icon != null;
-            image.color = new Color(image.color.r, image.color.g, image.color.b, 1f);
+            image.SetAlpha(1f);
             image.rectTransform.localRotation = Quaternion.Euler(0f, 0f, rotateIcon ? 90f : 0f);
         }
         Text key = KeyOf(slot);
@@ -175,7 +175,7 @@ public class H_Notify : MonoBehaviour
             Notify[i].color = new Color(c.r, c.g, c.b, alpha);
             Image image = IconOf(i);
             if (image != null)
-                image.color = new Color(image.color.r, image.color.g, image.color.b, alpha);
+                image.SetAlpha(alpha);
         }
     }
 }

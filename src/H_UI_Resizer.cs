@@ -41,8 +41,7 @@ public class H_UI_Resizer : MonoBehaviour
     {
         if (cam == null)
             return;
-        Vector3 p = cam.transform.localPosition;
-        if (p.z != z)
-            cam.transform.localPosition = new Vector3(p.x, p.y, z);
+        if (cam.transform.localPosition.z != z)
+            cam.transform.SetLocalPositionZ(z);
     }
 }

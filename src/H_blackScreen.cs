@@ -84,7 +84,7 @@ public class H_blackScreen : MonoBehaviour
                     ShowingPeek = !hold;
                     H_Core.H_delegate onCovered = callback;
                     callback = null;
-                    SetAlpha(alpha);
+                    image.SetAlpha(alpha);
                     if (onCovered != null)
                         onCovered();
                     return;
@@ -96,18 +96,12 @@ public class H_blackScreen : MonoBehaviour
                 {
                     state = State.Idle;
                     ShowingPeek = false;
-                    SetAlpha(0f);
+                    image.SetAlpha(0f);
                     gameObject.SetActive(false);
                     return;
                 }
                 break;
         }
-        SetAlpha(alpha);
-    }
-
-    void SetAlpha(float alpha)
-    {
-        Color c = image.color;
-        image.color = new Color(c.r, c.g, c.b, alpha);
+        image.SetAlpha(alpha);
     }
 }

@@ -32,8 +32,7 @@ public class OfficersWindowMobile : BaseMonoBehaviour
         this.slot = slot;
         this.deckSlots = deckSlots;
 
-        for (int i = officersList.childCount - 1; i >= 0; i--)
-            Destroy(officersList.GetChild(i).gameObject);
+        officersList.DestroyChildren();
 
         foreach (OfficerData officer in SingletonMonoBehaviour<ConfigTeamMobile>.Instance.GetOfficersData(officersType))
         {

@@ -16,8 +16,8 @@ public class RateMeDialog : MonoBehaviour
 
     public bool WasRate
     {
-        get { return PlayerPrefs.GetInt(WasRateKey, 0) == 1; }
-        set { PlayerPrefs.SetInt(WasRateKey, value ? 1 : 0); }
+        get { return PlayerPrefsExtra.GetBool(WasRateKey); }
+        set { PlayerPrefsExtra.SetBool(WasRateKey, value); }
     }
 
     public void Show()

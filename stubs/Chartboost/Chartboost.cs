@@ -48,13 +48,5 @@ namespace ChartboostSDK
 
         public static bool hasRewardedVideo(CBLocation location) { return rewardedVideos.Contains(location); }
 
-        /// <summary>Plays a cached rewarded video to the end: completion with its reward, then close.</summary>
-        public static void showRewardedVideo(CBLocation location)
-        {
-            if (!hasRewardedVideo(location)) return;
-            if (!autoCache) rewardedVideos.Remove(location);
-            if (didCompleteRewardedVideo != null) didCompleteRewardedVideo(location, 1);
-            if (didCloseRewardedVideo != null) didCloseRewardedVideo(location);
-        }
     }
 }

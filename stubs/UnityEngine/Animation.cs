@@ -21,7 +21,6 @@ namespace UnityEngine
             get => playing ? (Time.time - startTime) * speed : 0f;
             set => startTime = Time.time - (speed != 0f ? value / speed : 0f);
         }
-        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal bool IsRunning => playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length);
     }
 
@@ -52,8 +51,6 @@ namespace UnityEngine
             return true;
         }
         public void Stop() { foreach (var s in m_States) s.playing = false; }
-        public void Stop(string name) { var s = m_States.Find(st => st.name == name); if (s != null) s.playing = false; }
-        public bool IsPlaying(string name) => m_States.Find(st => st.name == name)?.IsRunning == true;
         public bool isPlaying { get { foreach (var s in m_States) if (s.IsRunning) return true; return false; } }
     }
 
@@ -62,7 +59,6 @@ namespace UnityEngine
         internal string m_Name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public bool IsName(string name) => m_Name == name;
     }
 
     public class Animator : Behaviour
@@ -78,16 +74,9 @@ namespace UnityEngine
         public float lookAtWeight { get; private set; }
 
         public void SetTrigger(string name) { m_Params[name] = true; }
-        public void ResetTrigger(string name) { m_Params.Remove(name); }
-        public void SetBool(string name, bool value) { m_Params[name] = value; }
-        public bool GetBool(string name) => m_Params.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) { m_Params[name] = value; }
-        public float GetFloat(string name) => m_Params.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) => m_Params.TryGetValue(name, out var v) && v is int i ? i : 0;
 
         public void SetLayerWeight(int layerIndex, float weight) { m_LayerWeights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) => m_LayerWeights.TryGetValue(layerIndex, out var w) ? w : (layerIndex == 0 ? 1f : 0f);
 
         /// <summary>Starts the named state on the layer (-1 means the base layer) from its beginning.</summary>
         public void Play(string stateName, int layer = -1)
@@ -105,8 +94,6 @@ namespace UnityEngine
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { m_IK.TryGetValue(goal, out var v); m_IK[goal] = (goalPosition, v.weight); }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { m_IK.TryGetValue(goal, out var v); m_IK[goal] = (v.pos, value); }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => m_IK.TryGetValue(goal, out var v) ? v.pos : Vector3.zero;
-        public float GetIKPositionWeight(AvatarIKGoal goal) => m_IK.TryGetValue(goal, out var v) ? v.weight : 0f;
         public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
         public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
     }

@@ -208,16 +208,12 @@ namespace UnityEngine
         {
             if (down) s_Held.Add(key); else s_Held.Remove(key);
         }
-        public static void SetMouse(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
-        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
         // The game keeps its key bindings as KeyCodes stored in ints (SaveDataSettings.keys) and passes them so.
         public static bool GetKey(int key) => GetKey((KeyCode)key);
         public static bool GetKeyDown(int key) => GetKeyDown((KeyCode)key);
-        public static bool GetKeyUp(int key) => GetKeyUp((KeyCode)key);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
         public static bool anyKey => s_Held.Count > 0;

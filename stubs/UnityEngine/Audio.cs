@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute, ignoreListenerVolume;
+        public bool loop, ignoreListenerVolume;
         public float spatialBlend, minDistance = 1f, maxDistance = 500f;
 
         bool m_Playing;
@@ -24,13 +24,11 @@ namespace UnityEngine
         public void Play() { m_Playing = true; m_Start = Time.time; m_PausedAt = -1f; }
         public void Stop() { m_Playing = false; m_PausedAt = -1f; }
         public void Pause() { if (isPlaying) { m_PausedAt = Time.time - m_Start; m_Playing = false; } }
-        public void UnPause() { if (m_PausedAt >= 0f) { m_Start = Time.time - m_PausedAt; m_PausedAt = -1f; m_Playing = true; } }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public class AudioReverbFilter : Behaviour { }

@@ -49,11 +49,6 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
-        public static void Run(int frames)
-        {
-            for (int i = 0; i < frames; i++) Step();
-        }
-
         /// <summary>Destroys every object and clears scenes, time, input, queues and caches.</summary>
         public static void Reset()
         {
@@ -171,13 +166,6 @@ namespace UnityEngine
 
         /// <summary>Sends OnApplicationPause(paused) to every active script.</summary>
         public static void ApplicationPause(bool paused) => BroadcastArg("OnApplicationPause", paused);
-        /// <summary>Sends OnApplicationFocus(focused) to every active script.</summary>
-        public static void ApplicationFocus(bool focused) => BroadcastArg("OnApplicationFocus", focused);
-        /// <summary>Sends OnApplicationQuit to every active script.</summary>
-        public static void ApplicationQuit()
-        {
-            foreach (var b in s_Behaviours.ToArray()) if (!b.m_Destroyed && b.m_EnabledCalled) SendLifecycle(b, "OnApplicationQuit");
-        }
         static void BroadcastArg(string message, bool value)
         {
             foreach (var b in s_Behaviours.ToArray())

@@ -33,7 +33,6 @@ namespace UnityEngine
             foreach (var c in EngineLoop.s_Coroutines) if (c.m_Owner == this) c.m_Done = true;
         }
 
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

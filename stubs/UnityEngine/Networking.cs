@@ -4,9 +4,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         public bool isDone { get { return true; } }
-        public string error { get { return "no network"; } }
         public string text { get { return string.Empty; } }
-        public byte[] bytes { get { return new byte[0]; } }
         public Texture2D texture { get { return null; } }
 
         public override bool keepWaiting { get { return false; } }

@@ -22,7 +22,6 @@ namespace UnityEngine
         public float startLifetime = 5f;
         public bool enableEmission { get; set; } = true;
 
-        public bool isPlaying => m_Playing;
         public int particleCount { get { Advance(); return m_Particles.Count; } }
 
         /// <summary>Ages the particles by the game time since the last look, emitting at emissionRate meanwhile.</summary>

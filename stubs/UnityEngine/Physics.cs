@@ -22,15 +22,11 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
     }
 
     /// <summary>What OnCollision* receives; the stand-in finds no contacts itself, so callers build these.</summary>
@@ -39,17 +35,12 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public class Collision2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 relativeVelocity { get; set; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Rigidbody : Component
@@ -69,11 +60,9 @@ namespace UnityEngine
         /// <summary>World-space angular velocity in radians per second, capped at maxAngularVelocity.</summary>
         public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = Vector3.ClampMagnitude(value, maxAngularVelocity); }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         /// <summary>Velocity change from a force: Force/Impulse divide by mass, Force/Acceleration act over one fixed step.</summary>
         Vector3 Delta(Vector3 f, ForceMode mode, float m)
@@ -91,7 +80,6 @@ namespace UnityEngine
         {
             if (!isKinematic) velocity += Delta(force, mode, mass);
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
         public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddRelativeForce(new Vector3(x, y, z), mode);
 
@@ -108,7 +96,6 @@ namespace UnityEngine
             }
             else angularVelocity += Delta(torque, mode, 1f);
         }
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddRelativeTorque(new Vector3(x, y, z), mode);
 
@@ -149,7 +136,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         /// <summary>World-space axis-aligned bounds.</summary>
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -196,7 +182,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         public override Bounds bounds => sharedMesh != null
             ? Physics.TransformBounds(transform.localToWorldMatrix, sharedMesh.bounds)
             : new Bounds(transform.position, Vector3.zero);
@@ -204,7 +189,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         /// <summary>World bounds of a unit box around the transform.</summary>
         public Bounds bounds => Physics.TransformBounds(transform.localToWorldMatrix, new Bounds(Vector3.zero, Vector3.one));
     }

@@ -15,13 +15,10 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public float depth;
+        public float nearClipPlane = 0.3f;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public TransparencySortMode transparencySortMode;
-        public RenderTexture targetTexture;
         /// <summary>Viewport rectangle in normalized screen coordinates.</summary>
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -54,8 +51,6 @@ namespace UnityEngine
                 return first;
             }
         }
-
-        public void Render() { }
 
         /// <summary>Half extents of the view at distance 1 (perspective) or in world units (orthographic).</summary>
         Vector2 HalfView() => orthographic
@@ -144,7 +139,6 @@ namespace UnityEngine
 
         MaterialPropertyBlock m_Block;
         public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(m_Block); }
 
         /// <summary>World bounds: the mesh's bounds if there is a MeshFilter, else a box of the transform's scale.</summary>
         public virtual Bounds bounds
@@ -184,10 +178,8 @@ namespace UnityEngine
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
         public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
-        public int vertexCount => m_Vertices.Length;
         public int subMeshCount => 1;
         public int[] GetIndices(int submesh) => triangles;
-        public int[] GetTriangles(int submesh) => triangles;
 
         public void RecalculateBounds()
         {
@@ -214,7 +206,6 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
@@ -239,26 +230,16 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { m_Props["c:" + name] = value; }
         public Color GetColor(string name) => Get("c:" + name, Color.white);
-        public void SetFloat(string name, float value) { m_Props["f:" + name] = value; }
-        public float GetFloat(string name) => Get("f:" + name, 0f);
         public void SetTexture(string name, Texture value) { m_Props["t:" + name] = value; }
         public Texture GetTexture(string name) => Get<Texture>("t:" + name, null);
         public void SetTextureOffset(string name, Vector2 value) { m_Props["o:" + name] = value; }
-        public Vector2 GetTextureOffset(string name) => Get("o:" + name, Vector2.zero);
         public void SetTextureScale(string name, Vector2 value) { m_Props["s:" + name] = value; }
-        public Vector2 GetTextureScale(string name) => Get("s:" + name, Vector2.one);
     }
 
     public class MaterialPropertyBlock
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
-        internal void CopyFrom(MaterialPropertyBlock other)
-        {
-            m_Floats.Clear();
-            if (other != null) foreach (var kv in other.m_Floats) m_Floats[kv.Key] = kv.Value;
-        }
     }
 
     public class Texture : Object
@@ -269,11 +250,7 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
-
-    public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {

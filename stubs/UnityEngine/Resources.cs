@@ -15,7 +15,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
         public string text => new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd();
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 
@@ -107,33 +106,6 @@ namespace UnityEngine
             foreach (var e in directory ? Directory.EnumerateDirectories(dir) : Directory.EnumerateFiles(dir))
                 if (string.Equals(Path.GetFileName(e), entry, StringComparison.OrdinalIgnoreCase)) return e;
             return null;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        /// <summary>Every data file under the folder (or the file) at path that loads as the type.</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var list = new List<Object>();
-            var dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-            {
-                foreach (var f in Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories))
-                {
-                    if (Array.IndexOf(s_DataExtensions, Path.GetExtension(f).ToLowerInvariant()) < 0) continue;
-                    var rel = Path.ChangeExtension(Path.GetRelativePath(Root, f), null).Replace('\\', '/');
-                    var o = Load(rel, systemTypeInstance);
-                    if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
-                }
-            }
-            else if (FindFile(path) != null)
-            {
-                var o = Load(path, systemTypeInstance);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o)) list.Add(o);
-            }
-            var result = (Object[])Array.CreateInstance(systemTypeInstance, list.Count);
-            list.CopyTo(result);
-            return result;
         }
 
         /// <summary>The asset is ready (isDone) after the next EngineLoop.Step.</summary>

@@ -40,7 +40,6 @@ namespace UnityEngine.SceneManagement
         public string name => Data?.name;
         public int buildIndex => Data?.buildIndex ?? -1;
         public bool isLoaded => Data?.loaded ?? false;
-        public bool IsValid() => Data != null;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -50,8 +49,6 @@ namespace UnityEngine.SceneManagement
             return list.ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override bool Equals(object other) => other is Scene s && s.m_Handle == m_Handle;
         public override int GetHashCode() => m_Handle;
     }
@@ -140,7 +137,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Loads at once (the host's entry point).</summary>
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, mode);
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsyncOrNow(sceneName, mode, false);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
             => Queue(() => Load(sceneBuildIndex, mode));

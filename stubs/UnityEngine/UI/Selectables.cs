@@ -219,12 +219,8 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         private string m_Text = string.Empty;
