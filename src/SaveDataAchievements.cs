@@ -9,17 +9,7 @@ public class SaveDataAchievements
 {
     const int COUNT = 30;
 
-    public int_z[] achievementValues = NewArray();
-
-    static int_z[] NewArray()
-    {
-        var a = new int_z[COUNT];
-        for (int i = 0; i < a.Length; i++)
-        {
-            a[i] = new int_z(0);
-        }
-        return a;
-    }
+    public int_z[] achievementValues = SaveDataBase.NewArray(COUNT, 0);
 
     /// <summary>
     /// Adds value to the achievement's progress and unlocks it when the requirement is reached.
@@ -71,21 +61,6 @@ public class SaveDataAchievements
 
     public void CheckValues()
     {
-        if (achievementValues == null || achievementValues.Length < COUNT)
-        {
-            var a = NewArray();
-            if (achievementValues != null)
-            {
-                Array.Copy(achievementValues, a, achievementValues.Length);
-            }
-            achievementValues = a;
-        }
-        for (int i = 0; i < achievementValues.Length; i++)
-        {
-            if (achievementValues[i] == null)
-            {
-                achievementValues[i] = new int_z(0);
-            }
-        }
+        achievementValues = SaveDataBase.Fix(achievementValues, COUNT, 0);
     }
 }

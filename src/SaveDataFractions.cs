@@ -11,7 +11,7 @@ public class SaveDataFractions
     public const int MAX = 1000;
     const int FRACTIONS = 9;
 
-    public int_z[] fractionToPlayer = NewArray();
+    public int_z[] fractionToPlayer = SaveDataBase.NewArray(FRACTIONS, 0);
 
     [JsonIgnore]
     public int count
@@ -32,33 +32,12 @@ public class SaveDataFractions
         ChangeFrac2Player((int)fraction, delta);
     }
 
-    static int_z[] NewArray()
-    {
-        var a = new int_z[FRACTIONS];
-        for (int i = 0; i < a.Length; i++)
-        {
-            a[i] = new int_z(0);
-        }
-        return a;
-    }
 
     public void CheckValues()
     {
-        if (fractionToPlayer == null || fractionToPlayer.Length < FRACTIONS)
-        {
-            var a = NewArray();
-            if (fractionToPlayer != null)
-            {
-                Array.Copy(fractionToPlayer, a, fractionToPlayer.Length);
-            }
-            fractionToPlayer = a;
-        }
+        fractionToPlayer = SaveDataBase.Fix(fractionToPlayer, FRACTIONS, 0);
         for (int i = 0; i < fractionToPlayer.Length; i++)
         {
-            if (fractionToPlayer[i] == null)
-            {
-                fractionToPlayer[i] = new int_z(0);
-            }
             fractionToPlayer[i].Set(Math.Max(MIN, Math.Min(MAX, fractionToPlayer[i].Get())));
         }
     }

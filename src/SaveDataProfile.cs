@@ -62,16 +62,6 @@ public class SaveDataProfile : SaveDataBase
     public SaveDataAnalitics analitics = new SaveDataAnalitics();
     public SaveDataTown town = new SaveDataTown();
 
-    static int_z[] NewArray(int length, int value)
-    {
-        var a = new int_z[length];
-        for (int i = 0; i < length; i++)
-        {
-            a[i] = new int_z(value);
-        }
-        return a;
-    }
-
     #region Goods
     /// <summary>
     /// How many goods of this sys index lie at the place (0 = the hold).
@@ -449,20 +439,6 @@ public class SaveDataProfile : SaveDataBase
     /// <summary>
     /// A missing or short array is filled up to its length with value; null entries get it too.
     /// </summary>
-    static int_z[] Fix(int_z[] a, int length, int value)
-    {
-        if (a == null || a.Length < length)
-        {
-            var n = NewArray(length, value);
-            if (a != null) Array.Copy(a, n, a.Length);
-            a = n;
-        }
-        for (int i = 0; i < a.Length; i++)
-        {
-            if (a[i] == null) a[i] = new int_z(value);
-        }
-        return a;
-    }
 }
 
 /// <summary>
