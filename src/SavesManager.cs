@@ -229,6 +229,7 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
             ApplyLoadedEvents(container.events);
             settings.difficulty = container.difficulty;
             // A cloud-restored player skips the tutorial.
+            H_Core.isTutorEnabled = false;
             settings.tutorial.Completed = true;
             settings.tutorial.step = -1;
             for (var i=0;i<container.maps.Length;i++)

@@ -48,7 +48,7 @@ public abstract class GameTest : IDisposable
         : v is IEnumerable e ? (e.GetEnumerator().MoveNext() ? v : Activator.CreateInstance(v.GetType()))
         : typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 
-    static void ResetGameStatics()
+    protected static void ResetGameStatics()
     {
         foreach (var (f, v) in Initial) f.SetValue(null, Fresh(v));
         foreach (var f in GameStatics().Where(f => f.IsInitOnly && !(f.GetValue(null) is Array)))
@@ -58,7 +58,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Runs the start's commands (Program.Execute) and returns what they printed.</summary>
     protected string Run(params string[] commands) => string.Concat(commands.Select(Program.Execute));
 
-    /// <summary>Scene 0 until the terms show, accept them, then scene 1 with the main menu up.</summary>
+    /// <summary>Scene 0 until the terms show, accept them, then scene 1: the sign-in is offered and the game plays on from its result.</summary>
     protected void ToMenu()
     {
         SceneManager.LoadScene(0);
@@ -67,13 +67,14 @@ public abstract class GameTest : IDisposable
         Assert.False(Application.quitRequested);
     }
 
-    /// <summary>ToMenu, then the menu's Play until the player's ship is on the world map.</summary>
+    /// <summary>ToMenu for a player past the first-run tutorial (as a skip or a cloud restore leaves it): Play opens the world map.</summary>
     protected void ToWorldMap()
     {
+        H_Core.isTutorEnabled = false;
         ToMenu();
-        Run("call Menu_Interface MM_Play", "frames 300");
         Assert.NotNull(T_Core.MyShip);
         Assert.True(NewGlobalMap.MapShowed);
+        Assert.True(H_Core.Main_Gameplay);
         Assert.False(Application.quitRequested);
     }
 

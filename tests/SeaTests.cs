@@ -262,7 +262,7 @@ public class SeaTests : GameTest
     public void Job17_ArenaWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
     {
         ToSea();
-        Run("call googlePlayButton OnClick", "frames 60", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        Run("call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
         Events.Singletone.EnableQuest("Arena");
         PassHours(3);
         Run("frames 60");

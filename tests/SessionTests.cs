@@ -20,11 +20,13 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void Job02_PlayOpensTheWorldMapAtNormalDifficulty()
+    public void Job02_FirstStartSignsInAndPlayStartsTheTutorialAtNormalDifficulty()
     {
-        ToWorldMap();
+        ToMenu();
+        Assert.True(Social.localUser.authenticated);
         Assert.True(H_Core.Main_Gameplay);
-        Assert.True(SavesManager.Profile.difficultyAsked);
+        Assert.True(TUT.TUT_enabled);
+        Assert.True(TUT.singletone.gameObject.activeInHierarchy);
         Assert.Equal(1f, SavesManager.Instance.Settings.difficulty);
         Assert.Null(GameObject.Find("_MainMenuBG"));
     }
@@ -46,21 +48,35 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void Job04_NewerCloudSaveGivesBackItsProfile()
+    public void Job04_ACloudSaveFromAnotherSaveFolderIsAppliedInFullAtSignIn()
     {
-        ToWorldMap();
-        SavesManager.Profile.piastresAmount.Set(777);
-        H_Core.timeInGame = System.TimeSpan.FromHours(10);
-        var cloud = SavesManager.Instance.CreateCloudSave();
-        SavesManager.Profile.piastresAmount.Set(5);
-        SavesManager.Instance.Settings.timeInGame = System.TimeSpan.FromHours(1);
-        SavesManager.Instance.Settings.tutorial.Completed = false;
-        File.Delete(Path.Combine(DataPath, "nw_save10.save"));
-        Assert.True(SavesManager.Instance.LoadCloudSave(cloud));
-        Assert.Equal(777, SavesManager.Profile.piastresAmount.Get());
-        Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
-        Assert.True(File.Exists(Path.Combine(DataPath, "nw_save10.save")));
-        Assert.False(Application.quitRequested);
+        var cloud = Path.Combine(DataPath, "account");
+        System.Environment.SetEnvironmentVariable("GAME_CLOUD_PATH", cloud);
+        try
+        {
+            ToWorldMap();
+            // Sailing to Janetta; a cloud save waits 30 s after the last one.
+            Run("click Janetta_0", "frames 1900", "call Menu_Interface MM_CallMenu", "frames 60");
+            var place = NewGlobalMap.singletone.ShipPoint.position;
+            var clock = Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text;
+            Assert.NotEqual("9:00", clock);
+            Assert.True(File.Exists(Path.Combine(cloud, "TempestCloudSavesAndroidLiteNew.bytes")));
+
+            // A second device: a fresh save folder on the same account.
+            Application.persistentDataPath = Path.Combine(DataPath, "second");
+            Directory.CreateDirectory(Application.persistentDataPath);
+            EngineLoop.Reset();
+            ResetGameStatics();
+            Scenes.Install();
+            ToMenu();
+            Assert.Equal(clock, Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(place.x, NewGlobalMap.singletone.ShipPoint.position.x, 2);
+            Assert.Equal(place.z, NewGlobalMap.singletone.ShipPoint.position.z, 2);
+            Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
+            Assert.False(TUT.TUT_enabled);
+            Assert.False(Application.quitRequested);
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_CLOUD_PATH", null); }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for the Google Play Games plugin: sign-in is a service, not rebuilt; saved games are kept as files by name under persistentDataPath/cloud.
+// Stand-in for the Google Play Games plugin: sign-in is a service, not rebuilt; saved games are kept as files by name under persistentDataPath/cloud,
+// or under the folder that the environment variable GAME_CLOUD_PATH names (the account's cloud, shared by several save folders).
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -102,7 +103,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         private static string PathOf(string filename, string extension)
         {
-            string folder = Path.Combine(Application.persistentDataPath, "cloud");
+            string folder = Environment.GetEnvironmentVariable("GAME_CLOUD_PATH") ?? Path.Combine(Application.persistentDataPath, "cloud");
             Directory.CreateDirectory(folder);
             return Path.Combine(folder, filename + extension);
         }
