@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -60,11 +61,12 @@ public static class Program
         });
     }
 
-    /// <summary>Calls the method on the object's scripts as an inspector-wired event does, the argument converted to its parameter.</summary>
+    /// <summary>Calls the method on the object's scripts, or else on the object itself (SetActive), as an inspector-wired event does,
+    /// the argument converted to its parameter.</summary>
     static void Call(GameObject go, string method, string arg)
     {
-        foreach (var script in go.GetComponents<MonoBehaviour>())
-            for (var t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+        foreach (var script in go.GetComponents<MonoBehaviour>().Append<object>(go))
+            for (var t = script.GetType(); t != typeof(MonoBehaviour) && t != typeof(UnityEngine.Object); t = t.BaseType)
                 foreach (var m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     var ps = m.GetParameters();

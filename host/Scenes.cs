@@ -17,7 +17,7 @@ public static class Scenes
     static readonly Dictionary<string, GameObject> placed = new Dictionary<string, GameObject>();
     /// <summary>Script types being filled, so that a script's fields never build that script again.</summary>
     static readonly Stack<Type> path = new Stack<Type>();
-    const int ArrayLength = 16, Depth = 8;
+    const int ArrayLength = 16, Depth = 8, MapLayer = 8;
     const BindingFlags Fields = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     /// <summary>The game scene's objects: named as the code finds them (GameObject.Find), in Awake order.
@@ -102,11 +102,11 @@ public static class Scenes
         "Ship", "Hold_Item", "H_camera.FirstEyeCamera", "H_camera.SecondEyeCamera", "Explore.ExitAreaInited", "Explore.MainGate", "H_camera.Rot_As_Fallow_object", "TUT.TutorDatas",
     };
 
-    /// <summary>Fields that name one of several objects of the scene (the cameras), by "Class.field".</summary>
+    /// <summary>Fields that name one of several objects of the scene (the cameras), by "Class.field"; "." is the script's own object.</summary>
     static readonly Dictionary<string, string> Links = new Dictionary<string, string>
     {
         ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
-        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC",
+        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".",
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
@@ -248,12 +248,12 @@ public static class Scenes
     static readonly Dictionary<string, string> Assets = new Dictionary<string, string>
     {
         ["Prefabs/Purchaser"] = "+Purchaser",
-        ["Events/MapPoint"] = "+SpriteRenderer +H_UI_button +PointOnMap - - - - SpriteRenderer - - - -",
+        ["Events/MapPoint"] = "+SpriteRenderer +SphereCollider +H_UI_button +PointOnMap - - - - SpriteRenderer - - - -",
     };
 
     public static void Install()
     {
-        Resources.Provider = (path, type) => Assets.TryGetValue(path, out var spec) ? Prefab(path.Substring(path.LastIndexOf('/') + 1), spec) : null;
+        Resources.Provider = (path, type) => Assets.TryGetValue(path, out var spec) ? Prefab(path.Substring(path.LastIndexOf('/') + 1), spec, path == "Events/MapPoint" ? MapLayer : 0) : null;
         // The landing locations that the events name follow the two scenes.
         var landings = Regex.Matches(Resources.Load<TextAsset>("StarterSave/EventsScriptableObject").text, "LOCATION_LAND_\\w+");
         SceneManager.BuildScenes = new[] { "Logos", "Game" }.Concat(landings.Select(m => m.Value)).Distinct().ToArray();
@@ -328,6 +328,8 @@ public static class Scenes
         var mapCamera = roots.Find(r => r.name == "H_Camera_Map").transform;
         mapCamera.position = new Vector3(0f, 3f, 0f);
         mapCamera.rotation = Quaternion.Euler(90f, 0f, 0f);
+        // It sees the map's layer alone, so that a tap reaches the map points and not the sea scene below them.
+        mapCamera.GetComponent<Camera>().cullingMask = 1 << MapLayer;
         var quests = (QWEST_window)singles[typeof(QWEST_window)];
         quests.MyWindow = quests.gameObject;
         SlotTable(((ConfigPanel)singles[typeof(ConfigPanel)]).AllSlots_New);
@@ -395,10 +397,12 @@ public static class Scenes
         }
     }
 
-    /// <summary>Finds an object by name or path ("a/b"), active or not.</summary>
+    /// <summary>Finds an object by name or path ("a/b"), active or not; "PATH#N" is the N-th (from 0) of the objects it names.</summary>
     public static GameObject Find(string path)
     {
-        var found = GameObject.Find(path);
+        int hash = path.LastIndexOf('#'), n = hash < 0 ? 0 : int.Parse(path.Substring(hash + 1));
+        if (hash >= 0) path = path.Substring(0, hash);
+        var found = hash < 0 ? GameObject.Find(path) : null;
         if (found != null) return found;
         var parts = path.Trim('/').Split('/');
         foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects())
@@ -407,7 +411,7 @@ public static class Scenes
                 var p = t;
                 int i = parts.Length - 1;
                 while (i >= 0 && p != null && p.name == parts[i]) { p = p.parent; i--; }
-                if (i < 0) return t.gameObject;
+                if (i < 0 && n-- == 0) return t.gameObject;
             }
         return null;
     }
@@ -525,9 +529,9 @@ public static class Scenes
     }
 
     /// <summary>A prefab asset with the parts of the spec, its scripts filled.</summary>
-    static GameObject Prefab(string name, string spec = "")
+    static GameObject Prefab(string name, string spec = "", int layer = 0)
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name) { layer = layer };
         go.AddComponent<RectTransform>();
         EngineLoop.MakePrefab(go);
         Build(go, spec);
@@ -572,7 +576,7 @@ public static class Scenes
     static object Make(Type type, string key, string name, Transform holder, int depth)
     {
         if (singles.TryGetValue(type, out var single)) return single;
-        if (Links.TryGetValue(key, out var linked)) return roots.Find(r => r.name == linked).GetComponent(type);
+        if (Links.TryGetValue(key, out var linked)) return (linked == "." ? holder.gameObject : roots.Find(r => r.name == linked)).GetComponent(type);
         if (placed.TryGetValue(key, out var window)) return type == typeof(GameObject) ? window : window.GetComponent(type);
         if (Never.Contains(type.Name) || Never.Contains(key)) return null;
         bool prefab = PrefabField.IsMatch(key);

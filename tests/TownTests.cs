@@ -78,6 +78,16 @@ public class TownTests : TownTest
     }
 
     [Fact]
+    public void Job19_ATapOnTheTownsPointNearTheShipEntersIt()
+    {
+        ToTown();
+        Run("call ConfigPanel Call_Exit", "frames 60");
+        Assert.False(Events.InTown);
+        Run("click Janetta_0", "frames 200");
+        Assert.True(Events.InTown);
+    }
+
+    [Fact]
     public void Job19_AnUnwelcomingFactionAsksThePortFeeFirst()
     {
         SailTo("Janetta", standing: -50);

@@ -38,6 +38,7 @@ namespace UnityEngine
                 try { Broadcast("FixedUpdate"); Physics.Step(Time.fixedDeltaTime); }
                 finally { Time.s_InFixedStep = false; }
             }
+            SendMouseEvents();
             Broadcast("Update");
             RunCoroutines(false);
             Broadcast("LateUpdate");
@@ -62,6 +63,7 @@ namespace UnityEngine
             s_Deferred.Clear();
             s_DeferDepth = 0;
             s_Frame = 0;
+            s_MouseDown = null;
             SceneManager.Reset();
             Time.Reset();
             Input.Reset();
@@ -162,6 +164,44 @@ namespace UnityEngine
         {
             foreach (var b in s_Behaviours.ToArray())
                 if (!b.m_Destroyed && b.m_Started && b.m_EnabledCalled) SendLifecycle(b, message);
+        }
+
+        static GameObject s_MouseDown;
+
+        /// <summary>OnMouseDown, OnMouseDrag, OnMouseUp and OnMouseUpAsButton (released over the same object) to the scripts of
+        /// the collider under the pointer with the first button, as the engine sends them before Update: the nearest hit of
+        /// the rays of the enabled cameras.</summary>
+        static void SendMouseEvents()
+        {
+            bool down = Input.GetMouseButtonDown(0), held = Input.GetKey(KeyCode.Mouse0);
+            if (!down && !held && s_MouseDown == null) return;
+            GameObject hit = null;
+            float nearest = float.PositiveInfinity;
+            foreach (var cam in Object.FindObjectsOfType<Camera>())
+            {
+                var ray = cam.ScreenPointToRay(Input.mousePosition);
+                if (cam.enabled && Physics.Raycast(ray.origin, ray.direction, out var h, float.PositiveInfinity, cam.cullingMask) && h.distance < nearest)
+                {
+                    nearest = h.distance;
+                    hit = h.collider.gameObject;
+                }
+            }
+            var pressed = s_MouseDown;
+            if (down) Mouse(s_MouseDown = hit, "OnMouseDown");
+            else if (held) Mouse(pressed, "OnMouseDrag");
+            else
+            {
+                s_MouseDown = null;
+                Mouse(pressed, "OnMouseUp");
+                if (hit == pressed) Mouse(pressed, "OnMouseUpAsButton");
+            }
+        }
+
+        static void Mouse(GameObject go, string message)
+        {
+            if (go == null || go.m_Destroyed || !go.activeInHierarchy) return;
+            foreach (var c in go.m_Components.ToArray())
+                if (c is MonoBehaviour b && !b.m_Destroyed && b.m_EnabledCalled) SendLifecycle(b, message);
         }
 
         /// <summary>Sends OnApplicationPause(paused) to every active script.</summary>
