@@ -100,23 +100,25 @@ public static class Scenes
     static readonly HashSet<string> Never = new HashSet<string>
     {
         "Ship", "Hold_Item", "H_camera.FirstEyeCamera", "H_camera.SecondEyeCamera", "Explore.ExitAreaInited", "Explore.MainGate", "H_camera.Rot_As_Fallow_object", "TUT.TutorDatas",
+        "TeamManageShipMobile.teamManageTavernMobile", "TeamManageTavernMobile.teamManageShipMobile",
     };
 
     /// <summary>Fields that name one of several objects of the scene (the cameras), by "Class.field"; "." is the script's own object.</summary>
     static readonly Dictionary<string, string> Links = new Dictionary<string, string>
     {
         ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
-        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".",
+        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".", ["flyAnim.Myself"] = ".",
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
-    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile", "TeamManageShipMobile.upgradeWindow" };
 
     /// <summary>Arrays of a set length (values arrays are otherwise empty, object arrays ArrayLength long), by "Class.field".</summary>
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
     {
         ["ConfigPanel.AllSlots_New"] = SaveDataProfile.SLOTS,
         ["Team_managment_new.MoveBtns"] = 23,
+        ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 4,
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
         ["QWEST_window.qwests_*"] = 10,
@@ -167,6 +169,7 @@ public static class Scenes
         ["Explore.CrewPrefab"] = "+Skeleton",
         ["Explore.CrewPrefabSkel"] = "+Skeleton",
         ["T_Core.Marker"] = "- Slider((Image)) Slider((Image) - -) Slider((Image)) Image(- TextMesh) - - - Text -",
+        ["Team_managment_new.FlyPrefab"] = "+Image +flyAnim",
         ["Team_managment_new.team_abor"] = "+Dragable",
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
@@ -365,6 +368,22 @@ public static class Scenes
         // The arena buys skeletons of the crew prefab for two wave points each, around the player's start.
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
         explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
+        // The mobile crew screens: the ship's screen and the tavern's open each other; each crewman card has the state its
+        // field names and its rank (slot i holds rank i + 1; the crew kept in the tavern are ranks 2 to 5).
+        var crew = (ConfigTeamMobile)singles[typeof(ConfigTeamMobile)];
+        Set(crew.teamManageTavern, "teamManageShipMobile", crew.teamManageShip);
+        Set(crew.teamManageShip, "teamManageTavernMobile", crew.teamManageTavern);
+        foreach (var screen in new Component[] { crew.teamManageShip, crew.teamManageTavern })
+            foreach (var f in screen.GetType().GetFields(Fields).Where(f => f.FieldType == typeof(CrewmanShipMobile[])))
+            {
+                var state = Enum.Parse<CrewmanShipMobile.States>(f.Name.Substring(4));
+                var cards = (CrewmanShipMobile[])f.GetValue(screen);
+                for (int i = 0; i < cards.Length; i++)
+                {
+                    Set(cards[i], "rank", i + (state == CrewmanShipMobile.States.InTavern ? 2 : 1));
+                    Set(cards[i], "state", state);
+                }
+            }
         Activate();
     }
 

@@ -114,15 +114,19 @@ public class TownTests : TownTest
     }
 
     [Fact]
-    public void Job26_HiringAndPromotingCrew()
+    public void Job26_HiringMovingAndPromotingCrew()
     {
         ToTown();
         Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, 6, 0);
-        Run("call Team_managment_new Refresh");
-        int crew = Team_managment_new.cnt_summ, price = TowarListLoad.TEAM_rank_C1._Price.Get();
-        Run("call ConfigPanel Click_HIRE_BTN 1");
-        Assert.Equal(crew + 1, Team_managment_new.cnt_summ);
+        Run("call ConfigPanel Call_TeamWindow", "frames 5", "call teamManageShip TavernButtonClick", "frames 5");
+        int crew = ConfigTeamMobile.singleton.TotalCount, price = TowarListLoad.TEAM_rank_C1._Price.Get();
+        Run("call teamHirable0 ActionButtonClick");
+        Assert.Equal(crew + 1, ConfigTeamMobile.singleton.TotalCount);
         Assert.Equal(10000 - price, Piastres);
+        int sails = Count(TowarListLoad.TEAM_rank_P1), aboard = Count(TowarListLoad.TEAM_rank_A1);
+        Run("call Team_managment_new Click_MOVE_TEAM 6", "frames 60");
+        Assert.Equal(sails - 1, Count(TowarListLoad.TEAM_rank_P1));
+        Assert.Equal(aboard + 1, Count(TowarListLoad.TEAM_rank_A1));
         Profile.ChangeXpPoints(5);
         int rank1 = Count(TowarListLoad.TEAM_rank_C1);
         Run("call Team_managment_new GradeIt 8");
