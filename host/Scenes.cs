@@ -134,8 +134,8 @@ public static class Scenes
 
     /// <summary>Parts of the objects made for a field ("Class.field") or for a script ("Type"), before their scripts are filled.
     /// A spec lists children in order: "T" a child holding T ("T|U" several), "-" a blank child, "T(spec)" a child with
-    /// its own children; "+T" adds T to the object itself; "^T(spec)" puts the object under a new parent holding T;
-    /// a leading "*" makes a GameObject field's object start active.</summary>
+    /// its own children; "+T" adds T to the object itself; "^T(spec)" puts the object under a new parent holding T; "~T" is a
+    /// child that starts inactive (a template); a leading "*" makes a GameObject field's object start active.</summary>
     static readonly Dictionary<string, string> Parts = new Dictionary<string, string>
     {
         ["NEW_UI_aditional.UI_monetization_bougth"] = "+Monetiz_Bought",
@@ -174,6 +174,10 @@ public static class Scenes
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
+        ["UI_Hold.CapacityTXT"] = "* +Text",
+        ["UI_Hold.SellWeightTXT"] = "* +Text", ["UI_Hold.SellCoinstICN"] = "* +Image",
+        ["UI_Hold.ItemList"] = "* ~Hold_Item|PredlogItem(- Image)",
+        ["UI_Hold.All"] = "* Text", ["UI_Hold.Cannons"] = "* Text", ["UI_Hold.Rigging"] = "* Text", ["UI_Hold.Artefacts"] = "* Text", ["UI_Hold.Equipment"] = "* Text", ["UI_Hold.Goods"] = "* Text",
         ["ConfigPanel.ItemPredlogPrefab"] = "+PredlogItem Image Text",
         ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
         ["ConfigPanel.OffersOutput"] = "^-",
@@ -341,6 +345,10 @@ public static class Scenes
         ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_evnt_revard = events.MySelf;
         // Floating loot is found by its tag.
         ((T_Core)singles[typeof(T_Core)]).PickUp_Pref.tag = "PickUp";
+        // The hold window lists the tiles of the config panel's goods list, found by their tag.
+        var config = (ConfigPanel)singles[typeof(ConfigPanel)];
+        config.ItemPredlogPrefab.tag = "ItemInventory";
+        ((UI_Hold)placed["NEW_UI_aditional.UI_Hold_Window"].GetComponent(typeof(UI_Hold))).ContentList = config.ItemsPredlog_LIST.gameObject;
         // The tutorial overlay that the game shows and hides is the tutorial's own object.
         ((H_InterfacePresetup)singles[typeof(H_InterfacePresetup)]).NewTutorial = singles[typeof(TUT)].gameObject;
         // The message window is the body that H_Message opens.
@@ -513,12 +521,15 @@ public static class Scenes
         while (at < spec.Length && spec[at] != ')')
         {
             if (spec[at] == ' ' || spec[at] == '*') { at++; continue; }
+            bool off = spec[at] == '~';
+            if (off) at++;
             char mode = spec[at];
             if (mode == '+' || mode == '^') at++;
             int start = at;
             while (at < spec.Length && " ()".IndexOf(spec[at]) < 0) at++;
             var target = mode == '+' ? go : mode == '^' ? Child(go.transform.parent, go.name + "_parent", true) : Child(go.transform, go.name + "_" + go.transform.childCount, true);
             if (mode == '^') go.transform.SetParent(target.transform, false);
+            if (off) target.SetActive(false);
             foreach (var name in spec.Substring(start, at - start).Split('|'))
                 if (name != "-" && name != "") AddPart(target, name);
             if (at < spec.Length && spec[at] == '(') { at++; BuildList(target, spec, ref at); at++; }

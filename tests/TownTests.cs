@@ -148,23 +148,42 @@ public class TownTests : TownTest
     }
 
     [Fact]
-    public void Job20_BuyingCostsPriceTimesOfferAndSellingPaysRoundedSellPriceTimesOffer()
+    public void Job20_BuyingCostsPriceTimesOfferSellingPaysRoundedSellPriceTimesOfferAndAnOverloadIsAskedFirst()
     {
         ToTown("Amelia");
         var coffee = Goods("Coffee");
-        Run("call ConfigPanel Call_Trum_Store_Storage", "call ConfigPanel Show_MARKET_TOWAR 0");
-        Pick(coffee);
+        Run("call NEW_UI_aditional onHoldPointUP 1", "frames 2");
+        HoldRow(coffee);
         int mass = ConfigPanel.__Mass;
-        Run("call ConfigPanel BUY_DEFAULT 10");
+        Run("call UI_Hold SelectAmount 1", "call UI_Hold SellOne");
         Assert.Equal(10000 - Mathf.RoundToInt(coffee._Price.Get() * 1.1f * 10), Piastres);
         Assert.Equal(10, Count(coffee));
         Assert.Equal(mass + 10 * coffee._Mass, ConfigPanel.__Mass);
+        ConfigPanel.__TrumExtension = ConfigPanel.__Mass / 100;
+        Run("call UI_Hold SellOne");
+        Assert.Equal(10, Count(coffee));
+        Run("call H_Message Act_Btn_1");
+        Assert.Equal(20, Count(coffee));
         int before = Piastres;
-        Run("call ConfigPanel Show_TRUMED_TOWAR 0");
-        Pick(coffee);
-        Run("call ConfigPanel SELL_Selected 4");
-        Assert.Equal(before + Mathf.RoundToInt(coffee._Price_SELL.Get() * 1.1f) * 4, Piastres);
-        Assert.Equal(6, Count(coffee));
+        Run("call UI_Hold SetActive false", "call NEW_UI_aditional onHoldPointUP 0", "frames 2");
+        HoldRow(coffee);
+        Run("call UI_Hold SellOne");
+        Assert.Equal(before + Mathf.RoundToInt(coffee._Price_SELL.Get() * 1.1f), Piastres);
+        Assert.Equal(19, Count(coffee));
+        Assert.Equal("19", UI_Hold.singletne.seletdedItem.itemAmount.text);
+    }
+
+    /// <summary>Taps the row of the goods in the hold window's list.</summary>
+    void HoldRow(Tovar goods)
+    {
+        var list = UI_Hold.singletne.ItemList.transform;
+        for (int i = 1; i < list.childCount; i++)
+            if (list.GetChild(i).GetComponent<Hold_Item>().t_curr == goods)
+            {
+                Run("call ItemList/" + list.GetChild(i).name + " ClickOnMe", "call ItemList/" + list.GetChild(i).name + " SelectItem");
+                return;
+            }
+        Assert.Fail("no row for " + goods._ID);
     }
 
     [Fact]
