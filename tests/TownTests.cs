@@ -75,6 +75,8 @@ public class TownTests : TownTest
         Assert.False(Events.InTown_serv_reconfig);
         Assert.Equal(1, Count(TowarListLoad.I_was_Here, 1102));
         Assert.Equal("Amelia", Profile.lastVisitedTown);
+        Assert.Contains("UI_top_title: Amelia", Run("show UI_top_title"));
+        Assert.Contains("OffersOutput_parent active=true\n  OffersOutput: +10%", Run("show OffersOutput_parent"));
     }
 
     [Fact]
