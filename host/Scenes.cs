@@ -107,7 +107,7 @@ public static class Scenes
     static readonly Dictionary<string, string> Links = new Dictionary<string, string>
     {
         ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
-        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".", ["flyAnim.Myself"] = ".",
+        ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".", ["H_Menu.SettingsMobile"] = "Settings_mobile", ["flyAnim.Myself"] = ".",
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
@@ -123,7 +123,7 @@ public static class Scenes
         ["H_Notify.Notify"] = 5,
         ["QWEST_window.qwests_*"] = 10,
         ["Journal.Task_List"] = 10,
-        ["H_Settings.Resol"] = 9,
+        ["H_Settings.Resol"] = 9, ["H_Settings.KeyTitle"] = 44 /* the keys that SaveDataSettings binds */,
         ["T_Core.Anim"] = 38,
         ["NewGlobalMap.WayPoints"] = 256,
         ["DeckStatsMobile.extraStatsControls"] = 3,

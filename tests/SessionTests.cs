@@ -98,10 +98,13 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void Job06_SettingIsAppliedAtOnceAndSavedOnClose()
+    public void Job06_TheMenuOpensTheSettingsWhereASettingIsAppliedAtOnceAndSavedOnClose()
     {
         ToWorldMap();
-        Run("frames 90", "call Settings_mobile OnSoundChanged false", "call Settings_Interface SetDifficulty 1.4");
+        Run("frames 90", "call Menu_Interface MM_CallMenu", "frames 5");
+        Assert.True(Settings_mobile.singletone.IsOpened());
+        Assert.Contains("KeyTitle43: C", Run("call Settings_Interface ShowControlls", "show KeyTitle43"));
+        Run("call Settings_mobile OnSoundChanged false", "call Settings_Interface SetDifficulty 1.4", "frames 90");
         Assert.Equal(0f, AudioListener.volume);
         Run("call Settings_Interface CloseSettings");
         var saves = new GameObject("Reader").AddComponent<SavesManager>();
