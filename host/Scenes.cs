@@ -377,6 +377,11 @@ public static class Scenes
         // The arena buys skeletons of the crew prefab for two wave points each, around the player's start.
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
         explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
+        // The shop offers each product that Purchaser sells: the free version's bundles, and the DLCs (once the full version is owned).
+        var shop = ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_ShopDialogNew;
+        shop.androidFreeBundles = Bundles(Purchaser.pBuyFullVer, Purchaser.pBuyMaps, Purchaser.pBuyShips, Purchaser.pBuyLegends, Purchaser.pBuyNoAds,
+            Purchaser.pBuyFreeCash1, Purchaser.pBuyFreeCash2, Purchaser.pBuyFreeCash3, Purchaser.pBuyFreeCash4);
+        shop.dlcBundles = Bundles(Purchaser.pBuyDLC1, Purchaser.pBuyDLC3);
         // The mobile crew screens: the ship's screen and the tavern's open each other; each crewman card has the state its
         // field names and its rank (slot i holds rank i + 1; the crew kept in the tavern are ranks 2 to 5).
         var crew = (ConfigTeamMobile)singles[typeof(ConfigTeamMobile)];
@@ -395,6 +400,8 @@ public static class Scenes
             }
         Activate();
     }
+
+    static List<BundleInfo> Bundles(params string[] ids) => ids.Select(id => new BundleInfo { bundleID = id, bundleDescription = id }).ToList();
 
     /// <summary>Wakes the built scene as Unity does on load: every root but the hidden windows becomes active.</summary>
     static void Activate()

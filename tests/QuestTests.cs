@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine.UI;
 using Xunit;
 
@@ -63,10 +64,14 @@ public class QuestTests : TownTest
     public void Job34_AnUnpaidPurchaseGrantsNothingAndAPaidOneIsGranted()
     {
         ToWorldMap();
-        Purchaser.Instance.BuyProduct(Purchaser.pBuyFreeCash1);
+        Run("call UI_ShopDialogNew OnGoldIconClick", "frames 2");
+        var bundles = NEW_UI_aditional.singletne.UI_ShopDialogNew.GetComponentsInChildren<BundleWindow>().Select(b => b.BundleName).ToList();
+        Assert.Equal(9, bundles.Count);
+        string cash = "call bundleWindowPrefab(Clone)#" + bundles.IndexOf(Purchaser.pBuyFreeCash1) + " OnButtonBuyClick";
+        Run(cash, "frames 200");
         Assert.Equal(0, Piastres);
         UnityEngine.Purchasing.StandInStore.MarkPaidForTest(Purchaser.pBuyFreeCash1);
-        Purchaser.Instance.BuyProduct(Purchaser.pBuyFreeCash1);
+        Run(cash, "frames 2");
         Assert.Equal(100000, Piastres);
     }
 
