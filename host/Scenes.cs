@@ -108,6 +108,7 @@ public static class Scenes
     {
         ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
         ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".", ["H_Menu.SettingsMobile"] = "Settings_mobile", ["flyAnim.Myself"] = ".",
+        ["CustomizeItemMobile.toggle"] = ".", ["CustomizeItemMobile.canvasGroup"] = ".",
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
@@ -182,6 +183,8 @@ public static class Scenes
         ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
         ["ConfigPanel.OffersOutput"] = "^Image",
         ["NEW_UI_aditional.UI_town"] = "+TownPanel",
+        ["NEW_UI_aditional.UI_faction_change_mobile"] = "+FactionChangeMobile",
+        ["FactionChangeMobile.factionItemPrefab"] = "+Toggle +CanvasGroup",
         ["UI_Equip.ItemList"] = "Equip_Item|PredlogItem(- Image)",
         ["NEW_UI_aditional"] = "+CanvasGroup",
         ["H_Notify.Notify"] = "Image - - - Text",
@@ -377,6 +380,8 @@ public static class Scenes
         // The arena buys skeletons of the crew prefab for two wave points each, around the player's start.
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
         explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
+        // The faction window equips the ship's faction slot (55 in the slot table).
+        Set(singles[typeof(NEW_UI_aditional)].GetComponent<NEW_UI_aditional>().UI_faction_change_mobile.GetComponent<FactionChangeMobile>(), "factionEquipSlot", config.AllSlots_New[55]);
         // The shop offers each product that Purchaser sells: the free version's bundles, and the DLCs (once the full version is owned).
         var shop = ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_ShopDialogNew;
         shop.androidFreeBundles = Bundles(Purchaser.pBuyFullVer, Purchaser.pBuyMaps, Purchaser.pBuyShips, Purchaser.pBuyLegends, Purchaser.pBuyNoAds,

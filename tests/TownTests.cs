@@ -250,8 +250,9 @@ public class TownTests : TownTest
         ToTown();
         var flag = Goods("Frac_Free");
         Profile.AddTovarUNIVERSAL(flag._SysIndex, 1, 0);
-        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New55 ClickME");
-        Pick(flag);
+        Run("call ConfigPanel CallFactionChange", "frames 2");
+        Assert.Equal(8, NEW_UI_aditional.singletne.UI_faction_change_mobile.GetComponentsInChildren<CustomizeItemMobile>().Length);
+        Run("click factionItemPrefab(Clone)#0", "call ConfigPanel CallFactionChange", "frames 2");
         Assert.Equal(flag._UnvrsalSysIndex, ConfigPanel.FracIndex);
         Assert.Equal(flag._UnvrsalSysIndex, T_Core.MyShip.FracIndex);
     }
