@@ -119,7 +119,7 @@ public static class Scenes
     {
         ["ConfigPanel.AllSlots_New"] = SaveDataProfile.SLOTS,
         ["Team_managment_new.MoveBtns"] = 23,
-        ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 4,
+        ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 4, ["Zoom_Info.ArtefOutput"] = 4, ["Zoom_Info.GoodsOutput"] = 5,
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
         ["QWEST_window.qwests_*"] = 10,
@@ -183,6 +183,7 @@ public static class Scenes
         ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
         ["ConfigPanel.OffersOutput"] = "^Image",
         ["NEW_UI_aditional.UI_town"] = "+TownPanel",
+        ["NEW_UI_aditional.UI_Zoom"] = "+Zoom_Info",
         ["NEW_UI_aditional.UI_faction_change_mobile"] = "+FactionChangeMobile",
         ["FactionChangeMobile.factionItemPrefab"] = "+Toggle +CanvasGroup",
         ["UI_Equip.ItemList"] = "Equip_Item|PredlogItem(- Image)",
