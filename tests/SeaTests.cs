@@ -120,6 +120,17 @@ public class SeaTests : GameTest
     }
 
     [Fact]
+    public void Job13_FarOutAtSeaAColossusRisesAndStrikesTheShip()
+    {
+        ToSea();
+        NewGlobalMap.OFFSET = new Vector3(800f, 0f, 0f);
+        int hp = Me.case_HP.Get();
+        Run("frames 300");
+        Assert.True(Me.case_HP.Get() < hp);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
     public void Job14_ContactStartsBoardingAndAWonMeleeGivesThePlunder()
     {
         ToSea();
