@@ -383,11 +383,12 @@ public static class Scenes
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
         explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
         // The faction window equips the ship's faction slot (55 in the slot table).
-        Set(singles[typeof(NEW_UI_aditional)].GetComponent<NEW_UI_aditional>().UI_faction_change_mobile.GetComponent<FactionChangeMobile>(), "factionEquipSlot", config.AllSlots_New[55]);
+        var ui = (NEW_UI_aditional)singles[typeof(NEW_UI_aditional)];
+        Set(ui.UI_faction_change_mobile.GetComponent<FactionChangeMobile>(), "factionEquipSlot", config.AllSlots_New[55]);
         // The sea monster that ColossusAttack loads.
         Set(singles[typeof(ColossusAttack)], "prefabID", "Prefabs/Colossus");
         // The shop offers each product that Purchaser sells: the free version's bundles, and the DLCs (once the full version is owned).
-        var shop = ((NEW_UI_aditional)singles[typeof(NEW_UI_aditional)]).UI_ShopDialogNew;
+        var shop = ui.UI_ShopDialogNew;
         shop.androidFreeBundles = Bundles(Purchaser.pBuyFullVer, Purchaser.pBuyMaps, Purchaser.pBuyShips, Purchaser.pBuyLegends, Purchaser.pBuyNoAds,
             Purchaser.pBuyFreeCash1, Purchaser.pBuyFreeCash2, Purchaser.pBuyFreeCash3, Purchaser.pBuyFreeCash4);
         shop.dlcBundles = Bundles(Purchaser.pBuyDLC1, Purchaser.pBuyDLC3);
