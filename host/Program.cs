@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -20,7 +21,7 @@ public static class Program
             Console.Write(Execute(line));
     }
 
-    /// <summary>Runs one command line (frames N, key K, click PATH, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
+    /// <summary>Runs one command line (frames N, key K, click PATH, drag FROM TO, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
     public static string Execute(string commandLine)
     {
         var p = commandLine.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
@@ -44,6 +45,11 @@ public static class Program
                     if (go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
                     else if (go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().Press();
                     else Tap(go);
+                    break;
+                case "drag":
+                    var to = Scenes.Find(p[2]);
+                    if (to == null) Console.WriteLine("no object " + p[2]);
+                    else Drag(go, to);
                     break;
                 case "call":
                     Call(go, p[2], p.Length > 3 ? p[3] : null);
@@ -88,6 +94,35 @@ public static class Program
         EngineLoop.Step();
         Input.SetKey(KeyCode.Mouse0, false);
         EngineLoop.Step();
+    }
+
+    /// <summary>A pointer drag from one object onto another, as the event system sends it: press and hold on the object, begin-drag and
+    /// drag to its handlers, release, drop to the target's handlers, end-drag; each to the nearest object up the parents that handles it.</summary>
+    static void Drag(GameObject from, GameObject to)
+    {
+        var data = new PointerEventData(EventSystem.current) { pointerDrag = Handler<IDragHandler>(from) };
+        Send<IPointerDownHandler>(from, h => h.OnPointerDown(data));
+        for (int i = 0; i < 30; i++) EngineLoop.Step();
+        Send<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
+        Send<IDragHandler>(from, h => h.OnDrag(data));
+        EngineLoop.Step();
+        Send<IPointerUpHandler>(from, h => h.OnPointerUp(data));
+        Send<IDropHandler>(to, h => h.OnDrop(data));
+        Send<IEndDragHandler>(from, h => h.OnEndDrag(data));
+        EngineLoop.Step();
+    }
+
+    static GameObject Handler<T>(GameObject go)
+    {
+        for (var t = go.transform; t != null; t = t.parent)
+            if (t.GetComponents<T>().Length > 0) return t.gameObject;
+        return null;
+    }
+
+    static void Send<T>(GameObject go, Action<T> handle)
+    {
+        var handler = Handler<T>(go);
+        if (handler != null) foreach (var h in handler.GetComponents<T>()) handle(h);
     }
 
     static object Arg(string s, Type t) => t.IsEnum ? Enum.Parse(t, s, true) : Convert.ChangeType(s, t, CultureInfo.InvariantCulture);

@@ -109,8 +109,24 @@ public static class Scenes
         ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC",
     };
 
+    /// <summary>Fields that mark an object of another script ("Class.field" -> "Class.field[i].field/child"), set once the scene is filled:
+    /// the tutorial's highlights and locks on the buttons and panels that its lessons point at.</summary>
+    static readonly Dictionary<string, string> Marks = new Dictionary<string, string>
+    {
+        ["TUT.Coord_Mail"] = "ConfigPanel.Twn_Btn_MAIL", ["TUT.Coord_TeamBtn"] = "ConfigPanel.buttonsCONFIG[4]",
+        ["TUT.Coord_Equipment"] = "ConfigPanel.buttonsCONFIG[5]", ["TUT.Coord_Artef"] = "ConfigPanel.buttonsCONFIG[3]",
+        ["TUT.Coord_Skill"] = "ConfigPanel.buttonsCONFIG[1]", ["TUT.Coord_StoreBtn"] = "ConfigPanel.buttonsCONFIG[6]",
+        ["TUT.Coord_TavernaBtn"] = "TeamManageShipMobile.tavernButton",
+        ["TUT.Coord_Crewman_ActionBTN_0"] = "TeamManageTavernMobile.teamHirable[0].actionButton",
+        ["TUT.Coord_Crewman_ActionBTN_1"] = "TeamManageTavernMobile.teamHirable[1].actionButton",
+        ["TUT.Coord_SwitchMap"] = "NEW_UI_aditional.UI_SwitchToWorld", ["TUT.Coord_SwitchMap_fromWrld"] = "NEW_UI_aditional.UI_SwitchToMap/0",
+        ["TUT.Coord_FirstQuest"] = "Journal.Task_List[0]", ["TUT.QuestDescription"] = "Journal.Task_describe",
+        ["TUT.Coord_ShowOnMapToggle"] = "Journal.Task_show_on_map", ["TUT.Lock_Journ"] = "NEW_UI_aditional.UI_journBtn/0",
+        ["TUT.Coord_MARKET"] = "Trum_managment_new.Market",
+    };
+
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
-    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile", "TeamManageShipMobile.upgradeWindow" };
 
     /// <summary>Arrays of a set length (values arrays are otherwise empty, object arrays ArrayLength long), by "Class.field".</summary>
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
@@ -138,7 +154,7 @@ public static class Scenes
     {
         ["NEW_UI_aditional.UI_monetization_bougth"] = "+Monetiz_Bought",
         ["ConfigPanel.BackBtn"] = "Button|Image",
-        ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button",
+        ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button +Image",
         ["ConfigPanel.townUpgradeBtn"] = "+ConfigButtonParams +Button",
         ["NewGlobalMap.ShipPoint"] = "(- - - H_Flag H_Flag)",
         ["EquipSlot_new"] = "+Image Image -",
@@ -170,6 +186,7 @@ public static class Scenes
         ["Team_managment_new.team_abor"] = "+Dragable",
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
+        ["CrewmanShipMobile"] = "+CanvasGroup +Drag",
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
         ["ConfigPanel.ItemPredlogPrefab"] = "+PredlogItem Image Text",
         ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
@@ -186,7 +203,7 @@ public static class Scenes
         ["M_Event_ResultWin.Choose"] = "+Image Text Image",
         ["M_Event_ResultWin.closeWinText"] = "Text",
         ["PirateAnimation"] = "(- -)",
-        ["NEW_UI_aditional.UI_journBtn"] = "-",
+        ["NEW_UI_aditional.UI_journBtn"] = "Button",
         ["NEW_UI_aditional.ui_InfoBar_Mobile"] = "+InfoBarMobile",
         ["NEW_UI_aditional.UI_Compass"] = "+Compass",
         ["Compass.TownsPoints"] = "+Image",
@@ -199,13 +216,8 @@ public static class Scenes
         ["NEW_UI_aditional.FF_Sell"] = "- (Text Text)",
         ["Team_managment_new.team_hire"] = "Button",
         ["TUT.TaskWindow"] = "Text -",
-        ["TUT.Coord_SwitchMap"] = "Button",
-        ["TUT.Lock_Journ"] = "+Button",
         ["TUT.Coord_AmunChange"] = "+Button",
         ["TUT.CamAlignBtn"] = "+Button",
-        ["TUT.Coord_TavernaBtn"] = "+Button",
-        ["TUT.Coord_StoreBtn"] = "+Button",
-        ["TUT.Coord_MARKET"] = "+Button",
         ["TUT.Lock_MoveAllLeft"] = "+Image",
         ["TUT.Lock_MoveAllRight"] = "+Image",
         ["NewControlling.BTTN_ZOOM"] = "+Button",
@@ -319,6 +331,8 @@ public static class Scenes
             if (name.Contains('.')) placed[name] = go;
         }
         FillAll();
+        foreach (var mark in Marks) Mark(mark.Key, mark.Value);
+        CrewScreen((TeamManageShipMobile)Script("TeamManageShipMobile"));
         // Hull prefabs by CaseIndex - 1 (PrefabList puts towns at 121..123); the unused places share one.
         var hulls = new GameObject[124];
         for (int i = 0; i < hulls.Length; i++) hulls[i] = i < 16 ? ShipPrefab(i + 1) : hulls[0];
@@ -364,6 +378,34 @@ public static class Scenes
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
         explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
         Activate();
+    }
+
+    /// <summary>The crew screens: crewman i of a deck (or of the tavern's lists) has rank i + 1 and that deck's state; a crewman is
+    /// dragged (its body) onto another deck's panel, which takes the drop.</summary>
+    static void CrewScreen(TeamManageShipMobile ship)
+    {
+        var tavern = Script("TeamManageTavernMobile");
+        var lists = new (Component holder, string field)[] { (ship, "teamParu"), (ship, "teamAboard"), (ship, "teamCanon"), (ship, "teamWounded"), (tavern, "teamInTavern"), (tavern, "teamHirable") };
+        for (int s = 0; s < lists.Length; s++)
+        {
+            var crew = (CrewmanShipMobile[])Get(lists[s].holder, lists[s].field);
+            for (int i = 0; i < crew.Length; i++)
+            {
+                Set(crew[i], "rank", i + 1);
+                crew[i].State = (CrewmanShipMobile.States)s;
+                Set(crew[i].GetComponent<Drag>(), "extraData", crew[i].gameObject);
+                Set(crew[i].GetComponent<Drag>(), "setParent", null);
+            }
+            if (s > 2) continue;
+            var panel = Child(ship.transform, lists[s].field + "Deck", true);
+            var drop = panel.AddComponent<AcceptDrop>();
+            var deck = panel.AddComponent<DeckPanelMobile>();
+            Set(deck, "teamManageShipMobile", ship);
+            Set(deck, "teamState", (CrewmanShipMobile.States)s);
+            var onDrop = new AcceptDrop.OnDropEvent();
+            onDrop.AddListener(deck.OnDropped);
+            Set(drop, "onDropEvent", onDrop);
+        }
     }
 
     /// <summary>Wakes the built scene as Unity does on load: every root but the hidden windows becomes active.</summary>
@@ -535,6 +577,36 @@ public static class Scenes
         return go;
     }
 
+    /// <summary>Sets a "Class.field" to the object that a "Class.field[i].field/child" path of the scene's scripts reaches.</summary>
+    static void Mark(string key, string path)
+    {
+        var parts = path.Split('/');
+        var names = parts[0].Split('.');
+        object o = Script(names[0]);
+        foreach (var name in names.Skip(1))
+        {
+            var m = Regex.Match(name, @"(\w+)(\[(\d+)\])?");
+            o = Get(o, m.Groups[1].Value);
+            if (m.Groups[3].Success) o = ((Array)o).GetValue(int.Parse(m.Groups[3].Value));
+        }
+        var t = o is GameObject g ? g.transform : ((Component)o).transform;
+        foreach (var child in parts.Skip(1)) t = t.GetChild(int.Parse(child));
+        var target = Script(key.Split('.')[0]);
+        var type = target.GetType().GetField(key.Split('.')[1], Fields).FieldType;
+        Set(target, key.Split('.')[1], type == typeof(GameObject) ? t.gameObject : type == typeof(Transform) ? t : t.GetComponent(type));
+    }
+
+    /// <summary>The first script of a type (by name) in the scene, active or not.</summary>
+    static Component Script(string typeName)
+        => roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).First(c => c.GetType().Name == typeName);
+
+    static object Get(object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+            if (t.GetField(field, Fields) is FieldInfo f) return f.GetValue(target);
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
     static void Set(object target, string field, object value)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)
@@ -574,7 +646,7 @@ public static class Scenes
         if (singles.TryGetValue(type, out var single)) return single;
         if (Links.TryGetValue(key, out var linked)) return roots.Find(r => r.name == linked).GetComponent(type);
         if (placed.TryGetValue(key, out var window)) return type == typeof(GameObject) ? window : window.GetComponent(type);
-        if (Never.Contains(type.Name) || Never.Contains(key)) return null;
+        if (Never.Contains(type.Name) || Never.Contains(key) || Marks.ContainsKey(key)) return null;
         bool prefab = PrefabField.IsMatch(key);
         if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
         {
