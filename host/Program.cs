@@ -28,8 +28,9 @@ public static class Program
         if (p.Length == 0 || p[0] == "quit") return "";
         return Run(() =>
         {
-            GameObject go = p.Length > 1 && p[0] != "frames" && p[0] != "key" ? Scenes.Find(p[1]) : null;
-            if (go == null && p.Length > 1 && p[0] != "frames" && p[0] != "key") { Console.WriteLine("no object " + p[1]); return; }
+            bool onObject = p.Length > 1 && p[0] != "frames" && p[0] != "key" && p[0] != "drag";
+            GameObject go = onObject ? Scenes.Find(p[1]) : null;
+            if (go == null && onObject) { Console.WriteLine("no object " + p[1]); return; }
             switch (p[0])
             {
                 case "frames":
@@ -47,9 +48,7 @@ public static class Program
                     else Tap(go);
                     break;
                 case "drag":
-                    var to = Scenes.Find(p[2]);
-                    if (to == null) Console.WriteLine("no object " + p[2]);
-                    else Drag(go, to);
+                    Drag(p[1], p[2]);
                     break;
                 case "call":
                     Call(go, p[2], p.Length > 3 ? p[3] : null);
@@ -96,20 +95,37 @@ public static class Program
         EngineLoop.Step();
     }
 
-    /// <summary>A pointer drag from one object onto another, as the event system sends it: press and hold on the object, begin-drag and
-    /// drag to its handlers, release, drop to the target's handlers, end-drag; each to the nearest object up the parents that handles it.</summary>
-    static void Drag(GameObject from, GameObject to)
+    /// <summary>A pointer drag from one object (or screen point "x,y") onto another, as the engine's input and event system see it:
+    /// the pointer pressed and held, begin-drag and drag to the object's handlers as it moves across the screen, released, drop to
+    /// the target's handlers, end-drag; each sent to the nearest object up the parents that handles it.</summary>
+    static void Drag(string fromPath, string toPath)
     {
-        var data = new PointerEventData(EventSystem.current) { pointerDrag = Handler<IDragHandler>(from) };
+        GameObject from = Scenes.Find(fromPath), to = Scenes.Find(toPath);
+        Vector3 start = Point(fromPath, from), end = Point(toPath, to);
+        var data = new PointerEventData(EventSystem.current) { pointerDrag = from != null ? Handler<IDragHandler>(from) : null };
+        Input.mousePosition = start;
+        Input.SetKey(KeyCode.Mouse0, true);
         Send<IPointerDownHandler>(from, h => h.OnPointerDown(data));
         for (int i = 0; i < 30; i++) EngineLoop.Step();
         Send<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
-        Send<IDragHandler>(from, h => h.OnDrag(data));
-        EngineLoop.Step();
+        for (int i = 1; i <= 10; i++)
+        {
+            Input.mousePosition = Vector3.Lerp(start, end, i / 10f);
+            EngineLoop.Step();
+            Send<IDragHandler>(from, h => h.OnDrag(data));
+        }
+        Input.SetKey(KeyCode.Mouse0, false);
         Send<IPointerUpHandler>(from, h => h.OnPointerUp(data));
         Send<IDropHandler>(to, h => h.OnDrop(data));
         Send<IEndDragHandler>(from, h => h.OnEndDrag(data));
         EngineLoop.Step();
+    }
+
+    /// <summary>The screen point "x,y", or where an object is (a UI object's position is its screen point).</summary>
+    static Vector3 Point(string path, GameObject go)
+    {
+        var xy = path.Split(',');
+        return go != null ? go.transform.position : new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
     }
 
     static GameObject Handler<T>(GameObject go)
@@ -121,7 +137,7 @@ public static class Program
 
     static void Send<T>(GameObject go, Action<T> handle)
     {
-        var handler = Handler<T>(go);
+        var handler = go != null ? Handler<T>(go) : null;
         if (handler != null) foreach (var h in handler.GetComponents<T>()) handle(h);
     }
 

@@ -123,6 +123,8 @@ public static class Scenes
         ["TUT.Coord_FirstQuest"] = "Journal.Task_List[0]", ["TUT.QuestDescription"] = "Journal.Task_describe",
         ["TUT.Coord_ShowOnMapToggle"] = "Journal.Task_show_on_map", ["TUT.Lock_Journ"] = "NEW_UI_aditional.UI_journBtn/0",
         ["TUT.Coord_MARKET"] = "Trum_managment_new.Market",
+        ["TeamManageShipMobile.teamManageTavernMobile"] = "ConfigTeamMobile.teamManageTavern",
+        ["TeamManageTavernMobile.teamManageShipMobile"] = "ConfigTeamMobile.teamManageShip",
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
@@ -141,6 +143,7 @@ public static class Scenes
         ["T_Core.Anim"] = 38,
         ["NewGlobalMap.WayPoints"] = 256,
         ["DeckStatsMobile.extraStatsControls"] = 3,
+        ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 5,
         ["Events.FightBAR*"] = 3, ["Events.init_*"] = 12,
         ["SeaHeightGrid.HEIGHT_NEW"] = 80 * 80, ["SeaHeightGrid.HEIGHT80"] = 80 * 80,
         ["Events.HoursColor_Light"] = 24, ["Events.HoursColor_HAZE"] = 24, ["Events.HoursColor_Fog"] = 24, ["Events.HoursColor_Shadow"] = 24,
@@ -338,6 +341,9 @@ public static class Scenes
         for (int i = 0; i < hulls.Length; i++) hulls[i] = i < 16 ? ShipPrefab(i + 1) : hulls[0];
         ((Location_Load)singles[typeof(Location_Load)]).List.prefabs = hulls;
         ((H_camera)singles[typeof(H_camera)]).InitialCamera = true;
+        // The sea camera turns with a finger (or two) dragged across the screen.
+        var seaCamera = roots.Find(r => r.name == "H_Camera_Main").GetComponent<H_camera>();
+        seaCamera.Rot_By_LMB_or_Finger = seaCamera.Rot_By_RMB_or_TwoFingers = true;
         // The map camera looks down on the map from above it.
         var mapCamera = roots.Find(r => r.name == "H_Camera_Map").transform;
         mapCamera.position = new Vector3(0f, 3f, 0f);
