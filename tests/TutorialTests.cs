@@ -1,0 +1,23 @@
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+    /// <summary>A new player plays the lessons as they come in Janetta: the crew (a sailor dragged to another deck, one upgraded),
+    /// then the sailing lesson (the camera turned, the ship steered and sailed out of port), and leaves for the map.</summary>
+    [Fact]
+    public void Job18_TheTutorialCanBePlayedToItsEnd()
+    {
+        ToMenu();
+        string log = Run("frames 300", "call M_Event_ResultWin AcceptBtnAct", "frames 120", "call ConfigPanel Call_TeamWindow", "frames 120",
+            "drag teamParu0 teamAboardDeck", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 120",
+            "call teamParu0 ActionButtonClick", "frames 120", "call upgradeWindow UpgradeButtonClick", "frames 120",
+            "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "frames 60", "call M_Event_ResultWin AcceptBtnAct", "frames 60",
+            "drag 600,360 700,360", "frames 60", "call M_Event_ResultWin AcceptBtnAct", "frames 60",
+            "call NewControlling setLeft_touch true", "frames 480", "call NewControlling setLeft_touch false", "frames 60", "call M_Event_ResultWin AcceptBtnAct", "frames 120",
+            "call NewControlling Toggle_Speed", "frames 3600", "call M_Event_ResultWin AcceptBtnAct", "frames 120", "call ConfigPanel Call_Exit", "frames 120");
+        var lessons = SavesManager.Instance.Settings.tutorial;
+        Assert.True(lessons.TUT_shooting && lessons.TUT_mail && lessons.TUT_team_main && lessons.TUT_team_upgrade && lessons.TUT_swimming && lessons.TUT_town_go);
+        Assert.DoesNotContain("Exception", log);
+        Assert.False(UnityEngine.Application.quitRequested);
+    }
+}
