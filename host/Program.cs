@@ -125,6 +125,7 @@ public static class Program
     static Vector3 Point(string path, GameObject go)
     {
         var xy = path.Split(',');
+        if (go == null && xy.Length != 2) throw new ArgumentException("no object " + path);
         return go != null ? go.transform.position : new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
     }
 

@@ -20,4 +20,18 @@ public class TutorialTests : GameTest
         Assert.DoesNotContain("Exception", log);
         Assert.False(UnityEngine.Application.quitRequested);
     }
+
+    /// <summary>A skipped tutorial leaves a game that goes on: the ship sails to Janetta and enters it, and leaving the crew screen
+    /// there unlocks the tutorial's achievement.</summary>
+    [Fact]
+    public void Job18_AfterASkippedTutorialTheShipEntersJanettaAndTheAchievementUnlocks()
+    {
+        ToMenu();
+        SkipTutorial();
+        Run("click Janetta_0", "frames 2400");
+        Assert.True(Events.InTown);
+        Run("call ConfigPanel Call_TeamWindow", "frames 60", "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "frames 60");
+        Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.Tutor));
+        Assert.False(UnityEngine.Application.quitRequested);
+    }
 }
