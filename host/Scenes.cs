@@ -387,7 +387,7 @@ public static class Scenes
     }
 
     /// <summary>The crew screens: crewman i of a deck (or of the tavern's lists) has rank i + 1 and that deck's state; a crewman is
-    /// dragged (its body) onto another deck's panel, which takes the drop.</summary>
+    /// dragged onto another deck's panel, which takes the drop.</summary>
     static void CrewScreen(TeamManageShipMobile ship)
     {
         var tavern = Script("TeamManageTavernMobile");
