@@ -331,7 +331,7 @@ public class Monetiz : MonoBehaviour {
 		if(OutputOnce == false) {
 			bool Grow=true;
 			for(int i=0;i<10;i++) {
-				if(ImageFilename[i+5].Length > 0) {
+				if(!string.IsNullOrEmpty(ImageFilename[i+5])) {
 					if(WEB_SpriteSetuped[i]==false) {
 						Grow=false;
 					}

@@ -7,8 +7,9 @@ public class MetaTests : GameTest
     public void Job36_GoldOfferTakesGoldAndGivesPiastresOnlyWhileGoldLasts()
     {
         ToWorldMap();
-        var offers = NEW_UI_aditional.singletne.UI_monetization.GetComponent<Monetiz>();
-        offers.ResetMonetizFunctions("Изображение a Цена -50 Пиастры 5000\nИзображение b Цена 1.99 Пиастры 9000\nИзображение c Цена -1 Изображение d Цена -1 Изображение e Цена -1");
+        // The offers window as Call_Monetization opens it (while gold is enabled): it loads the shipped offers.
+        NEW_UI_aditional.singletne.UI_monetization.SetActive(true);
+        Run("frames 2");
         SavesManager.Profile.ChangeGold(80);
         int piastres = SavesManager.Profile.piastresAmount.Get();
         Run("call UI_monetization Act_Monetiz_BTN 0");
