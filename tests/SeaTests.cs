@@ -18,11 +18,10 @@ public class SeaTests : GameTest
 
     /// <summary>A game saved with a fitted sloop (crew and shot in the hold) and the game scene loaded again from it,
     /// then the world map closed: the 3D sea.</summary>
-    void ToSea(string artefact = null)
+    void ToSea()
     {
         ToWorldMap();
         Give("Ship_Sloop", 1, 59); Give("TC_5", 10); Give("TP_5", 10); Give("Ball_Iron", 100);
-        if (artefact != null) Give(artefact, 1, 24);
         Profile.shipCaseHP[0].Set(SaveDataProfile.FULL_HP);
         H_Core.GLOBAL_SAVE();
         UnityEngine.SceneManagement.SceneManager.LoadScene(1);
@@ -75,17 +74,6 @@ public class SeaTests : GameTest
         Assert.True(Count("Ball_Iron") < shot);
         Assert.True(enemy.DEFEATED);
         Assert.True(Profile.piastresAmount.Get() > 0);
-        Assert.False(Application.quitRequested);
-    }
-
-    [Fact]
-    public void Job12_ShieldArtefactSpendsPowerAndRaisesTheShield()
-    {
-        ToSea("Art_Shield");
-        Profile.currentArtefactPower = 30;
-        Run("call NewControlling DownArtefacet 0");
-        Assert.Equal(10, Profile.currentArtefactPower);
-        Assert.True(Me.Artef_Shld > 0f);
         Assert.False(Application.quitRequested);
     }
 

@@ -197,28 +197,62 @@ public class TownTests : TownTest
         Assert.False(QWEST_window.singletone.qwests_buttons[0].interactable);
     }
 
-    [Fact]
-    public void Job24_APaintRecoloursTheHull()
+    /// <summary>The market's category, then the goods' row and one bought.</summary>
+    void Buy(Tovar goods)
     {
-        ToTown();
-        var paint = Goods("Paint_Black");
-        Profile.AddTovarUNIVERSAL(paint._SysIndex, 1, 0);
-        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New57 ClickME");
-        Pick(paint);
-        Assert.Equal(paint._UnvrsalSysIndex, T_Core.MyShip.CaseColor);
-        Assert.Equal(paint._UnvrsalSysIndex, ConfigPanel.CaseColorIndex);
+        Run("call ConfigPanel Call_Trum_Store_Storage", "call ConfigPanel Show_MARKET_TOWAR " + (int)goods._Type);
+        Pick(goods);
+        Run("call ConfigPanel BUY_DEFAULT 1");
+        Assert.Equal(1, Count(goods));
     }
 
     [Fact]
-    public void Job25_ChoosingAFactionFlagMakesTheShipSailUnderIt()
+    public void Job24_ABoughtPaintAndFlagRecolourTheHullAndFlyOnTheMast()
     {
         ToTown();
-        var flag = Goods("Frac_Free");
-        Profile.AddTovarUNIVERSAL(flag._SysIndex, 1, 0);
-        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New55 ClickME");
+        Tovar paint = Goods("Paint_Black"), flag = Goods("Flag_Skull");
+        Buy(paint);
+        Buy(flag);
+        Assert.Equal(10000 - paint._Price.Get() - flag._Price.Get(), Piastres);
+        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New57 ClickME");
+        Pick(paint);
+        Run("call AllSlots_New54 ClickME");
         Pick(flag);
-        Assert.Equal(flag._UnvrsalSysIndex, ConfigPanel.FracIndex);
-        Assert.Equal(flag._UnvrsalSysIndex, T_Core.MyShip.FracIndex);
+        Assert.Equal((paint._UnvrsalSysIndex, flag._UnvrsalSysIndex), (T_Core.MyShip.CaseColor, T_Core.MyShip.FlagIndex));
+        Assert.Equal((paint._SysIndex, flag._SysIndex), (Profile.itemProduct[Profile.allSlotsEqIndx[57]].Get(), Profile.itemProduct[Profile.allSlotsEqIndx[54]].Get()));
+    }
+
+    [Fact]
+    public void Job25_ABoughtFactionItemMakesTheShipSailUnderItsFaction()
+    {
+        ToTown();
+        var faction = Goods("Frac_Britain");
+        Buy(faction);
+        Run("call ConfigPanel CallDecor", "frames 2", "call AllSlots_New55 ClickME");
+        Pick(faction);
+        Assert.Equal(faction._UnvrsalSysIndex, ConfigPanel.FracIndex);
+        Assert.Equal(faction._UnvrsalSysIndex, T_Core.MyShip.FracIndex);
+    }
+
+    [Fact]
+    public void Job12_ABoughtShieldArtefactIsFittedAndCastAtSea()
+    {
+        ToTown();
+        var shield = Goods("Art_Shield");
+        Buy(shield);
+        Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New24 ClickME");
+        Pick(shield);
+        Run("call ConfigPanel Click_Change_or_Equip", "call ConfigPanel Call_Exit", "frames 60");
+        NewGlobalMap.singletone.ShipPoint.position = new Vector3(0.15f, 0, -0.3f);
+        Run("frames 5", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.False(Events.InTown);
+        PassHours(2);
+        Assert.Equal(shield._ArtefMagicMax, Profile.currentArtefactPower);
+        Run("call NewControlling DownArtefacet 0");
+        Assert.Equal(shield._ArtefMagicMax - shield._ArtefEnergyCost, Profile.currentArtefactPower);
+        Assert.Equal(5f, T_Core.MyShip.Artef_Shld);
+        Assert.False(Application.quitRequested);
     }
 
     [Fact]
