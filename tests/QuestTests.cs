@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,6 +26,32 @@ public class QuestTests : TownTest
         Run("call H_Message Act_Btn_1", "frames 5");
         Assert.Equal(10000 + 500, Piastres);
         Assert.Equal(standing + 50, SavesManager.Fractions.fractionToPlayer[5].Get());
+    }
+
+    [Fact]
+    public void Job17_TheCargoQuestOpensTheArenaWhoseWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
+    {
+        TakeCargoQuest();
+        SailOn("Amelia");
+        Run("call ConfigPanel Call_MAIL", "frames 5", "call H_Message Act_Btn_1", "frames 5");
+        PutToSea();
+        PassHours(4);
+        Run("frames 60");
+        Assert.Equal("LOCATION_LAND_arena", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        int cost = Explore.Singletone.ArenaEnemyList[0].CostPoints;
+        for (int wave = 1; wave <= 5; wave++)
+        {
+            var alive = Explore.AllEnemOrAllay.Where(s => s.HP > 0).ToArray();
+            Assert.Equal((wave * 4 + 5) / cost, alive.Length);
+            Assert.All(alive, s => Assert.Equal(100f + wave - 1, s.HP, 3));
+            foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
+            Run("frames 30");
+        }
+        Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
+        Explore.Singletone.Personague.position = GameObject.Find("EscapeLand").transform.position;
+        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 90"));
+        Assert.False(Explore.ExploreMode);
+        Assert.False(Application.quitRequested);
     }
 
     [Fact]

@@ -246,31 +246,6 @@ public class SeaTests : GameTest
         Assert.False(Application.quitRequested);
     }
 
-    [Fact]
-    public void Job17_ArenaWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
-    {
-        ToSea();
-        Run("call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
-        Events.Singletone.EnableQuest("Arena");
-        PassHours(3);
-        Run("frames 60");
-        Assert.Equal("LOCATION_LAND_arena", Scene);
-        int cost = Explore.Singletone.ArenaEnemyList[0].CostPoints;
-        for (int wave = 1; wave <= 5; wave++)
-        {
-            var alive = Explore.AllEnemOrAllay.Where(s => s.HP > 0).ToArray();
-            Assert.Equal((wave * 4 + 5) / cost, alive.Length);
-            Assert.All(alive, s => Assert.Equal(100f + wave - 1, s.HP, 3));
-            foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
-            Run("frames 30");
-        }
-        Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
-        Explore.Singletone.Personague.position = GameObject.Find("EscapeLand").transform.position;
-        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 90"));
-        Assert.False(Explore.ExploreMode);
-        Assert.False(Application.quitRequested);
-    }
-
     [Theory]
     [InlineData(1, 1000)]
     [InlineData(5, 15000)]

@@ -55,6 +55,15 @@ public abstract class TownTest : GameTest
         Assert.Equal(town, Events.Town_Event.ID);
     }
 
+    /// <summary>From a town: the exit to the map, then the map left off any point: the open sea.</summary>
+    protected void PutToSea()
+    {
+        Run("call ConfigPanel Call_Exit", "frames 60");
+        NewGlobalMap.singletone.ShipPoint.position = new Vector3(0.3f, 0, 0.15f);
+        Run("frames 5", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        Assert.False(NewGlobalMap.MapShowed || Events.InTown);
+    }
+
     protected void ToTown(string town = "Janetta", int piastres = 10000)
     {
         SailTo(town, piastres);
@@ -242,11 +251,8 @@ public class TownTests : TownTest
         Buy(shield);
         Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New24 ClickME");
         Pick(shield);
-        Run("call ConfigPanel Click_Change_or_Equip", "call ConfigPanel Call_Exit", "frames 60");
-        NewGlobalMap.singletone.ShipPoint.position = new Vector3(0.15f, 0, -0.3f);
-        Run("frames 5", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
-        Assert.False(NewGlobalMap.MapShowed);
-        Assert.False(Events.InTown);
+        Run("call ConfigPanel Click_Change_or_Equip");
+        PutToSea();
         PassHours(2);
         Assert.Equal(shield._ArtefMagicMax, Profile.currentArtefactPower);
         Run("call NewControlling DownArtefacet 0");
