@@ -2,7 +2,7 @@
 public static class AdvCnfg
 {
     /// <summary>World units per point of shooting distance (goods' _distance and a hull's Base_Range).</summary>
-    public static float DistanceEtalon = 0.5f;
+    public static float DistanceEtalon = 2f;
     /// <summary>Chance in percent that a lost crewman dies rather than being wounded, before the healing skill.</summary>
     public static int PercentKill = 50;
     /// <summary>Standing lost with a faction for sinking one of its ships.</summary>

@@ -30,12 +30,13 @@ public class SeaTests : GameTest
         Assert.False(Me.DEFEATED);
     }
 
-    /// <summary>A pirate sloop from the ship list, spawned as the event code does, at share of the left broadside's reach.</summary>
+    /// <summary>A pirate sloop from the ship list, spawned as the event code does, at share of the left broadside's reach,
+    /// its bow across the player's broadside.</summary>
     static Ship Enemy(float share)
     {
         var arc = Me.Telegraph_LEFT.transform;
         var p = arc.position + arc.forward * share * Me.Telegraph_LEFT.Radius;
-        return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, 0, false, true, 0f, false, false, 105);
+        return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, Me.Ship_RotationCurr360 + 90f, false, true, 0f, false, false, 105);
     }
 
     static float ReloadTime => ConfigPanel.__ReloadSpeed / (0.1f + ConfigPanel.Efective_Case * 0.9f);
@@ -64,14 +65,15 @@ public class SeaTests : GameTest
     public void Job11_BroadsideSinksABatteredEnemyInItsArcAndTheLootIsPickedUp()
     {
         ToSea();
-        var enemy = Enemy(0.5f);
+        var enemy = Enemy(0.1f);
         Run("frames 5");
         NewControlling.singletone.SetAmunition(0, true);
         enemy.case_HP.Set(40);
         Ready();
-        int shot = Count("Ball_Iron");
-        Run("call NewControlling Manual_Shoot", "frames 120");
-        Assert.True(Count("Ball_Iron") < shot);
+        Run("call NewControlling Manual_Shoot");
+        Assert.Equal(Me.ZalpLeft, SavesManager.Statictics.canonballsShoot.Get());
+        Assert.True(Me.ZalpLeft > 0);
+        Run("frames 120");
         Assert.True(enemy.DEFEATED);
         Assert.True(Profile.piastresAmount.Get() > 0);
         Assert.False(Application.quitRequested);
@@ -95,7 +97,7 @@ public class SeaTests : GameTest
     public void Job14_ContactStartsBoardingAndAWonMeleeGivesThePlunder()
     {
         ToSea();
-        var enemy = Enemy(0.1f);
+        var enemy = Enemy(0.15f / Me.Telegraph_LEFT.Radius);
         Run("frames 80");
         Assert.Equal(enemy, Me.UnderAbordage);
         Assert.True(Explore.AbordageMode);
