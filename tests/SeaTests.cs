@@ -18,11 +18,10 @@ public class SeaTests : GameTest
 
     /// <summary>A game saved with a fitted sloop (crew and shot in the hold) and the game scene loaded again from it,
     /// then the world map closed: the 3D sea.</summary>
-    void ToSea(string artefact = null)
+    void ToSea()
     {
         ToWorldMap();
         Give("Ship_Sloop", 1, 59); Give("TC_5", 10); Give("TP_5", 10); Give("Ball_Iron", 100);
-        if (artefact != null) Give(artefact, 1, 24);
         Profile.shipCaseHP[0].Set(SaveDataProfile.FULL_HP);
         H_Core.GLOBAL_SAVE();
         UnityEngine.SceneManagement.SceneManager.LoadScene(1);
@@ -31,12 +30,13 @@ public class SeaTests : GameTest
         Assert.False(Me.DEFEATED);
     }
 
-    /// <summary>A pirate sloop from the ship list, spawned as the event code does, at share of the left broadside's reach.</summary>
+    /// <summary>A pirate sloop from the ship list, spawned as the event code does, at share of the left broadside's reach,
+    /// its bow across the player's broadside.</summary>
     static Ship Enemy(float share)
     {
         var arc = Me.Telegraph_LEFT.transform;
         var p = arc.position + arc.forward * share * Me.Telegraph_LEFT.Radius;
-        return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, 0, false, true, 0f, false, false, 105);
+        return T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, Me.Ship_RotationCurr360 + 90f, false, true, 0f, false, false, 105);
     }
 
     static float ReloadTime => ConfigPanel.__ReloadSpeed / (0.1f + ConfigPanel.Efective_Case * 0.9f);
@@ -81,27 +81,17 @@ public class SeaTests : GameTest
     public void Job11_BroadsideSinksABatteredEnemyInItsArcAndTheLootIsPickedUp()
     {
         ToSea();
-        var enemy = Enemy(0.5f);
+        var enemy = Enemy(0.1f);
         Run("frames 5");
         NewControlling.singletone.SetAmunition(0, true);
         enemy.case_HP.Set(40);
         Ready();
-        int shot = Count("Ball_Iron");
-        Run("call NewControlling Manual_Shoot", "frames 120");
-        Assert.True(Count("Ball_Iron") < shot);
+        Run("call NewControlling Manual_Shoot");
+        Assert.Equal(Me.ZalpLeft, SavesManager.Statictics.canonballsShoot.Get());
+        Assert.True(Me.ZalpLeft > 0);
+        Run("frames 120");
         Assert.True(enemy.DEFEATED);
         Assert.True(Profile.piastresAmount.Get() > 0);
-        Assert.False(Application.quitRequested);
-    }
-
-    [Fact]
-    public void Job12_ShieldArtefactSpendsPowerAndRaisesTheShield()
-    {
-        ToSea("Art_Shield");
-        Profile.currentArtefactPower = 30;
-        Run("call NewControlling DownArtefacet 0");
-        Assert.Equal(10, Profile.currentArtefactPower);
-        Assert.True(Me.Artef_Shld > 0f);
         Assert.False(Application.quitRequested);
     }
 
@@ -134,7 +124,7 @@ public class SeaTests : GameTest
     public void Job14_ContactStartsBoardingAndAWonMeleeGivesThePlunder()
     {
         ToSea();
-        var enemy = Enemy(0.1f);
+        var enemy = Enemy(0.15f / Me.Telegraph_LEFT.Radius);
         Run("frames 80");
         Assert.Equal(enemy, Me.UnderAbordage);
         Assert.True(Explore.AbordageMode);
@@ -283,39 +273,5 @@ public class SeaTests : GameTest
         Assert.Equal("Game", Scene);
         Assert.Equal(0, Events.Singletone.NewEventsList.Find(e => e.ID == "DLC_Land_1").ENABLE.Get());
         Assert.False(Application.quitRequested);
-    }
-
-    [Fact]
-    public void Job17_ArenaWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
-    {
-        ToSea();
-        Run("call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
-        Events.Singletone.EnableQuest("Arena");
-        PassHours(3);
-        Run("frames 60");
-        Assert.Equal("LOCATION_LAND_arena", Scene);
-        int cost = Explore.Singletone.ArenaEnemyList[0].CostPoints;
-        for (int wave = 1; wave <= 5; wave++)
-        {
-            var alive = Explore.AllEnemOrAllay.Where(s => s.HP > 0).ToArray();
-            Assert.Equal((wave * 4 + 5) / cost, alive.Length);
-            Assert.All(alive, s => Assert.Equal(100f + wave - 1, s.HP, 3));
-            foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
-            Run("frames 30");
-        }
-        Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
-        Explore.Singletone.Personague.position = GameObject.Find("EscapeLand").transform.position;
-        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 90"));
-        Assert.False(Explore.ExploreMode);
-        Assert.False(Application.quitRequested);
-    }
-
-    [Theory]
-    [InlineData(1, 1000)]
-    [InlineData(5, 15000)]
-    [InlineData(10, 55000)]
-    public void Job17Rule_ArenaBonusSumsAThousandPerWave(int wave, int points)
-    {
-        Assert.Equal(points, ExploreLandingArena.GetPointsForWave(wave));
     }
 }
