@@ -426,14 +426,14 @@ public static class Scenes
                     Set(cards[i].GetComponent<Drag>(), "extraData", cards[i].gameObject);
                     Set(cards[i].GetComponent<Drag>(), "setParent", null);
                 }
-                // A crewman is dragged onto another deck's panel, which takes the drop.
+                // A crewman is dragged onto another deck's panel, which takes the drop (its DeckPanelMobile brings the AcceptDrop).
                 if (screen != crew.teamManageShip || state > CrewmanShipMobile.States.Canon) continue;
                 var deck = Child(screen.transform, f.Name + "Deck", true).AddComponent<DeckPanelMobile>();
                 Set(deck, "teamManageShipMobile", screen);
                 Set(deck, "teamState", state);
                 var onDrop = new AcceptDrop.OnDropEvent();
                 onDrop.AddListener(deck.OnDropped);
-                Set(deck.gameObject.AddComponent<AcceptDrop>(), "onDropEvent", onDrop);
+                Set(deck.GetComponent<AcceptDrop>(), "onDropEvent", onDrop);
             }
         Activate();
     }
