@@ -202,7 +202,7 @@ public static class Scenes
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
         ["UI_Hold.CapacityTXT"] = "* +Text",
         ["UI_Hold.SellWeightTXT"] = "* +Text", ["UI_Hold.SellCoinstICN"] = "* +Image",
-        ["UI_Hold.ItemList"] = "* ~Hold_Item|PredlogItem(- Image)",
+        ["UI_Hold.ItemList"] = "* ~Hold_Item|PredlogItem|Button(- Image)",
         ["UI_Hold.All"] = "* Text", ["UI_Hold.Cannons"] = "* Text", ["UI_Hold.Rigging"] = "* Text", ["UI_Hold.Artefacts"] = "* Text", ["UI_Hold.Equipment"] = "* Text", ["UI_Hold.Goods"] = "* Text",
         ["ConfigPanel.ItemPredlogPrefab"] = "+PredlogItem Image Text",
         ["ConfigPanel.ItemsPredlog_LIST"] = "^- ^- -",
@@ -240,6 +240,8 @@ public static class Scenes
         ["TUT.CamAlignBtn"] = "+Button",
         ["TUT.Lock_MoveAllLeft"] = "+Image",
         ["TUT.Lock_MoveAllRight"] = "+Image",
+        ["TUT.TutorImportant"] = "Image",
+        ["TUT.TutorImportant"] = "*Image",
         ["NewControlling.BTTN_ZOOM"] = "+Button",
         ["NewControlling.Artefact_ICON"] = "+Image",
         ["Trum_managment_new.Trum_Categories"] = "+Button|Image Text",
@@ -433,14 +435,14 @@ public static class Scenes
                     Set(cards[i].GetComponent<Drag>(), "extraData", cards[i].gameObject);
                     Set(cards[i].GetComponent<Drag>(), "setParent", null);
                 }
-                // A crewman is dragged onto another deck's panel, which takes the drop.
+                // A crewman is dragged onto another deck's panel, which takes the drop (its DeckPanelMobile brings the AcceptDrop).
                 if (screen != crew.teamManageShip || state > CrewmanShipMobile.States.Canon) continue;
                 var deck = Child(screen.transform, f.Name + "Deck", true).AddComponent<DeckPanelMobile>();
                 Set(deck, "teamManageShipMobile", screen);
                 Set(deck, "teamState", state);
                 var onDrop = new AcceptDrop.OnDropEvent();
                 onDrop.AddListener(deck.OnDropped);
-                Set(deck.gameObject.AddComponent<AcceptDrop>(), "onDropEvent", onDrop);
+                Set(deck.GetComponent<AcceptDrop>(), "onDropEvent", onDrop);
             }
         Activate();
     }
