@@ -288,7 +288,14 @@ public static class Scenes
 
     public static void Install()
     {
-        Resources.Provider = (path, type) => Assets.TryGetValue(path, out var spec) ? Prefab(path.Substring(path.LastIndexOf('/') + 1), spec, path == "Events/MapPoint" ? MapLayer : 0) : null;
+        Resources.Provider = (path, type) =>
+        {
+            if (!Assets.TryGetValue(path, out var spec)) return null;
+            var asset = Prefab(path.Substring(path.LastIndexOf('/') + 1), spec, path == "Events/MapPoint" ? MapLayer : 0);
+            // A map point is tapped on its marker, a small circle of the map (the map is about one unit across).
+            if (asset.GetComponent<SphereCollider>() != null) asset.GetComponent<SphereCollider>().radius = 0.02f;
+            return asset;
+        };
         // The landing locations that the events name follow the two scenes.
         var landings = Regex.Matches(Resources.Load<TextAsset>("StarterSave/EventsScriptableObject").text, "LOCATION_LAND_\\w+");
         SceneManager.BuildScenes = new[] { "Logos", "Game" }.Concat(landings.Select(m => m.Value)).Distinct().ToArray();

@@ -31,11 +31,13 @@ public class Location_Load : MonoBehaviour
     }
 
     /// <summary>
-    /// Places a copy of the location key at pos turned rot degrees. With setPlayerSpoun its spawn
+    /// Places a copy of the location key at the map position pos (on the sea: pos scaled by
+    /// NewGlobalMap.SCALE_COORD, less the sea's OFFSET) turned rot degrees. With setPlayerSpoun its spawn
     /// child becomes PlayerSpoun. microEvent marks the spot of a micro event (placed the same way).
     /// </summary>
     public GameObject LOAD(string key, Vector3 pos, float rot, bool setPlayerSpoun, bool microEvent = false)
     {
+        pos = pos * NewGlobalMap.SCALE_COORD - NewGlobalMap.OFFSET;
         GameObject prefab = Find(key);
         GameObject location;
         if (prefab != null)
