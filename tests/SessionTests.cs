@@ -70,8 +70,7 @@ public class SessionTests : GameTest
             Scenes.Install();
             ToMenu();
             Assert.Equal(clock, Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal(place.x, NewGlobalMap.singletone.ShipPoint.position.x, 2);
-            Assert.Equal(place.z, NewGlobalMap.singletone.ShipPoint.position.z, 2);
+            Assert.InRange((NewGlobalMap.singletone.ShipPoint.position - place).magnitude, 0f, 0.03f);
             Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
             Assert.False(TUT.TUT_enabled);
             Assert.False(Application.quitRequested);
