@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): rigidbodies, colliders and scene queries. Queries test the axis-aligned bounds of the active colliders; bodies move by their velocities, with no contacts and no gravity applied.
+// Stand-in for the Unity engine (UnityEngine): rigidbodies, colliders and scene queries. Queries test the axis-aligned bounds of the active colliders; bodies move by their velocities, with no contacts; gravity pulls only the bodies that turn useGravity on.
 using System;
 using System.Collections.Generic;
 
@@ -50,6 +50,8 @@ namespace UnityEngine
         public float drag = 0f, angularDrag = 0.05f;
         public float maxAngularVelocity = 7f;
         public bool isKinematic;
+        /// <summary>Off unless set: with no contacts to hold them up, the scenes' bodies would fall forever.</summary>
+        public bool useGravity;
         /// <summary>Centre of mass in local space.</summary>
         public Vector3 centerOfMass;
         /// <summary>Diagonal inertia (local axes); taken as mass on each axis unless set.</summary>
@@ -117,12 +119,13 @@ namespace UnityEngine
             AddForce(dir * explosionForce * scale, mode);
         }
 
-        /// <summary>Moves every active non-kinematic body by its velocity over dt, after drag.</summary>
+        /// <summary>Moves every active non-kinematic body by its velocity over dt, after gravity and drag.</summary>
         internal static void StepAll(float dt)
         {
             foreach (var rb in Object.FindObjectsOfType<Rigidbody>())
             {
                 if (rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
+                if (rb.useGravity) rb.m_Velocity += Physics.gravity * dt;
                 rb.m_Velocity *= Mathf.Clamp01(1f - rb.drag * dt);
                 rb.m_AngularVelocity *= Mathf.Clamp01(1f - rb.angularDrag * dt);
                 rb.transform.position += rb.m_Velocity * dt;
