@@ -188,6 +188,8 @@ public static class Scenes
         ["T_Core.FastRepair_Pref"] = "+FxTexTrans",
         ["T_Core.FastRELOADER_Pref"] = "+FxTexTrans",
         ["T_Core._Telegraph"] = "+Telegraph",
+        ["Ship.Telegraph_LEFT"] = "+MeshRenderer",
+        ["Ship.Telegraph_RIGHT"] = "+MeshRenderer",
         ["T_Core.Meteor"] = "+MeteorProc",
         ["T_Core.DelayAttak"] = "+DelayDamageProc",
         ["T_Core.Octopus"] = "+Octopus",
@@ -366,6 +368,12 @@ public static class Scenes
         var hulls = new GameObject[124];
         for (int i = 0; i < hulls.Length; i++) hulls[i] = i < 16 ? ShipPrefab(i + 1) : hulls[0];
         ((Location_Load)singles[typeof(Location_Load)]).List.prefabs = hulls;
+        // The shooting lesson's last location: an armed fort (a tower, hostile while the tutorial runs, armed as the list's
+        // Spanish frigate) that sinks the player's ship.
+        var fort = ShipPrefab(1);
+        fort.GetComponent<Ship>().IsTower = true;
+        fort.GetComponent<Ship>().Sys_config = "Spain_Frigate";
+        ((TUT)singles[typeof(TUT)]).Location_tutor4 = fort;
         ((H_camera)singles[typeof(H_camera)]).InitialCamera = true;
         // The sea camera turns with a finger (or two) dragged across the screen.
         var seaCamera = roots.Find(r => r.name == "H_Camera_Main").GetComponent<H_camera>();
