@@ -135,7 +135,7 @@ public static class Scenes
     {
         ["ConfigPanel.AllSlots_New"] = SaveDataProfile.SLOTS,
         ["Team_managment_new.MoveBtns"] = 23,
-        ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 4, ["Zoom_Info.ArtefOutput"] = 4, ["Zoom_Info.GoodsOutput"] = 5,
+        ["Zoom_Info.ArtefOutput"] = 4, ["Zoom_Info.GoodsOutput"] = 5,
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
         ["QWEST_window.qwests_*"] = 10,
@@ -242,7 +242,6 @@ public static class Scenes
         ["TUT.CamAlignBtn"] = "+Button",
         ["TUT.Lock_MoveAllLeft"] = "+Image",
         ["TUT.Lock_MoveAllRight"] = "+Image",
-        ["TUT.TutorImportant"] = "Image",
         ["TUT.TutorImportant"] = "*Image",
         ["NewControlling.BTTN_ZOOM"] = "+Button",
         ["NewControlling.Artefact_ICON"] = "+Image",

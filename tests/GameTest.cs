@@ -15,10 +15,13 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "gametest_" + Guid.NewGuid().ToString("N"));
 
-    protected GameTest()
+    protected GameTest() => Start(DataPath);
+
+    /// <summary>A fresh engine, game statics and scenes on the save folder (a device of its own).</summary>
+    protected void Start(string dataPath)
     {
-        Directory.CreateDirectory(DataPath);
-        Application.persistentDataPath = DataPath;
+        Directory.CreateDirectory(dataPath);
+        Application.persistentDataPath = dataPath;
         EngineLoop.Reset();
         ResetGameStatics();
         Scenes.Install();
@@ -48,7 +51,7 @@ public abstract class GameTest : IDisposable
         : v is IEnumerable e ? (e.GetEnumerator().MoveNext() ? v : Activator.CreateInstance(v.GetType()))
         : typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 
-    protected static void ResetGameStatics()
+    static void ResetGameStatics()
     {
         foreach (var (f, v) in Initial) f.SetValue(null, Fresh(v));
         foreach (var f in GameStatics().Where(f => f.IsInitOnly && !(f.GetValue(null) is Array)))

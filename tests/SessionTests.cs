@@ -63,11 +63,7 @@ public class SessionTests : GameTest
             Assert.True(File.Exists(Path.Combine(cloud, "TempestCloudSavesAndroidLiteNew.bytes")));
 
             // A second device: a fresh save folder on the same account.
-            Application.persistentDataPath = Path.Combine(DataPath, "second");
-            Directory.CreateDirectory(Application.persistentDataPath);
-            EngineLoop.Reset();
-            ResetGameStatics();
-            Scenes.Install();
+            Start(Path.Combine(DataPath, "second"));
             ToMenu();
             Assert.Equal(clock, Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text);
             Assert.InRange((NewGlobalMap.singletone.ShipPoint.position - place).magnitude, 0f, 0.03f);

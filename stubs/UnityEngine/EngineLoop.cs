@@ -175,6 +175,8 @@ namespace UnityEngine
         {
             bool down = Input.GetMouseButtonDown(0), held = Input.GetKey(KeyCode.Mouse0);
             if (!down && !held && s_MouseDown == null) return;
+            // A held button drags what it pressed: only a press or a release asks what is under the pointer.
+            if (held && !down) { Mouse(s_MouseDown, "OnMouseDrag"); return; }
             GameObject hit = null;
             float nearest = float.PositiveInfinity;
             foreach (var cam in Object.FindObjectsOfType<Camera>())
@@ -188,7 +190,6 @@ namespace UnityEngine
             }
             var pressed = s_MouseDown;
             if (down) Mouse(s_MouseDown = hit, "OnMouseDown");
-            else if (held) Mouse(pressed, "OnMouseDrag");
             else
             {
                 s_MouseDown = null;
