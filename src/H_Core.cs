@@ -292,6 +292,9 @@ public class H_Core : MonoBehaviour
                     
 
                     Explore.DestroySeaContent();
+                    // As when the map opens (NewGlobalMap.OnMapShow), a ship sunk at sea is afloat again on the map.
+                    if (T_Core.MyShip.DEFEATED)
+                        T_Core.HEAL_SHIP(false);
                 }
             }
 

@@ -184,6 +184,10 @@ public class T_Core : MonoBehaviour
             int limit = 50 + 10 * (int)SavesManager.Skills.repairLimit;
             RepairPart(MyShip.case_HP, MyShip.Max_HP_case.Get(), ConfigPanel.__RepairCase * (4 + skillValue) / 4, limit);
             RepairPart(MyShip.parus_HP, MyShip.Max_HP_parus.Get(), ConfigPanel.__RepairPars * (4 + skillValue) / 4, limit);
+            // The damage debuffs follow the repaired HP, as after a hit (reload under 50% hull, slow under 60% and freeze under 15% sails).
+            MyShip.debuf_C_reload = MyShip.case_HP.Get() < MyShip.Max_HP_case.Get() * 0.5f;
+            MyShip.debuf_P_slow = MyShip.parus_HP.Get() < MyShip.Max_HP_parus.Get() * 0.6f;
+            MyShip.debuf_P_freez = MyShip.parus_HP.Get() < MyShip.Max_HP_parus.Get() * 0.15f;
         }
         SavesManager.Profile.shipCaseHP[MyShip.CaseIndex - 1].Set(MyShip.case_HP.Get());
         SavesManager.Profile.shipSailsHP[MyShip.CaseIndex - 1].Set(MyShip.parus_HP.Get());
