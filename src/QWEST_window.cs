@@ -838,9 +838,7 @@ public class QWEST_window : MonoBehaviour
                 }
 				else if (!Purchaser.Instance.IsQuestsUnlocked())
 				{
-					// This label is a fixed Russian string rather than a localized key, so it does
-					// not change with the language.
-					qwests_available[i].text = "Недоступно";
+					qwests_available[i].text = H_Localization.GetTextLang("Unavailable");
 				}
                 else if (i <= 3)
                 {
