@@ -231,14 +231,22 @@ public class TownTests : TownTest
     }
 
     [Fact]
-    public void Job28_TheFactionBoardStartsItsQuestEvent()
+    public void Job28_TheFactionBoardStartsItsQuestEventWhichIsDoneForItsReward()
     {
-        ToTown();
-        Run("call QWEST_window CallWindow", "call QWEST_window Run_QWEST 0", "frames 5");
-        var quest = Events.Singletone.NewEventsList.Find(e => e.ID == "Frac_3_1");
+        ToTown("Amelia");
+        Run("call QWEST_window CallWindow");
+        Assert.Equal(H_Localization.GetTextLang("Frac_5_1"), QWEST_window.singletone.qwests_titles[0].text);
+        Assert.DoesNotContain("Frac_", QWEST_window.singletone.qwests_titles[9].text + QWEST_window.singletone.Frac_describe.text);
+        Run("call QWEST_window Run_QWEST 0", "frames 5");
+        var quest = Events.Singletone.NewEventsList.Find(e => e.ID == "Frac_5_1");
         Assert.Equal(1, quest.ENABLE.Get());
         Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf);
         Assert.False(QWEST_window.singletone.qwests_buttons[0].interactable);
+        Run("call M_Event_ResultWin AcceptBtnAct", "frames 5", "call ConfigPanel Call_BACK", "frames 5");
+        SailOn("Janetta");
+        Run("call ConfigPanel Call_MAIL", "frames 5", "call M_Event_ResultWin AcceptBtnAct", "frames 5");
+        Assert.Equal(10000 + 300, Piastres);
+        Assert.Equal(30, SavesManager.Fractions.fractionToPlayer[5].Get());
     }
 
     /// <summary>The market's category, then the goods' row and one bought.</summary>
