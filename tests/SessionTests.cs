@@ -118,7 +118,7 @@ public class SessionTests : GameTest
     }
 
     [Fact]
-    public void Job08_SailingToAMapPointMovesTheShipAndAdvancesTheDate()
+    public void Job08_SailingToAMapPointMovesTheShipOpensTheFogAndAdvancesTheDate()
     {
         ToWorldMap();
         SkipTutorial();
@@ -126,8 +126,10 @@ public class SessionTests : GameTest
         var start = map.ShipPointVirtual;
         Input.mousePosition = H_camera.CurCamera.GetComponent<Camera>().WorldToScreenPoint(start + new Vector3(0.3f, 0f, 0f));
         SavesManager.Profile.map.time = 23.5f;
+        float explored = Journal.singletone.AreaDiscovered;
         Run("key Mouse0", "frames 300");
         Assert.InRange(map.ShipPointVirtual.x - start.x, 0.02f, 0.3f);
+        Assert.InRange(Journal.singletone.AreaDiscovered, explored + 0.05f, 100f);
         Assert.Equal("2 June 1715", Scenes.Find("DateOutput").GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(Application.quitRequested);
     }
