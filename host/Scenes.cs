@@ -127,6 +127,15 @@ public static class Scenes
         ["TUT.Coord_MARKET"] = "Trum_managment_new.Market",
     };
 
+    /// <summary>The help page ("Class.field") that a screen shows on its help button: one row, its text's key in Resources/Localization.csv.</summary>
+    static readonly Dictionary<string, string> HelpPages = new Dictionary<string, string>
+    {
+        ["NewGlobalMap.HelpData"] = "help_map", ["ConfigPanel.ShipControllingHelpData"] = "help_sea", ["ConfigPanel.TownButtonsHelpData"] = "help_town",
+        ["Trum_managment_new.HelpData"] = "help_trading", ["UI_Hold.ShopHelpData"] = "help_market", ["UI_Equip.HelpData"] = "help_equipment",
+        ["TeamManageShipMobile.helpData"] = "help_crew", ["Skills.HelpData"] = "help_skills", ["Journal.HelpData"] = "help_journal",
+        ["QWEST_window.HelpData"] = "help_mail",
+    };
+
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
     static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile", "TeamManageShipMobile.upgradeWindow" };
 
@@ -363,6 +372,12 @@ public static class Scenes
         }
         FillAll();
         foreach (var mark in Marks) Mark(mark.Key, mark.Value);
+        foreach (var page in HelpPages)
+        {
+            var row = new HelpContentData.HelpContentDataRow();
+            Set(row, "textLocId", page.Value);
+            Set(Get(Script(page.Key.Split('.')[0]), page.Key.Split('.')[1]), "dataRows", new[] { row });
+        }
         // Hull prefabs by CaseIndex - 1 (PrefabList puts towns at 121..123); the unused places share one.
         var hulls = new GameObject[124];
         for (int i = 0; i < hulls.Length; i++) hulls[i] = i < 16 ? ShipPrefab(i + 1) : hulls[0];

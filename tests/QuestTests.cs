@@ -64,7 +64,7 @@ public class QuestTests : TownTest
     }
 
     [Fact]
-    public void Job32_TheMarketLessonStartsInPortAndAdvancesWhenItsTextIsRead()
+    public void Job32_TheMarketLessonStartsInPortAndAdvancesWhenItsTextIsReadAndTheTownsHelpPageShowsItsText()
     {
         SailTo("Amelia", onMap: () => SavesManager.Instance.Settings.tutorial.TUT_market = false);
         var lesson = SavesManager.Instance.Settings.tutorial;
@@ -73,6 +73,8 @@ public class QuestTests : TownTest
         Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf);
         Run("call M_Event_ResultWin AcceptBtnAct", "frames 60");
         Assert.Equal(2f, lesson.step);
+        // The town's help page shows its text.
+        Assert.Contains("the mail offers quests", Run("call ConfigPanel HelpButtonMobileOnClick", "show H_Message"));
     }
 
     [Fact]
