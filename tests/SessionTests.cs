@@ -37,6 +37,8 @@ public class SessionTests : GameTest
         ToWorldMap();
         SavesManager.Profile.playerName = "Anne";
         SavesManager.Profile.piastresAmount.Set(1234);
+        // The arena, as the cargo quest's end opens it.
+        Events.Singletone.NewEventsList.Find(e => e.ID == "Arena").ENABLE.Set(1);
         Run("frames 90");
         H_Core.GLOBAL_SAVE();
         SavesManager.Profile.playerName = "Bob";
@@ -44,6 +46,10 @@ public class SessionTests : GameTest
         H_Core.GLOBAL_LOAD(true, true, true, true);
         Assert.Equal("Anne", SavesManager.Profile.playerName);
         Assert.Equal(1234, SavesManager.Profile.piastresAmount.Get());
+        // A restart on the same save folder: the saved events are loaded after the starter ones are set up.
+        Start(DataPath);
+        ToWorldMap();
+        Assert.Equal(1, Events.Singletone.NewEventsList.Find(e => e.ID == "Arena").ENABLE.Get());
         Assert.False(Application.quitRequested);
     }
 
