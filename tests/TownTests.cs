@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -177,11 +178,23 @@ public class TownTests : TownTest
         Assert.Equal(20, Count(coffee));
         int before = Piastres;
         Run("call UI_Hold SetActive false", "call NEW_UI_aditional onHoldPointUP 0", "frames 2");
+        // The hold window lists the hold's goods, not the market's gone rows (read as hold slots: the hull, fitted sails, crew).
+        Assert.All(HoldRows(), r => Assert.True(r.t_curr._Type < AWE_global.SlotType.Case_color));
         HoldRow(coffee);
         Run("call UI_Hold SellOne");
         Assert.Equal(before + Mathf.RoundToInt(coffee._Price_SELL.Get() * 1.1f), Piastres);
         Assert.Equal(19, Count(coffee));
         Assert.Equal("19", UI_Hold.singletne.seletdedItem.itemAmount.text);
+        Run("call UI_Hold SelectCategory 6", "frames 2");
+        Assert.All(HoldRows(), r => Assert.Equal(AWE_global.SlotType.TOWAR, r.t_curr._Type));
+        Assert.Contains(coffee, HoldRows().Select(r => r.t_curr));
+    }
+
+    /// <summary>The rows of the hold window's list (its child 0 is the template).</summary>
+    static Hold_Item[] HoldRows()
+    {
+        var list = UI_Hold.singletne.ItemList.transform;
+        return Enumerable.Range(1, list.childCount - 1).Select(i => list.GetChild(i).GetComponent<Hold_Item>()).ToArray();
     }
 
     /// <summary>Taps the row of the goods in the hold window's list.</summary>
@@ -213,6 +226,9 @@ public class TownTests : TownTest
         Run("call ConfigPanel Click_To_TRUM 2");
         Assert.Equal(5, Count(coffee));
         Assert.Equal(5, Count(coffee, 1102));
+        // The warehouse window lists the coffee once.
+        Run("call NEW_UI_aditional onHoldPointUP 2", "frames 2");
+        Assert.Equal("5", Assert.Single(HoldRows(), r => r.t_curr == coffee).itemAmount.text);
     }
 
     [Fact]

@@ -22,8 +22,8 @@ namespace UnityEngine
         internal static int s_Frame;
         static readonly Dictionary<(Type, string, Type), MethodInfo> s_Methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        /// <summary>One frame: time, Start, FixedUpdate, Update, coroutines, LateUpdate, end-of-frame coroutines,
-        /// Destroy, then pending scene loads and other async operations.</summary>
+        /// <summary>One frame: time, Start, FixedUpdate, Update, coroutines, Destroy (delayed until after the Update loop, as Unity's),
+        /// LateUpdate, end-of-frame coroutines, Destroy again (before rendering), then pending scene loads and other async operations.</summary>
         public static void Step()
         {
             s_Frame++;
@@ -41,6 +41,7 @@ namespace UnityEngine
             SendMouseEvents();
             Broadcast("Update");
             RunCoroutines(false);
+            ProcessDestroys();
             Broadcast("LateUpdate");
             RunCoroutines(true);
             ProcessDestroys();
