@@ -221,12 +221,19 @@ public class H_Core : MonoBehaviour
             {
                 H_Core.ResetTutor(resetAllTutor);
                 GameObject.Find("Settings_Interface").GetComponent<H_Settings>().SettingsWindow.SetActive(false);
+#if UNITY_ANDROID
+                // No main menu on Android (H_Menu.InitSocial switched it off): back into play, as the Play of its start does.
+                H_Menu.singletone.MM_ResumeOrPause(false);
+                MapLoader.singletone.LOAD_MAP(SavesManager.Profile.map.currentMapNumber);
+                H_Core.Main_Gameplay = true;
+#else
                 GameObject.Find("Menu_Interface").GetComponent<H_Menu>().Menu.SetActive(true);
                 GameObject.Find("Menu_Interface").GetComponent<H_Menu>().MM_ResumeOrPause(false);
                 if (H_Core.Main_Gameplay)
                 {
                     GameObject.Find("Menu_Interface").GetComponent<H_Menu>().Menu.SetActive(false);
                 }
+#endif
             }
 
             if (H_Core.Main_Gameplay) NEW_UI_aditional.singletne.UI_InfoBar.SetActive(true);
