@@ -80,6 +80,8 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
             settings.language = SaveDataSettings.SelectLanguage();
         }
         settings.CheckValues();
+        // A skipped, reset or cloud-restored tutorial stays done at the next start.
+        if (settings.tutorial.Completed) H_Core.isTutorEnabled = false;
         InGameEventManager.SendEvent(InGameEvents.OnSettingsLoaded);
         Debug.Log("settings loaded");
     }
