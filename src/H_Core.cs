@@ -432,6 +432,7 @@ public class H_Core : MonoBehaviour
         Screen.sleepTimeout = -1;
         IsLogoSceneFinished = true;
         GLOBAL_LOAD(true, true, false, true);
+        timeInGame = SingletonMonoBehaviour<SavesManager>.Instance.Settings.timeInGame;
         H_Settings.singletone.SetWaterQ(SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality);
     }
     private void LateUpdate()

@@ -37,8 +37,8 @@ public class SaveDataSettings : SaveDataBase
     public bool wheelEnabled;
 
     /// <summary>
-    /// Stored total play time from earlier sessions. A cloud save counts as newer only when its own
-    /// time is at least this value plus the current session.
+    /// Total play time when last saved: the earlier sessions' time at the next start. A cloud save
+    /// counts as newer only when its own time is at least that plus the current session.
     /// </summary>
     public TimeSpan timeInGame = TimeSpan.Zero;
     public bool TV3DRender;

@@ -77,6 +77,8 @@ public class SaveLoadUtils
 
             if (save_settings)
             {
+                // The play time so far, read back at the next start (H_Core.Start).
+                SavesManager.Instance.Settings.timeInGame = OldCloudSaves.GetLocalGameTime();
                 SavesManager.Instance.SaveSettings();
             }
 

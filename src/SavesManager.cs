@@ -219,7 +219,7 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
                 CreateSettings();
             }
             // Local time is the stored earlier time plus the time since the session started.
-            if (container.timeInGame < (DateTime.Now - H_Core.startSessionTime + settings.timeInGame))
+            if (container.timeInGame < (DateTime.Now - H_Core.startSessionTime + H_Core.timeInGame))
             {
                 if(profile == null)
                 {
@@ -230,6 +230,7 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
             profile = container.profile;
             ApplyLoadedEvents(container.events);
             settings.difficulty = container.difficulty;
+            H_Core.timeInGame = settings.timeInGame = container.timeInGame;
             // A cloud-restored player skips the tutorial.
             H_Core.isTutorEnabled = false;
             settings.tutorial.Completed = true;
@@ -284,7 +285,6 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
         {
             CreateSerializationSettings();
         }
-        // This uses H_Core.timeInGame, while the load check uses settings.timeInGame.
         settings.timeInGame = (DateTime.Now - H_Core.startSessionTime + H_Core.timeInGame);
         CloudDataContainer container = new CloudDataContainer();
         container.profile = profile;
