@@ -61,11 +61,11 @@ public abstract class GameTest : IDisposable
     /// <summary>Runs the start's commands (Program.Execute) and returns what they printed.</summary>
     protected string Run(params string[] commands) => string.Concat(commands.Select(Program.Execute));
 
-    /// <summary>Scene 0 until the terms show, accept them, then scene 1: the sign-in is offered and the game plays on from its result.</summary>
-    protected void ToMenu()
+    /// <summary>Scene 0 until the terms show (or for logoFrames), accept them, then scene 1: the sign-in is offered and the game plays on from its result.</summary>
+    protected void ToMenu(int logoFrames = 600)
     {
         SceneManager.LoadScene(0);
-        Run("frames 600", "call Logos OnTermsOfUseAcceptClick", "frames 300");
+        Run("frames " + logoFrames, "call Logos OnTermsOfUseAcceptClick", "frames 300");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.False(Application.quitRequested);
     }
@@ -86,6 +86,22 @@ public abstract class GameTest : IDisposable
     {
         Run("call NEW_UI_aditional OnSkipTutorBtnClick", "call H_Message Act_Btn_1", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 60");
         Assert.False(TUT.singletone.enabled);
+    }
+
+    /// <summary>The game goes on in play: put to sea by the pirates' raid point (0.35, -0.3), the guns reload, the clock runs for an
+    /// hour, the raid comes as an encounter, and the map file is written.</summary>
+    protected void PlaysOnAtSea()
+    {
+        NewGlobalMap.singletone.ShipPoint.position = new Vector3(0.4f, 0f, -0.2f);
+        Run("frames 5", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        float hour = SavesManager.Profile.map.time, reload = T_Core.MyShip.AUTO_reload_left;
+        Run("frames 600");
+        Assert.InRange(T_Core.MyShip.AUTO_reload_left - reload, 9f, 11f);
+        Run("frames 3000");
+        Assert.InRange(SavesManager.Profile.map.time - hour, 1f, 1.3f);
+        Assert.Contains(Ship.ShipsArray, s => s.is_AI && s.FracIndex >= 100);
+        Assert.True(File.Exists(SaveLoadUtils.GetPersistentFilePath("nw_save10.save")));
+        Assert.False(Application.quitRequested);
     }
 
     /// <summary>Map hours pass one by one, as sailing passes them (events are checked each hour).</summary>

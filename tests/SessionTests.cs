@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -60,15 +62,30 @@ public class SessionTests : GameTest
             var place = NewGlobalMap.singletone.ShipPoint.position;
             var clock = Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text;
             Assert.NotEqual("9:00", clock);
-            Assert.True(File.Exists(Path.Combine(cloud, "TempestCloudSavesAndroidLiteNew.bytes")));
+            string saved = Path.Combine(cloud, "TempestCloudSavesAndroidLiteNew.bytes"), second = Path.Combine(DataPath, "second"),
+                settings = Path.Combine(second, "Settings", "settings.tsf");
+            TimeSpan PlayTime(string file) => TimeSpan.Parse(Regex.Match(File.ReadAllText(file), "\"timeInGame\":\"([^\"]+)\"").Groups[1].Value);
+            var played = PlayTime(saved);
 
-            // A second device: a fresh save folder on the same account.
-            Start(Path.Combine(DataPath, "second"));
+            // A second device: a fresh save folder on the same account; its cloud save adds its play time to the first's.
+            Start(second);
             ToMenu();
             Assert.Equal(clock, Scenes.Find("Timer").GetComponent<UnityEngine.UI.Text>().text);
             Assert.InRange((NewGlobalMap.singletone.ShipPoint.position - place).magnitude, 0f, 0.03f);
             Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
             Assert.False(TUT.TUT_enabled);
+            Assert.True(PlayTime(saved) > played);
+            played = PlayTime(saved);
+            Run("frames 600"); // a save between two cloud saves keeps the play time so far for the next start
+            H_Core.GLOBAL_SAVE();
+            Assert.True(PlayTime(settings) > played);
+            played = PlayTime(settings);
+
+            // Its next start: no tutorial, and its cloud save holds the play time of both sessions.
+            Start(second);
+            ToMenu();
+            Assert.False(TUT.TUT_enabled);
+            Assert.True(PlayTime(saved) > played);
             Assert.False(Application.quitRequested);
         }
         finally { System.Environment.SetEnvironmentVariable("GAME_CLOUD_PATH", null); }
@@ -89,7 +106,11 @@ public class SessionTests : GameTest
         Assert.NotEqual(9999, SavesManager.Profile.piastresAmount.Get());
         Assert.False(TUT.TUT_enabled);
         Assert.True(SavesManager.Instance.Settings.tutorial.Completed);
-        Assert.False(Application.quitRequested);
+        PlaysOnAtSea();
+        Start(DataPath);
+        ToMenu();
+        Assert.True(NewGlobalMap.MapShowed && H_Core.Main_Gameplay);
+        Assert.False(TUT.TUT_enabled);
     }
 
     [Fact]

@@ -12,7 +12,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void Job18_TheTutorialCanBePlayedToItsEnd()
     {
-        ToMenu();
+        ToMenu(280); // the first Play starts the shooting lesson however long the logos ran
         string log = Run(
             "frames 600", Accept, "frames 120", Accept, "frames 120", "call NewControlling Manual_Shoot", "frames 300", Accept, "frames 120",
             "call NewControlling Manual_Shoot", "frames 300", Accept, "frames 300", "call NewControlling Manual_Shoot", "frames 300", Accept,
@@ -57,14 +57,19 @@ public class TutorialTests : GameTest
         Assert.False(UnityEngine.Application.quitRequested);
     }
 
-    /// <summary>A skipped tutorial leaves a game that goes on: the ship sails to Janetta and enters it, and leaving the crew screen
-    /// there unlocks the tutorial's achievement.</summary>
+    /// <summary>A skipped tutorial leaves a game that goes on: it plays on at sea, the next start opens the map with no tutorial,
+    /// the ship sails to Janetta and enters it, and leaving the crew screen there unlocks the tutorial's achievement.</summary>
     [Fact]
     public void Job18_AfterASkippedTutorialTheShipEntersJanettaAndTheAchievementUnlocks()
     {
         ToMenu();
         SkipTutorial();
-        Run("click Janetta_0", "frames 2400");
+        PlaysOnAtSea();
+        Start(DataPath);
+        ToMenu();
+        Assert.True(NewGlobalMap.MapShowed && H_Core.Main_Gameplay);
+        Assert.False(TUT.TUT_enabled);
+        Run("click Janetta_0", "frames 3600");
         Assert.True(Events.InTown);
         Run("call ConfigPanel Call_TeamWindow", "frames 60", "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "call ConfigPanel Call_BACK", "frames 60");
         Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.Tutor));
