@@ -374,9 +374,12 @@ public static class Scenes
         fort.GetComponent<Ship>().Sys_config = "Spain_Frigate";
         ((TUT)singles[typeof(TUT)]).Location_tutor4 = fort;
         ((H_camera)singles[typeof(H_camera)]).InitialCamera = true;
-        // The sea camera turns with a finger (or two) dragged across the screen.
-        var seaCamera = roots.Find(r => r.name == "H_Camera_Main").GetComponent<H_camera>();
-        seaCamera.Rot_By_LMB_or_Finger = seaCamera.Rot_By_RMB_or_TwoFingers = true;
+        // The sea camera and the spyglass's turn with a finger (or two) dragged across the screen.
+        foreach (var name in new[] { "H_Camera_Main", "H_Camera_Zoom" })
+        {
+            var turning = roots.Find(r => r.name == name).GetComponent<H_camera>();
+            turning.Rot_By_LMB_or_Finger = turning.Rot_By_RMB_or_TwoFingers = true;
+        }
         // The map camera looks down on the map from above it.
         var mapCamera = roots.Find(r => r.name == "H_Camera_Map").transform;
         mapCamera.position = new Vector3(0f, 3f, 0f);

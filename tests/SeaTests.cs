@@ -62,22 +62,6 @@ public class SeaTests : GameTest
     }
 
     [Fact]
-    public void Job10_TheSpyglassShowsTheDetailsOfTheEnemyInSight()
-    {
-        ToSea();
-        Give("Spyglass", 1, 9);
-        ConfigPanel.CalculateShipParametrs(true, true);
-        Run("call NewControlling Zoom_Btn_Act", "frames 60");
-        // A pirate sloop at the sight mark, a little right of the middle of the spyglass's view.
-        var cam = H_camera.CurCamera.transform;
-        var p = cam.position + new Vector3(cam.forward.x, 0f, cam.forward.z).normalized + new Vector3(cam.right.x, 0f, cam.right.z).normalized * 0.19f;
-        var enemy = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, 0, false, true, 0f, false, false, 105);
-        Run("frames 120");
-        Assert.Contains("Sails " + enemy.parus_HP.Get(), Run("show UI_Zoom"));
-        Assert.False(Application.quitRequested);
-    }
-
-    [Fact]
     public void Job11_BroadsideSinksABatteredEnemyInItsArcAndTheLootIsPickedUp()
     {
         ToSea();

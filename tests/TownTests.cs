@@ -250,6 +250,15 @@ public class TownTests : TownTest
         Assert.Equal(1, Count(goods));
     }
 
+    /// <summary>The goods bought, then fitted in the equipment slot (the free version's offer that the slot brings up declined).</summary>
+    void BuyAndFit(Tovar goods, int slot)
+    {
+        Buy(goods);
+        Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New" + slot + " ClickME");
+        Pick(goods);
+        Run("call ConfigPanel Click_Change_or_Equip", "call H_Message Act_Btn_2");
+    }
+
     [Fact]
     public void Job24_ABoughtPaintAndFlagRecolourTheHullAndFlyOnTheMast()
     {
@@ -284,16 +293,31 @@ public class TownTests : TownTest
     {
         ToTown();
         var shield = Goods("Art_Shield");
-        Buy(shield);
-        Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New24 ClickME");
-        Pick(shield);
-        Run("call ConfigPanel Click_Change_or_Equip");
+        BuyAndFit(shield, 24);
         PutToSea();
         PassHours(2);
         Assert.Equal(shield._ArtefMagicMax, Profile.currentArtefactPower);
         Run("call NewControlling DownArtefacet 0");
         Assert.Equal(shield._ArtefMagicMax - shield._ArtefEnergyCost, Profile.currentArtefactPower);
         Assert.Equal(5f, T_Core.MyShip.Artef_Shld);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job10_ASpyglassBoughtInJanettaShowsTheHullOfThePirateTheViewIsTurnedOnto()
+    {
+        ToTown();
+        BuyAndFit(Goods("Spyglass"), 9);
+        PutToSea();
+        Run("call NewControlling Zoom_Btn_Act", "frames 60");
+        // A pirate sloop 30° right of the spyglass's view, off its sight mark; a drag across the screen turns the view onto it.
+        var cam = H_camera.CurCamera.transform;
+        var p = cam.position + Quaternion.Euler(0f, 30f, 0f) * new Vector3(cam.forward.x, 0f, cam.forward.z).normalized;
+        var enemy = T_Core.MySelf.InitShipAsPlayer(ShipListLoader.SingletoneEnemy.ShipParams.Find(s => s.ID == "Pirate_Sloop"), 0, 105, p.x, p.z, 0, false, true, 0f, false, false, 105);
+        Assert.Contains("InfoText active=false", Run("frames 60", "show InfoText"));
+        string shown = Run("drag 640,360 740,360", "frames 60", "show InfoText");
+        Assert.Contains("InfoText active=true", shown);
+        Assert.Contains("Hull " + enemy.case_HP.Get(), shown);
         Assert.False(Application.quitRequested);
     }
 
