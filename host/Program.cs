@@ -22,7 +22,7 @@ public static class Program
             Console.Write(Execute(line));
     }
 
-    /// <summary>Runs one command line (frames N, key K, click PATH, drag FROM TO, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
+    /// <summary>Runs one command line (frames N, key K [N], click PATH, drag FROM TO, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
     public static string Execute(string commandLine)
     {
         var p = commandLine.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
@@ -40,7 +40,7 @@ public static class Program
                 case "key":
                     var key = Enum.Parse<KeyCode>(p[1], true);
                     Input.SetKey(key, true);
-                    EngineLoop.Step();
+                    for (int i = p.Length > 2 ? int.Parse(p[2]) : 1; i > 0 && !Application.quitRequested; i--) EngineLoop.Step();
                     Input.SetKey(key, false);
                     break;
                 case "click":

@@ -422,9 +422,10 @@ public static class Scenes
         explore.PersonagueSubRot.SetParent(explore.Personague, false);
         // Skeletons have a body of the hero's size, which the sword turns to.
         explore.CrewPrefabSkel.AddComponent<CapsuleCollider>().radius = explore.PersonagueCol.radius = 0.02f;
-        // The arena buys skeletons of the crew prefab for two wave points each, around the player's start.
+        // The arena buys skeletons of the crew prefab for two wave points each, at its sides 0.4 to 1.3 from the player's start
+        // (away from the escape point): they come one by one, after the hero has drawn the sword.
         explore.ArenaEnemyList = new List<EnemySettings> { new EnemySettings { Models = new List<GameObject> { explore.CrewPrefabSkel }, CostPoints = 2 } };
-        explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.3f, 0.03f, 1.2f), new Vector3(-0.55f, 0.03f, 1.2f), new Vector3(-0.43f, 0.03f, 0.9f) };
+        explore.ArenaSpounPoints = new List<Vector3> { new Vector3(-0.43f, 0.03f, 1.47f), new Vector3(-1.13f, 0.03f, 1.07f), new Vector3(-0.43f, 0.03f, 2.07f), new Vector3(-1.73f, 0.03f, 1.07f) };
         // The faction window equips the ship's faction slot (55 in the slot table).
         var ui = (NEW_UI_aditional)singles[typeof(NEW_UI_aditional)];
         Set(ui.UI_faction_change_mobile.GetComponent<FactionChangeMobile>(), "factionEquipSlot", config.AllSlots_New[55]);

@@ -44,7 +44,19 @@ public class QuestTests : TownTest
             var alive = Explore.AllEnemOrAllay.Where(s => s.HP > 0).ToArray();
             Assert.Equal((wave * 4 + 5) / cost, alive.Length);
             Assert.All(alive, s => Assert.Equal(100f + wave - 1, s.HP, 3));
-            foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
+            if (wave > 1) foreach (var s in alive) s.DamageIt(1000f, true, true, null, false);
+            else
+            {
+                // The first wave by play: the hero walks (W held), then strikes with the sword and blocks in turns as the
+                // skeletons come; the block cuts each swing short once its blow has landed.
+                var hero = Explore.Singletone.Personague;
+                var start = hero.position;
+                Run("key W 30");
+                Assert.True((hero.position - start).magnitude > 0.05f);
+                for (int i = 0; i < 100 && ExploreLandingArena.PointsTotal == 0; i++)
+                    Run("call Explore SetUISignal 0", "frames 11", "call Explore SetUISignal 1", "frames 2", "call Explore SetUISignal -1", "frames 2");
+                Assert.Equal(ExploreLandingArena.GetPointsForWave(1), ExploreLandingArena.PointsTotal);
+            }
             Run("frames 30");
         }
         Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
