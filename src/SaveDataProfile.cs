@@ -397,8 +397,9 @@ public class SaveDataProfile : SaveDataBase
         {
             allSlotsEqIndx[59].Set(StarterGoods(starter.NameLang, 1));
             if (allSlotsEqIndx[0].Get() < 0) allSlotsEqIndx[0].Set(StarterGoods("Sails_Linen", 1));
-            StarterGoods("TP_1", 10);
-            if (starter.Amunition_case != null) StarterGoods(starter.Amunition_case._ID, 50);
+            StarterGoods("TP_1", 5);
+            StarterGoods("TC_1", 5);
+            if (starter.Amunition_case != null) StarterGoods(starter.Amunition_case._ID, 100);
         }
 
         if (map == null) map = new SaveDataMap();

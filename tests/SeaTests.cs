@@ -61,21 +61,78 @@ public class SeaTests : GameTest
         Assert.False(Application.quitRequested);
     }
 
+    static float Yaw(Vector3 v) => Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg;
+
+    /// <summary>The bearing of a point off the ship's bow (it sails along its local -Z), or off the given side's arc.</summary>
+    static float Bearing(Vector3 to, Telegraph side = null) => Mathf.DeltaAngle(Yaw(side == null ? -Me.transform.forward : side.transform.forward), Yaw(to - Me.transform.position));
+
+    /// <summary>The helm held toward a bearing (right when it is positive) for ten frames.</summary>
+    void Helm(float bearing) => Run("call NewControlling setLeft_touch " + (bearing < -5f), "call NewControlling setRight_touch " + (bearing > 5f), "frames 10");
+
+    static Ship Pirate => Ship.ShipsArray.Where(s => s != null && s.is_AI && !s.DEFEATED).OrderBy(s => (s.transform.position - Me.transform.position).sqrMagnitude).FirstOrDefault();
+
+    /// <summary>A new player past the tutorial (skipped, and its last lesson, the market's, which opens the map's encounters, done)
+    /// sails between the towns until the encounter bar comes, and takes the fight at full sail.</summary>
+    void FightFromMap()
+    {
+        ToMenu();
+        SkipTutorial();
+        SavesManager.Instance.Settings.tutorial.TUT_market = true;
+        for (int leg = 0; leg < 12 && Events.FightBAR_cnt == 0; leg++)
+        {
+            string town = leg % 2 == 0 ? "Janetta_0" : "Amelia_0";
+            if (Events.InTown) Run("call ConfigPanel Call_Exit", "frames 120");
+            Run("click " + town, "frames 10", "click " + town, "frames 1500");
+        }
+        Run("call Events FightBarAct 0", "frames 120");
+        if (Me.Ship_TargetSpeed < 1f) Run("call NewControlling Toggle_Speed");
+        Assert.NotNull(Pirate);
+    }
+
     [Fact]
-    public void Job11_BroadsideSinksABatteredEnemyInItsArcAndTheLootIsPickedUp()
+    public void Job11_AimedBroadsidesSinkAPirateMetFromTheMapAndItsLootIsPickedUp()
+    {
+        FightFromMap();
+        var pirate = Pirate;
+        // The pirate is kept abeam of the nearer side, which fires once it is aimed in full.
+        for (int i = 0; i < 600 && !pirate.DEFEATED; i++)
+        {
+            float left = Bearing(pirate.transform.position, Me.Telegraph_LEFT), right = Bearing(pirate.transform.position, Me.Telegraph_RIGHT);
+            Helm(Mathf.Abs(left) < Mathf.Abs(right) ? left : right);
+            if (Me.Telegraph_LEFT.MyTargets[0] != null && Me.PrecissionTime_LEFT >= NewControlling.PrecissionShootTime
+                || Me.Telegraph_RIGHT.MyTargets[0] != null && Me.PrecissionTime_RIGHT >= NewControlling.PrecissionShootTime)
+                Run("call NewControlling Manual_Shoot");
+        }
+        Assert.True(pirate.DEFEATED);
+        Assert.False(Me.DEFEATED);
+        Assert.Equal(pirate.ParamsLink.XP_and_POP, Count(Skills.SkillCurrency._ID));
+        int shot = Count("Ball_Iron");
+        for (int i = 0; i < 400 && Object.FindObjectsOfType<PickUp>().Length > 0; i++)
+            Helm(Bearing(Object.FindObjectsOfType<PickUp>().OrderBy(p => (p.transform.position - Me.transform.position).sqrMagnitude).First().transform.position));
+        Assert.Empty(Object.FindObjectsOfType<PickUp>());
+        Assert.True(Profile.piastresAmount.Get() > 0);
+        Assert.True(Count("Ball_Iron") > shot);
+        Assert.False(Application.quitRequested);
+    }
+
+    [Fact]
+    public void Job27_SunkPiratesGiveTheXPThatLearnsASkill()
     {
         ToSea();
-        var enemy = Enemy(0.1f);
-        Run("frames 5");
         NewControlling.singletone.SetAmunition(0, true);
-        enemy.case_HP.Set(40);
-        Ready();
-        Run("call NewControlling Manual_Shoot");
-        Assert.Equal(Me.ZalpLeft, SavesManager.Statictics.canonballsShoot.Get());
-        Assert.True(Me.ZalpLeft > 0);
-        Run("frames 120");
-        Assert.True(enemy.DEFEATED);
-        Assert.True(Profile.piastresAmount.Get() > 0);
+        for (int i = 0; i < 2; i++)
+        {
+            var enemy = Enemy(0.1f);
+            Run("frames 5");
+            enemy.case_HP.Set(40);
+            Ready();
+            Run("call NewControlling Manual_Shoot", "frames 120");
+            Assert.True(enemy.DEFEATED);
+        }
+        Assert.Equal(Skills.SkillPrice, Count(Skills.SkillCurrency._ID));
+        Run("call ConfigPanel CallHeroXP", "call Skills SelectSkill 0", "call Skills Learn");
+        Assert.Equal(0, Count(Skills.SkillCurrency._ID));
+        Assert.Equal(1, (int)Profile.skills.repairValue);
         Assert.False(Application.quitRequested);
     }
 
@@ -105,11 +162,12 @@ public class SeaTests : GameTest
     }
 
     [Fact]
-    public void Job14_ContactStartsBoardingAndAWonMeleeGivesThePlunder()
+    public void Job14_SteeringIntoAPirateBoardsItAndAWonMeleeGivesThePlunder()
     {
-        ToSea();
-        var enemy = Enemy(0.15f / Me.Telegraph_LEFT.Radius);
-        Run("frames 80");
+        FightFromMap();
+        var enemy = Pirate;
+        for (int i = 0; i < 600 && !Explore.AbordageMode; i++) Helm(Bearing(enemy.transform.position));
+        Run("frames 60");
         Assert.Equal(enemy, Me.UnderAbordage);
         Assert.True(Explore.AbordageMode);
         foreach (var crew in Explore.AllEnemOrAllay.Where(s => !s.Allay)) crew.DamageIt(1000f, true, true, null, false);

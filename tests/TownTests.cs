@@ -148,18 +148,6 @@ public class TownTests : TownTest
     }
 
     [Fact]
-    public void Job27_LearningASkillSpends50XP()
-    {
-        ToTown();
-        Profile.AddTovarUNIVERSAL(Skills.SkillCurrency._SysIndex, 120, 0);
-        Run("call ConfigPanel CallHeroXP", "call Skills SelectSkill 0");
-        Assert.True(Skills.Instance.LearnBtn.activeSelf);
-        Run("call Skills Learn");
-        Assert.Equal(70, Count(Skills.SkillCurrency));
-        Assert.Equal(1, (int)Profile.skills.repairValue);
-    }
-
-    [Fact]
     public void Job20_BuyingCostsPriceTimesOfferSellingPaysRoundedSellPriceTimesOfferAndAnOverloadIsAskedFirst()
     {
         ToTown("Amelia");
