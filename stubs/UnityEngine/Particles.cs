@@ -20,6 +20,8 @@ namespace UnityEngine
         /// <summary>Particles emitted per second while playing with emission enabled.</summary>
         public float emissionRate = 10f;
         public float startLifetime = 5f;
+        /// <summary>As Unity's default, no more particles than this live at once; emission waits below it.</summary>
+        public int maxParticles = 1000;
         public bool enableEmission { get; set; } = true;
 
         public int particleCount { get { Advance(); return m_Particles.Count; } }
@@ -50,7 +52,7 @@ namespace UnityEngine
         void Spawn(int count)
         {
             Vector3 at = transform.position;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < count && m_Particles.Count < maxParticles; i++)
                 m_Particles.Add(new Particle { position = at, startLifetime = startLifetime, remainingLifetime = startLifetime });
         }
 
