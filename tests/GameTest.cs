@@ -104,6 +104,19 @@ public abstract class GameTest : IDisposable
         Assert.False(Application.quitRequested);
     }
 
+    /// <summary>Sails between the two towns, for at most the given legs, until the encounter bar comes; returns the log.</summary>
+    protected string SailUntilEncounter(int legs)
+    {
+        string log = "";
+        for (int leg = 0; leg < legs && Events.FightBAR_cnt == 0; leg++)
+        {
+            string town = leg % 2 == 0 ? "Janetta_0" : "Amelia_0";
+            if (Events.InTown) log += Run("call ConfigPanel Call_Exit", "frames 120");
+            log += Run("click " + town, "frames 10", "click " + town, "frames 1500");
+        }
+        return log;
+    }
+
     /// <summary>Map hours pass one by one, as sailing passes them (events are checked each hour).</summary>
     protected static void PassHours(int hours)
     {

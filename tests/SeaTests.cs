@@ -78,12 +78,7 @@ public class SeaTests : GameTest
         ToMenu();
         SkipTutorial();
         SavesManager.Instance.Settings.tutorial.TUT_market = true;
-        for (int leg = 0; leg < 12 && Events.FightBAR_cnt == 0; leg++)
-        {
-            string town = leg % 2 == 0 ? "Janetta_0" : "Amelia_0";
-            if (Events.InTown) Run("call ConfigPanel Call_Exit", "frames 120");
-            Run("click " + town, "frames 10", "click " + town, "frames 1500");
-        }
+        SailUntilEncounter(12);
         Run("call Events FightBarAct 0", "frames 120");
         if (Me.Ship_TargetSpeed < 1f) Run("call NewControlling Toggle_Speed");
         Assert.NotNull(Pirate);
@@ -120,13 +115,18 @@ public class SeaTests : GameTest
     {
         ToSea();
         NewControlling.singletone.SetAmunition(0, true);
+        int shots = 0;
         for (int i = 0; i < 2; i++)
         {
             var enemy = Enemy(0.1f);
             Run("frames 5");
             enemy.case_HP.Set(40);
             Ready();
-            Run("call NewControlling Manual_Shoot", "frames 120");
+            Run("call NewControlling Manual_Shoot");
+            Assert.True(Me.ZalpLeft > 0);
+            shots += Me.ZalpLeft;
+            Assert.Equal(shots, SavesManager.Statictics.canonballsShoot.Get());
+            Run("frames 120");
             Assert.True(enemy.DEFEATED);
         }
         Assert.Equal(Skills.SkillPrice, Count(Skills.SkillCurrency._ID));

@@ -35,21 +35,11 @@ public class TutorialTests : GameTest
             && lessons.TUT_journal && lessons.TUT_market);
         Assert.Contains("quest_ended Quest_Cargo", log);
         Assert.Equal(500, SavesManager.Profile.piastresAmount.Get());
-        // Sailing between the two towns until the encounter bar comes.
-        void SailUntilEncounter()
-        {
-            for (int leg = 0; leg < 8 && Events.FightBAR_cnt == 0; leg++)
-            {
-                string town = leg % 2 == 0 ? "Janetta_0" : "Amelia_0";
-                if (Events.InTown) log += Run("call ConfigPanel Call_Exit", "frames 120");
-                log += Run("click " + town, "frames 10", "click " + town, "frames 1500");
-            }
-        }
-        SailUntilEncounter();
+        log += SailUntilEncounter(8);
         log += Run(Accept, "frames 60", "call Events FightBarActAuto 0", "frames 120", Accept, "frames 60");
         Assert.Equal(0, Events.FightBAR_cnt);
         Assert.True(T_Core.MyShip.case_HP.Get() < T_Core.MyShip.Max_HP_case.Get());
-        SailUntilEncounter();
+        log += SailUntilEncounter(8);
         log += Run("call Events FightBarAct 0", "frames 300");
         Assert.False(NewGlobalMap.MapShowed);
         Assert.Contains(Ship.ShipsArray, s => s.is_AI && s.FracIndex >= 100);
