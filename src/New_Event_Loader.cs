@@ -106,13 +106,14 @@ public class New_Event_Loader
     }
 
     /// <summary>
-    /// Steps whose marker the player sails to and clicks, placed by param_flo[0], param_flo[1].
+    /// Steps whose marker the player sails to and clicks, placed by param_flo[0], param_flo[1]; an area to visit is marked
+    /// at the centre of its first circle.
     /// </summary>
     static bool HasMarker(CMD c)
     {
         bool marked = c.cmd == (int)CommandTypes.Town || c.cmd == (int)CommandTypes.Fort || c.cmd == (int)CommandTypes.Fight ||
             c.cmd == (int)CommandTypes.MultiPhaseSeaBattle || c.cmd == (int)CommandTypes.IfVisitLocationInOpenWorld;
-        return marked && c.param_flo.Count >= 2;
+        return marked && c.param_flo.Count >= 2 || c.cmd == (int)CommandTypes.IfVisitArea && c.param_vec3.Count > 0;
     }
 
     GameObject MakePoint(NewEvent eve, int index)
@@ -120,7 +121,7 @@ public class New_Event_Loader
         CMD c = eve.SCR[index];
         // Open-world locations keep world coordinates (map units times SCALE_COORD), the other
         // steps map units.
-        Vector2 pos = new Vector2(c.param_flo[0], c.param_flo[1]);
+        Vector2 pos = c.cmd == (int)CommandTypes.IfVisitArea ? new Vector2(c.param_vec3[0].x, c.param_vec3[0].y) : new Vector2(c.param_flo[0], c.param_flo[1]);
         if (c.cmd == (int)CommandTypes.IfVisitLocationInOpenWorld)
         {
             pos /= NewGlobalMap.SCALE_COORD;
@@ -133,6 +134,14 @@ public class New_Event_Loader
             point.GetComponent<SpriteRenderer>().sprite = GetEventIcon(c.param_int[2].ToEnum<EventIcons>());
         }
         PointOnMap pointOnMap = point.GetComponent<PointOnMap>();
+        if (c.cmd == (int)CommandTypes.IfVisitArea)
+        {
+            // An area is not entered by a tap: its marker only shows where to sail, and the map's sail button puts to sea there.
+            Object.DestroyImmediate(pointOnMap);
+            Object.DestroyImmediate(point.GetComponent<Collider>());
+            point.SetActive(false);
+            return point;
+        }
         pointOnMap.MyEvent = eve;
         pointOnMap.MyCMDindex = index;
         pointOnMap.mypos = pos;

@@ -29,13 +29,19 @@ public class QuestTests : TownTest
     }
 
     [Fact]
-    public void Job17_TheCargoQuestOpensTheArenaWhoseWavesSpendTheirBudgetAndTheScoreIsPostedOnExit()
+    public void Job17_TheCargoQuestOpensTheArenaOnTheMapWhoseWavesSpendTheirBudgetAndTheMapPlaysOnAfterADefeat()
     {
         TakeCargoQuest();
         SailOn("Amelia");
         Run("call ConfigPanel Call_MAIL", "frames 5", "call H_Message Act_Btn_1", "frames 5");
+        // Elsewhere at sea the hours pass with no arena.
         PutToSea();
         PassHours(4);
+        Run("frames 60");
+        Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        // The arena's marker: the ship sails to it and puts to sea there; at the hour's events check the arena loads.
+        Run("call ConfigPanel Call_Exit", "frames 60", "click Arena_0", "frames 3000", "call NEW_UI_aditional Ship_Map_TimeGoStop_nodelegat", "frames 60");
+        PassHours(1);
         Run("frames 60");
         Assert.Equal("LOCATION_LAND_arena", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         int cost = Explore.Singletone.ArenaEnemyList[0].CostPoints;
@@ -60,9 +66,18 @@ public class QuestTests : TownTest
             Run("frames 30");
         }
         Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
-        Explore.Singletone.Personague.position = GameObject.Find("EscapeLand").transform.position;
-        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 90"));
+        // The hero stands idle and falls to the sixth wave: the points are posted, and the map comes back with the defeat's and
+        // the sinking's messages; both closed, the clock runs as the ship sails into Janetta.
+        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 1500"));
         Assert.False(Explore.ExploreMode);
+        Assert.True(NewGlobalMap.MapShowed);
+        float hour = SavesManager.Profile.map.time;
+        Run("call H_Message Act_Btn_1", "frames 30", "call H_Message Act_Btn_1", "frames 30");
+        Assert.False(H_Message.singletone.MsgWin.activeSelf);
+        Run("click Janetta_0", "frames 10", "click Janetta_0", "frames 3000");
+        Assert.Equal("Janetta", Events.Town_Event.ID);
+        Assert.NotEqual(hour, SavesManager.Profile.map.time);
+        Assert.True(Events.InTown);
         Assert.False(Application.quitRequested);
     }
 

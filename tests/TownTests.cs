@@ -217,6 +217,14 @@ public class TownTests : TownTest
         // The warehouse window lists the coffee once.
         Run("call NEW_UI_aditional onHoldPointUP 2", "frames 2");
         Assert.Equal("5", Assert.Single(HoldRows(), r => r.t_curr == coffee).itemAmount.text);
+        // Past the cargo quest (the arena opened), hours go by in the town with no arena, and the warehouse is kept at the next start.
+        Events.Singletone.NewEventsList.Find(e => e.ID == "Arena").ENABLE.Set(1);
+        PassHours(8);
+        Run("frames 60", "call ConfigPanel Call_Exit", "frames 60");
+        Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Start(DataPath);
+        ToWorldMap();
+        Assert.Equal(5, Count(coffee, 1102));
     }
 
     [Fact]
