@@ -320,6 +320,9 @@ public class TownTests : TownTest
     {
         ToTown();
         BuyAndFit(Goods("Spyglass"), 9);
+        // The ship-info header and the market's item description show texts, not their keys (Ship_Sloop, _Zoom, _Mass, ...).
+        Assert.Equal(("Sloop", "Zoom\nScan time\nWeight\nPrice\nSell price\n"),
+            (Scenes.Find("shipNameText").GetComponent<UnityEngine.UI.Text>().text, ConfigPanel.Singleton.DescribeParam_title.text));
         PutToSea();
         Run("call NewControlling Zoom_Btn_Act", "frames 60");
         // A pirate sloop 30° right of the spyglass's view, off its sight mark; a drag across the screen turns the view onto it.
