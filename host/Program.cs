@@ -20,13 +20,14 @@ public static class Program
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
             Console.Write(Execute(line));
+        Console.Write(Execute("quit"));
     }
 
     /// <summary>Runs one command line (frames N, key K [N], click PATH, drag FROM TO, call PATH METHOD [ARG], show PATH, quit) and returns what it prints.</summary>
     public static string Execute(string commandLine)
     {
         var p = commandLine.Trim().Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
-        if (p.Length == 0 || p[0] == "quit") return "";
+        if (p.Length == 0) return "";
         return Run(() =>
         {
             bool onObject = p.Length > 1 && p[0] != "frames" && p[0] != "key" && p[0] != "drag";
@@ -53,6 +54,10 @@ public static class Program
                     break;
                 case "call":
                     Call(go, p[2], p.Length > 3 ? p[3] : null);
+                    break;
+                case "quit":
+                    // The player leaves the app (quit, or the end of input): the Android player sends OnApplicationPause(true).
+                    EngineLoop.ApplicationPause(true);
                     break;
                 case "show":
                     Console.WriteLine(p[1] + " active=" + go.activeInHierarchy.ToString().ToLowerInvariant());

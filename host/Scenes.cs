@@ -147,6 +147,7 @@ public static class Scenes
         ["Zoom_Info.ArtefOutput"] = 4, ["Zoom_Info.GoodsOutput"] = 5,
         ["H_Achieves.AchievesAsBtn"] = Enum.GetValues(typeof(Achievement)).Length,
         ["H_Notify.Notify"] = 5,
+        ["H_Message.Btns"] = 3,
         ["QWEST_window.qwests_*"] = 10,
         ["Journal.Task_List"] = 10,
         ["H_Settings.Resol"] = 9, ["H_Settings.KeyTitle"] = 44 /* the keys that SaveDataSettings binds */,
@@ -418,6 +419,14 @@ public static class Scenes
         // The message window is the body that H_Message opens.
         var message = (H_Message)singles[typeof(H_Message)];
         Set(message, "windowBody", message.MsgWin);
+        // Its three buttons, in the body, run Act_Btn_1..3; a tap on the body (its background) runs LockerMobileOnClick.
+        var acts = new UnityEngine.Events.UnityAction[] { message.Act_Btn_1, message.Act_Btn_2, message.Act_Btn_3 };
+        for (int i = 0; i < acts.Length; i++)
+        {
+            message.Btns[i].transform.SetParent(message.MsgWin.transform, false);
+            message.Btns[i].onClick.AddListener(acts[i]);
+        }
+        message.MsgWin.AddComponent<Button>().onClick.AddListener(message.LockerMobileOnClick);
         // The own town: a location per level, then the price and the quests done needed for each upgrade.
         var town = singles[typeof(OurTownScript)];
         Set(town, "townLocations", new List<string> { "OurTown_0", "OurTown_1", "OurTown_2", "OurTown_3" });

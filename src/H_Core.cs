@@ -310,6 +310,7 @@ public class H_Core : MonoBehaviour
 
                 ConfigPanel.Singleton.AvailableQwestsCounter.gameObject.SetActive(false);
                 ConfigPanel.Singleton.OffersOutput.transform.parent.gameObject.SetActive(false);
+                ConfigPanel.Singleton.CurrentHelpDataMobile = NewGlobalMap.singletone.HelpData;
 
                 Events.Singletone.NEW_DisablingEnablingEventsPoint(null, false, false);
 

@@ -130,14 +130,11 @@ public class RulesTests : GameTest
     {
         ToWorldMap();
         SavesManager.Profile.piastresAmount.Set(4321);
-        Run("frames 90");
-        EngineLoop.ApplicationPause(true);
-        Assert.Contains("4321", File.ReadAllText(ProfileFile()));
-
         var map = NewGlobalMap.singletone;
         map.ShipPointVirtual = new Vector3(0.5f, 0f, 0.4f);
-        Run("frames 90");
-        H_Core.GLOBAL_SAVE();
+        // The start's quit leaves the app as the player does: the game saves on the pause.
+        Run("frames 90", "quit");
+        Assert.Contains("4321", File.ReadAllText(ProfileFile()));
         map.ShipPointVirtual = Vector3.zero;
         H_Core.GLOBAL_LOAD(false, false, true, false);
         Assert.Equal((0.5f, 0.4f), (map.ShipPointVirtual.x, map.ShipPointVirtual.z));

@@ -54,6 +54,9 @@ public class TutorialTests : GameTest
     {
         ToMenu();
         SkipTutorial();
+        // The map's help button shows its page (closed with a tap on the message's background).
+        Assert.Matches("helpButtonMobile active=true(.|\n)*Tap the sea to set a course", Run("show helpButtonMobile", "call ConfigPanel HelpButtonMobileOnClick", "show H_Message", "click MsgWin"));
+        Assert.False(H_Message.singletone.MsgWin.activeSelf);
         PlaysOnAtSea();
         Start(DataPath);
         ToMenu();
