@@ -72,7 +72,7 @@ public class QuestTests : TownTest
         Assert.False(Explore.ExploreMode);
         Assert.True(NewGlobalMap.MapShowed);
         float hour = SavesManager.Profile.map.time;
-        Run("call H_Message Act_Btn_1", "frames 30", "call H_Message Act_Btn_1", "frames 30");
+        Run("click MsgWin", "frames 30", "click MsgWin", "frames 30");
         Assert.False(H_Message.singletone.MsgWin.activeSelf);
         Run("click Janetta_0", "frames 10", "click Janetta_0", "frames 3000");
         Assert.Equal("Janetta", Events.Town_Event.ID);
