@@ -107,6 +107,7 @@ public static class Scenes
     static readonly Dictionary<string, string> Links = new Dictionary<string, string>
     {
         ["H_Settings.zoomCam"] = "H_Camera_Zoom", ["H_Settings.cam_zoom"] = "H_Camera_Zoom", ["H_Settings.cam_map"] = "H_Camera_Map",
+        ["H_Settings.mainCam"] = "H_Camera_Main", ["H_Settings.cam_main"] = "H_Camera_Main", ["Auto_camera.MainCamera"] = "H_Camera_Main",
         ["Explore.ExplorCamera"] = "CameraEXPLORE", ["PirateAnimation.Camera"] = "CameraNPC", ["PointOnMap.MyCollision"] = ".", ["H_Menu.SettingsMobile"] = "Settings_mobile", ["flyAnim.Myself"] = ".",
         ["CustomizeItemMobile.toggle"] = ".", ["CustomizeItemMobile.canvasGroup"] = ".",
     };
@@ -426,7 +427,14 @@ public static class Scenes
         // The repair slider picks a percentage.
         ((Services_Repair)singles[typeof(Services_Repair)]).RepairVal.maxValue = 100f;
         // Morale runs from 0 to 100 (saved as 100 minus it).
-        ((NewControlling)singles[typeof(NewControlling)]).Morale.maxValue = 100f;
+        var controls = (NewControlling)singles[typeof(NewControlling)];
+        controls.Morale.maxValue = 100f;
+        // Each enemy icon at sea links the sea camera to its ship.
+        for (int i = 0; i < controls.CamAlign.Length; i++)
+        {
+            int id = i;
+            controls.CamAlign[i].GetComponent<Button>().onClick.AddListener(() => controls.LinkToIt(id));
+        }
         // The hero's health bar on deck or ashore runs from 0 to 100 and starts full.
         var explore = (Explore)singles[typeof(Explore)];
         explore.UI_HP.maxValue = explore.UI_HP.value = 100f;
@@ -722,8 +730,8 @@ public static class Scenes
 
     static object Make(Type type, string key, string name, Transform holder, int depth)
     {
-        if (singles.TryGetValue(type, out var single)) return single;
         if (Links.TryGetValue(key, out var linked)) return (linked == "." ? holder.gameObject : roots.Find(r => r.name == linked)).GetComponent(type);
+        if (singles.TryGetValue(type, out var single)) return single;
         if (placed.TryGetValue(key, out var window)) return type == typeof(GameObject) ? window : window.GetComponent(type);
         if (Never.Contains(type.Name) || Never.Contains(key) || Marks.ContainsKey(key)) return null;
         bool prefab = PrefabField.IsMatch(key);

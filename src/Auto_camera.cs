@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// The camera director. Its transform is the point the main camera pans around: it follows the
-/// player's ship smoothly (MidPointSmooth). SetRakurs cuts to a cinematic side camera of the ship
-/// for a few seconds, following a target; OffRakurs cuts back to the main camera.
+/// player's ship smoothly (MidPointSmooth) and turns the main camera onto the enemy it is linked to.
+/// SetRakurs cuts to a cinematic side camera of the ship for a few seconds, following a target;
+/// OffRakurs cuts back to the main camera.
 /// </summary>
 public class Auto_camera : MonoBehaviour
 {
@@ -51,7 +52,19 @@ public class Auto_camera : MonoBehaviour
         if (T_Core.MyShip == null)
             return;
         H_math.Flow(ref MidPointSmooth, T_Core.MyShip.transform.position, 3, 4);
+        // Linked to an enemy (its icon at sea, NewControlling.LinkToIt), the main camera's yaw turns onto that ship the
+        // shorter way; unlinked, the director keeps the camera's yaw to turn from.
+        Ship link = NewControlling.LinkIt >= 0 ? NewControlling.singletone.CamShipLink[NewControlling.LinkIt] : null;
+        if (link == null)
+            TargRot = CurRot = MainCamera.Rot_Z;
+        else
+        {
+            Vector3 to = link.transform.position - MidPointSmooth;
+            TargRot = CurRot + Mathf.DeltaAngle(CurRot, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+        }
         H_math.Flow(ref CurRot, TargRot, 3, 4);
+        if (link != null)
+            MainCamera.Rot_Z = CurRot;
         transform.position = MidPointSmooth;
     }
 }

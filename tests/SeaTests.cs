@@ -48,7 +48,7 @@ public class SeaTests : GameTest
     }
 
     [Fact]
-    public void Job10_SailsAndHelmDriveAndTurnTheShip()
+    public void Job10_SailsAndHelmDriveAndTurnTheShipAndAnEnemysIconTheCamera()
     {
         ToSea();
         var start = Me.transform.position;
@@ -58,6 +58,17 @@ public class SeaTests : GameTest
         Assert.True((Me.transform.position - start).magnitude > 0.1f);
         Run("call NewControlling setRight_touch true", "frames 60", "call NewControlling setRight_touch false");
         Assert.True(Mathf.DeltaAngle(heading, Me.Ship_RotationCurr360) > 3f);
+        // A pirate near: its icon, the first, is selected and the sea camera turns onto it; a drag turns the camera by hand, and a
+        // tap on the icon turns it back onto the pirate.
+        var pirate = Enemy(0.5f);
+        var camera = Auto_camera.singletone.MainCamera.transform;
+        float Off() => Mathf.Abs(Mathf.DeltaAngle(Yaw(camera.forward), Yaw(pirate.transform.position - camera.position)));
+        Run("frames 120");
+        Assert.True(Off() < 3f);
+        Run("drag 400,360 800,360", "frames 30");
+        Assert.True(Off() > 20f);
+        Run("click CamAlign0", "frames 120");
+        Assert.True(Off() < 3f);
         Assert.False(Application.quitRequested);
     }
 
