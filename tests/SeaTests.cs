@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -63,8 +65,24 @@ public class SeaTests : GameTest
 
     static float Yaw(Vector3 v) => Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg;
 
-    /// <summary>The bearing of a point off the ship's bow (it sails along its local -Z), or off the given side's arc.</summary>
-    static float Bearing(Vector3 to, Telegraph side = null) => Mathf.DeltaAngle(Yaw(side == null ? -Me.transform.forward : side.transform.forward), Yaw(to - Me.transform.position));
+    /// <summary>The objects that the player shows at sea (README): his sloop, the pirate sloop met, the first loot pile.</summary>
+    const string MyShip = "Ship1(Clone)", PirateShip = "Ship1(Clone)#1", Loot = "PickUp_Pref(Clone)";
+
+    /// <summary>Where the start's `show PATH` says a world object is and its heading; null when it shows none.</summary>
+    (Vector3 at, float heading)? Shown(string path)
+    {
+        var m = Regex.Match(Run("show " + path), @"position (\S+),(\S+),(\S+) heading (\S+)");
+        float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+        return m.Success ? (new Vector3(F(1), F(2), F(3)), F(4)) : null;
+    }
+
+    /// <summary>The bearing of a shown object off the shown ship's bow (it sails along its local -Z: heading + 180), or off its
+    /// left (+90) or right (-90) side's arc.</summary>
+    float Bearing(string path, float side = 180f)
+    {
+        var (me, heading) = Shown(MyShip).Value;
+        return Mathf.DeltaAngle(heading + side, Yaw(Shown(path).Value.at - me));
+    }
 
     /// <summary>The helm held toward a bearing (right when it is positive) for ten frames.</summary>
     void Helm(float bearing) => Run("call NewControlling setLeft_touch " + (bearing < -5f), "call NewControlling setRight_touch " + (bearing > 5f), "frames 10");
@@ -81,7 +99,7 @@ public class SeaTests : GameTest
         SailUntilEncounter(12);
         Run("call Events FightBarAct 0", "frames 120");
         if (Me.Ship_TargetSpeed < 1f) Run("call NewControlling Toggle_Speed");
-        Assert.NotNull(Pirate);
+        Assert.Same(Pirate.gameObject, Scenes.Find(PirateShip));
     }
 
     [Fact]
@@ -92,7 +110,7 @@ public class SeaTests : GameTest
         // The pirate is kept abeam of the nearer side, which fires once it is aimed in full.
         for (int i = 0; i < 600 && !pirate.DEFEATED; i++)
         {
-            float left = Bearing(pirate.transform.position, Me.Telegraph_LEFT), right = Bearing(pirate.transform.position, Me.Telegraph_RIGHT);
+            float left = Bearing(PirateShip, 90f), right = Bearing(PirateShip, -90f);
             Helm(Mathf.Abs(left) < Mathf.Abs(right) ? left : right);
             if (Me.Telegraph_LEFT.MyTargets[0] != null && Me.PrecissionTime_LEFT >= NewControlling.PrecissionShootTime
                 || Me.Telegraph_RIGHT.MyTargets[0] != null && Me.PrecissionTime_RIGHT >= NewControlling.PrecissionShootTime)
@@ -102,8 +120,7 @@ public class SeaTests : GameTest
         Assert.False(Me.DEFEATED);
         Assert.Equal(pirate.ParamsLink.XP_and_POP, Count(Skills.SkillCurrency._ID));
         int shot = Count("Ball_Iron");
-        for (int i = 0; i < 400 && Object.FindObjectsOfType<PickUp>().Length > 0; i++)
-            Helm(Bearing(Object.FindObjectsOfType<PickUp>().OrderBy(p => (p.transform.position - Me.transform.position).sqrMagnitude).First().transform.position));
+        for (int i = 0; i < 400 && Shown(Loot) != null; i++) Helm(Bearing(Loot));
         Assert.Empty(Object.FindObjectsOfType<PickUp>());
         Assert.True(Profile.piastresAmount.Get() > 0);
         Assert.True(Count("Ball_Iron") > shot);
@@ -166,7 +183,7 @@ public class SeaTests : GameTest
     {
         FightFromMap();
         var enemy = Pirate;
-        for (int i = 0; i < 600 && !Explore.AbordageMode; i++) Helm(Bearing(enemy.transform.position));
+        for (int i = 0; i < 600 && !Explore.AbordageMode; i++) Helm(Bearing(PirateShip));
         Run("frames 60");
         Assert.Equal(enemy, Me.UnderAbordage);
         Assert.True(Explore.AbordageMode);
