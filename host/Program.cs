@@ -45,8 +45,10 @@ public static class Program
                     Input.SetKey(key, false);
                     break;
                 case "click":
-                    if (go.GetComponent<Button>() != null) go.GetComponent<Button>().Press();
-                    else if (go.GetComponent<Toggle>() != null) go.GetComponent<Toggle>().Press();
+                    // A tap on a control's part (a button's label) reaches the nearest control up the parents, as in the event system.
+                    var control = Handler<Selectable>(go)?.GetComponent<Selectable>();
+                    if (control is Button button) button.Press();
+                    else if (control is Toggle toggle) toggle.Press();
                     else Tap(go);
                     break;
                 case "drag":

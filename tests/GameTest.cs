@@ -84,7 +84,7 @@ public abstract class GameTest : IDisposable
     /// <summary>Skips the first-run tutorial from its button, answers yes (the message's first button) and closes its text window.</summary>
     protected void SkipTutorial()
     {
-        Run("call NEW_UI_aditional OnSkipTutorBtnClick", "click Btns0", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 60");
+        Run("call NEW_UI_aditional OnSkipTutorBtnClick", "click Btns0_0", "frames 120", "call M_Event_ResultWin AcceptBtnAct", "frames 60");
         Assert.False(TUT.singletone.enabled);
     }
 
