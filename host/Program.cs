@@ -63,9 +63,9 @@ public static class Program
                     break;
                 case "show":
                     Console.WriteLine(p[1] + " active=" + go.activeInHierarchy.ToString().ToLowerInvariant());
-                    // A world object (one with a renderer or a collider; UI has neither) tells where it is and its yaw in degrees.
+                    // A world object (one with a renderer, a collider or a camera; UI has none) tells where it is and its yaw in degrees.
                     var at = go.transform.position;
-                    if (go.GetComponent<Renderer>() != null || go.GetComponent<Collider>() != null)
+                    if (go.GetComponent<Renderer>() != null || go.GetComponent<Collider>() != null || go.GetComponent<Camera>() != null)
                         Console.WriteLine(FormattableString.Invariant($"  position {at.x:0.00},{at.y:0.00},{at.z:0.00} heading {go.transform.eulerAngles.y:0}"));
                     foreach (var text in go.GetComponentsInChildren<Text>(true))
                         if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text);
