@@ -171,7 +171,7 @@ public static class Scenes
         ["ConfigPanel.BackBtn"] = "Button|Image",
         ["ConfigPanel.buttonsCONFIG"] = "+ConfigButtonParams +Button +Image",
         ["ConfigPanel.townUpgradeBtn"] = "+ConfigButtonParams +Button",
-        ["NewGlobalMap.ShipPoint"] = "+FogOfWarRevealer (- - - H_Flag H_Flag)",
+        ["NewGlobalMap.ShipPoint"] = "+FogOfWarRevealer|SpriteRenderer (- - - H_Flag H_Flag)",
         ["EquipSlot_new"] = "+Image Image -",
         ["UI_Equip.Slots"] = "+EquipSlot_new +Button",
         ["UI_Equip.SlotsExtentions"] = "+EquipSlot_new +Button",
