@@ -139,12 +139,13 @@ public class New_Event_Loader
             // An area is not entered by a tap: its marker only shows where to sail, and the map's sail button puts to sea there.
             Object.DestroyImmediate(pointOnMap);
             Object.DestroyImmediate(point.GetComponent<Collider>());
-            point.SetActive(false);
-            return point;
         }
-        pointOnMap.MyEvent = eve;
-        pointOnMap.MyCMDindex = index;
-        pointOnMap.mypos = pos;
+        else
+        {
+            pointOnMap.MyEvent = eve;
+            pointOnMap.MyCMDindex = index;
+            pointOnMap.mypos = pos;
+        }
         point.SetActive(false);
         return point;
     }
