@@ -154,6 +154,7 @@ public class TownTests : TownTest
         var coffee = Goods("Coffee");
         Run("call NEW_UI_aditional onHoldPointUP 1", "frames 2");
         HoldRow(coffee);
+        Assert.Contains("ItemName: Coffee", Run("show ItemName"));
         int mass = ConfigPanel.__Mass;
         Run("call UI_Hold SelectAmount 1", "call UI_Hold SellOne");
         Assert.Equal(10000 - Mathf.RoundToInt(coffee._Price.Get() * 1.1f * 10), Piastres);
