@@ -67,6 +67,8 @@ public static class Program
                     var at = go.transform.position;
                     if (go.GetComponent<Renderer>() != null || go.GetComponent<Collider>() != null || go.GetComponent<Camera>() != null)
                         Console.WriteLine(FormattableString.Invariant($"  position {at.x:0.00},{at.y:0.00},{at.z:0.00} heading {go.transform.eulerAngles.y:0}"));
+                    // A slider (a bar: health, forces, morale) tells its value.
+                    if (go.GetComponent<Slider>() is Slider bar) Console.WriteLine(FormattableString.Invariant($"  value {bar.value:0.###}"));
                     foreach (var text in go.GetComponentsInChildren<Text>(true))
                         if (!string.IsNullOrEmpty(text.text)) Console.WriteLine("  " + text.name + ": " + text.text);
                     break;

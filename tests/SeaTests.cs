@@ -189,23 +189,45 @@ public class SeaTests : GameTest
         Assert.False(Application.quitRequested);
     }
 
+    /// <summary>Steering into a pirate under full sail does not board it; once chain shot has brought its sails below 15 % it
+    /// does, and on deck the player's boarders and the pirates fight, the hero striking, until the result opens and a prize is taken.</summary>
     [Fact]
-    public void Job14_SteeringIntoAPirateBoardsItAndAWonMeleeGivesThePlunder()
+    public void Job14_APirateWhoseSailsAreShotDownIsBoardedAndWonOnDeck()
     {
         FightFromMap();
-        var enemy = Pirate;
-        for (int i = 0; i < 600 && !Explore.AbordageMode; i++) Helm(Bearing(PirateShip));
-        Run("frames 60");
-        Assert.Equal(enemy, Me.UnderAbordage);
-        Assert.True(Explore.AbordageMode);
-        foreach (var crew in Explore.AllEnemOrAllay.Where(s => !s.Allay)) crew.DamageIt(1000f, true, true, null, false);
-        Run("frames 10");
+        var pirate = Pirate;
+        Give("Ball_Knippel", 40); Give("TA_1", 5);
+        Run("call NewControlling OpenList", "call NewControlling SelectAmunitionSlot 0");
+        Assert.Equal("Ball_Knippel", NewControlling.SelectedAmunition._ID);
+        float Distance() => (pirate.transform.position - Me.transform.position).magnitude;
+        for (int i = 0; i < 600 && Distance() > 0.3f; i++) Helm(Bearing(PirateShip));
+        Assert.True(Distance() <= 0.3f);
+        Assert.False(Explore.AbordageMode);
+        // Broadsides from close by, then the bow into it once its boarding zone shows.
+        for (int i = 0; i < 1500 && !Explore.AbordageMode; i++)
+        {
+            bool open = pirate.BoardingArea1.activeSelf || pirate.BoardingArea2.activeSelf;
+            float left = Bearing(PirateShip, 90f), right = Bearing(PirateShip, -90f);
+            Helm(open || Distance() > 1.3f ? Bearing(PirateShip) : Mathf.Abs(left) < Mathf.Abs(right) ? left : right);
+            if (!open) Run("call NewControlling Manual_Shoot");
+        }
+        Assert.True(pirate.debuf_P_freez);
+        Assert.Equal(pirate, Me.UnderAbordage);
+        Assert.Equal(5, Explore.AllEnemOrAllay.Count(s => !s.Allay));
+        Assert.Equal(5, Explore.AllEnemOrAllay.Count(s => s.Allay));
+        float forces = Explore.Singletone.ForcesSlider.value;
+        Assert.InRange(forces, 0.1f, 0.9f);
+        for (int i = 0; i < 300 && !NewControlling.singletone.BoardingResult.activeSelf; i++)
+            Run("call Explore SetUISignal 0", "frames 11", "call Explore SetUISignal 1", "frames 2", "call Explore SetUISignal -1", "frames 2");
         Assert.True(NewControlling.singletone.BoardingResult.activeSelf);
+        Assert.Equal(1f, Explore.Singletone.ForcesSlider.value);
         int shot = Count("Ball_Iron");
         Run("call NewControlling EndBoardingWithDestroy", "frames 10");
         Assert.InRange(Profile.piastresAmount.Get(), 100, 299);
         Assert.InRange(Count("Ball_Iron") - shot, 30, 39);
-        Assert.Equal(0, enemy.case_HP.Get());
+        Assert.Equal(0, pirate.case_HP.Get());
+        Assert.Equal(1, SavesManager.Statictics.abordagesTotal.Get());
+        Assert.Equal(1, SavesManager.Statictics.kills.Get());
         Assert.False(Application.quitRequested);
     }
 
