@@ -117,6 +117,10 @@ public abstract class GameTest : IDisposable
         return log;
     }
 
+    /// <summary>One turn of the hero's sword fight (README): a strike, its blow landing 11 frames on, then the block held for 2
+    /// frames, which cuts the swing short, and released.</summary>
+    protected void StrikeThenBlock() => Run("call Explore SetUISignal 0", "frames 11", "call Explore SetUISignal 1", "frames 2", "call Explore SetUISignal -1", "frames 2");
+
     /// <summary>Map hours pass one by one, as sailing passes them (events are checked each hour).</summary>
     protected static void PassHours(int hours)
     {

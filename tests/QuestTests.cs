@@ -60,7 +60,7 @@ public class QuestTests : TownTest
                 Run("key W 30");
                 Assert.True((hero.position - start).magnitude > 0.05f);
                 for (int i = 0; i < 100 && ExploreLandingArena.PointsTotal == 0; i++)
-                    Run("call Explore SetUISignal 0", "frames 11", "call Explore SetUISignal 1", "frames 2", "call Explore SetUISignal -1", "frames 2");
+                    StrikeThenBlock();
                 Assert.Equal(ExploreLandingArena.GetPointsForWave(1), ExploreLandingArena.PointsTotal);
             }
             Run("frames 30");

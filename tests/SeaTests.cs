@@ -95,6 +95,13 @@ public class SeaTests : GameTest
         return Mathf.DeltaAngle(heading + side, Yaw(Shown(path).Value.at - me));
     }
 
+    /// <summary>The bearing of the pirate off the arc of the player's side nearer to it.</summary>
+    float Abeam()
+    {
+        float left = Bearing(PirateShip, 90f), right = Bearing(PirateShip, -90f);
+        return Mathf.Abs(left) < Mathf.Abs(right) ? left : right;
+    }
+
     /// <summary>The helm held toward a bearing (right when it is positive) for ten frames.</summary>
     void Helm(float bearing) => Run("call NewControlling setLeft_touch " + (bearing < -5f), "call NewControlling setRight_touch " + (bearing > 5f), "frames 10");
 
@@ -121,8 +128,7 @@ public class SeaTests : GameTest
         // The pirate is kept abeam of the nearer side, which fires once it is aimed in full.
         for (int i = 0; i < 600 && !pirate.DEFEATED; i++)
         {
-            float left = Bearing(PirateShip, 90f), right = Bearing(PirateShip, -90f);
-            Helm(Mathf.Abs(left) < Mathf.Abs(right) ? left : right);
+            Helm(Abeam());
             if (Me.Telegraph_LEFT.MyTargets[0] != null && Me.PrecissionTime_LEFT >= NewControlling.PrecissionShootTime
                 || Me.Telegraph_RIGHT.MyTargets[0] != null && Me.PrecissionTime_RIGHT >= NewControlling.PrecissionShootTime)
                 Run("call NewControlling Manual_Shoot");
@@ -207,8 +213,7 @@ public class SeaTests : GameTest
         for (int i = 0; i < 1500 && !Explore.AbordageMode; i++)
         {
             bool open = pirate.BoardingArea1.activeSelf || pirate.BoardingArea2.activeSelf;
-            float left = Bearing(PirateShip, 90f), right = Bearing(PirateShip, -90f);
-            Helm(open || Distance() > 1.3f ? Bearing(PirateShip) : Mathf.Abs(left) < Mathf.Abs(right) ? left : right);
+            Helm(open || Distance() > 1.3f ? Bearing(PirateShip) : Abeam());
             if (!open) Run("call NewControlling Manual_Shoot");
         }
         Assert.True(pirate.debuf_P_freez);
@@ -218,7 +223,7 @@ public class SeaTests : GameTest
         float forces = Explore.Singletone.ForcesSlider.value;
         Assert.InRange(forces, 0.1f, 0.9f);
         for (int i = 0; i < 300 && !NewControlling.singletone.BoardingResult.activeSelf; i++)
-            Run("call Explore SetUISignal 0", "frames 11", "call Explore SetUISignal 1", "frames 2", "call Explore SetUISignal -1", "frames 2");
+            StrikeThenBlock();
         Assert.True(NewControlling.singletone.BoardingResult.activeSelf);
         Assert.Equal(1f, Explore.Singletone.ForcesSlider.value);
         int shot = Count("Ball_Iron");
