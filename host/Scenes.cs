@@ -159,6 +159,7 @@ public static class Scenes
         ["Events.FightBAR*"] = 3, ["Events.init_*"] = 12,
         ["SeaHeightGrid.HEIGHT_NEW"] = 80 * 80, ["SeaHeightGrid.HEIGHT80"] = 80 * 80,
         ["Events.HoursColor_Light"] = 24, ["Events.HoursColor_HAZE"] = 24, ["Events.HoursColor_Fog"] = 24, ["Events.HoursColor_Shadow"] = 24,
+        ["ConfigPanel.TowarsListSprite"] = 35 /* the goods table's _IconID values */,
     };
 
     /// <summary>Parts of the objects made for a field ("Class.field") or for a script ("Type"), before their scripts are filled.

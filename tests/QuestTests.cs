@@ -88,6 +88,8 @@ public class QuestTests : TownTest
         Run("call NEW_UI_aditional Call_Journal", "call Journal Task_refresh");
         Assert.True(Journal.singletone.Task_List[0].activeSelf);
         Assert.Equal(H_Localization.GetTextLang("Quest_Cargo"), Journal.singletone.Task_List[0].GetComponent<Text>().text);
+        // The hold page lists the goods aboard: the second is the shot.
+        Assert.Contains("DescName: Cannonballs", Run("call Journal Goods_category 0", "call Journal Goods_Show_Descr 1", "show DescName"));
     }
 
     [Fact]
