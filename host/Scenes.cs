@@ -246,7 +246,7 @@ public static class Scenes
         ["NEW_UI_aditional.UI_SwitchToWorld"] = "Button",
         ["NEW_UI_aditional.UI_map"] = "(Button)",
         ["NEW_UI_aditional.FF_BuyPremium"] = "(Text)",
-        ["NEW_UI_aditional.FF_BuySimple"] = "- - - - (Text Text)",
+        ["NEW_UI_aditional.FF_BuySimple"] = "- (Image - Text) (Image - Text) (Image - Text) (Text Text)",
         ["NEW_UI_aditional.FF_Sell"] = "- (Text Text)",
         ["Team_managment_new.team_hire"] = "Button",
         ["TUT.TaskWindow"] = "Text -",

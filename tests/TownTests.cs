@@ -179,6 +179,17 @@ public class TownTests : TownTest
         Assert.Contains(coffee, HoldRows().Select(r => r.t_curr));
     }
 
+    [Fact]
+    public void Job20_AWoundedSailorOnTheCheatsMarketShowsItsPriceInMedicine()
+    {
+        ToTown();
+        Run("call WeatherController RunCheat 9", "call ConfigPanel Call_Trum_Store_Storage", "call ConfigPanel Show_MARKET_TOWAR 19", "call ItemPredlogPrefab(Clone)#0 ClickOnMe");
+        Assert.Contains("FF_BuySimple_1_2: 1", Run("show FF_BuySimple"));
+        var icon = NEW_UI_aditional.singletne.FF_BuySimple.transform.GetChild(1).GetChild(0).GetComponent<UnityEngine.UI.Image>();
+        Assert.Same(ConfigPanel.Singleton.TowarsListSprite[Goods("Medicine")._IconID], icon.sprite);
+        Assert.False(Application.quitRequested);
+    }
+
     /// <summary>The rows of the hold window's list (its child 0 is the template).</summary>
     static Hold_Item[] HoldRows()
     {
