@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Mobile window to put an officer into a deck's officer slot: it lists the owned officers of the
 /// deck's kind, one button each (icon in its Image, name in its child Text). Picking one fits it
 /// into the slot (an officer taken from another slot of the deck leaves that slot); the unequip
-/// button empties the slot. The crew and ship stats are then recalculated.
+/// button empties the slot. The crew and ship stats are then recalculated and the crew screen redrawn.
 /// </summary>
 public class OfficersWindowMobile : BaseMonoBehaviour
 {
@@ -38,7 +38,7 @@ public class OfficersWindowMobile : BaseMonoBehaviour
         {
             Button button = Instantiate(officerButtonPrefab, officersList);
             button.GetComponent<Image>().sprite = officer.Tovar.spriteIcon;
-            Text name = button.GetComponentInChildren<Text>();
+            Text name = button.GetComponentInChildren<Text>(true);
             if (name != null)
                 name.text = H_Localization.GetTextLang(officer.Tovar._ID);
             button.interactable = officer.SlotIndex != slot.Auto_InedxNumber;
@@ -70,7 +70,7 @@ public class OfficersWindowMobile : BaseMonoBehaviour
 
     void Close()
     {
-        SingletonMonoBehaviour<ConfigTeamMobile>.Instance.Refresh();
+        SingletonMonoBehaviour<ConfigTeamMobile>.Instance.teamManageShip.RefreshTeam();
         gameObject.SetActive(false);
     }
 }
