@@ -138,7 +138,7 @@ public static class Scenes
     };
 
     /// <summary>Windows held in component fields, which the code opens by activating them: they start hidden.</summary>
-    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile", "TeamManageShipMobile.upgradeWindow" };
+    static readonly HashSet<string> Hidden = new HashSet<string> { "NEW_UI_aditional.UI_ShopDialogNew", "ConfigPanel.BackBtnMobile", "TeamManageShipMobile.upgradeWindow", "DeckStatsMobile.officersWindow" };
 
     /// <summary>Arrays of a set length (values arrays are otherwise empty, object arrays ArrayLength long), by "Class.field".</summary>
     static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
@@ -154,7 +154,7 @@ public static class Scenes
         ["H_Settings.Resol"] = 9, ["H_Settings.KeyTitle"] = 44 /* the keys that SaveDataSettings binds */,
         ["T_Core.Anim"] = 38,
         ["NewGlobalMap.WayPoints"] = 256,
-        ["DeckStatsMobile.extraStatsControls"] = 3,
+        ["DeckStatsMobile.extraStatsControls"] = 3, ["DeckStatsMobile.officerSlots"] = 3,
         ["TeamManageShipMobile.team*"] = 5, ["TeamManageTavernMobile.team*"] = 5,
         ["Events.FightBAR*"] = 3, ["Events.init_*"] = 12,
         ["SeaHeightGrid.HEIGHT_NEW"] = 80 * 80, ["SeaHeightGrid.HEIGHT80"] = 80 * 80,
@@ -212,6 +212,7 @@ public static class Scenes
         ["Team_managment_new.team_case"] = "+Dragable",
         ["Team_managment_new.team_paru"] = "+Dragable",
         ["CrewmanShipMobile"] = "+CanvasGroup +Drag",
+        ["OfficersWindowMobile.officerButtonPrefab"] = "+Image Text",
         ["UI_Hold.Trum_Categories"] = "+Button|Image Text",
         ["UI_Hold.CapacityTXT"] = "* +Text",
         ["UI_Hold.SellWeightTXT"] = "* +Text", ["UI_Hold.SellCoinstICN"] = "* +Image",
@@ -494,6 +495,19 @@ public static class Scenes
                 onDrop.AddListener(deck.OnDropped);
                 Set(deck.GetComponent<AcceptDrop>(), "onDropEvent", onDrop);
             }
+        // Each deck's stats panel (sails, boarding, cannons) has the three officer slots of its kind in the slot table; a tap on
+        // one opens the deck's officers window.
+        var decksStats = (DeckStatsMobile[])Get(crew.teamManageShip, "decksStats");
+        for (int d = 0; d < 3; d++)
+        {
+            var officerSlots = (DeckStatsMobile.OfficerSlot[])Get(decksStats[d], "officerSlots");
+            for (int i = 0; i < officerSlots.Length; i++)
+            {
+                var (panel, slot) = (decksStats[d], i);
+                Set(officerSlots[i], "equipSlot", config.AllSlots_New[new[] { 45, 51, 48 }[d] + i]);
+                officerSlots[i].Button.onClick.AddListener(() => panel.OfficerSlotOnClick(slot));
+            }
+        }
         Activate();
     }
 
