@@ -145,6 +145,14 @@ public class TownTests : TownTest
         Assert.Equal(rank1 - 1, Count(TowarListLoad.TEAM_rank_C1));
         Assert.Equal(1, Count(TowarListLoad.TEAM_rank_C2));
         Assert.Equal(4, Count(TowarListLoad.XP_pointTowar));
+        // A navigator bought in the market is fitted through the sail deck's first officer slot and its officers window.
+        var navigator = Goods("Officer_Navigator");
+        Buy(navigator);
+        Run("call ConfigPanel Call_TeamWindow", "frames 5");
+        float sailing = ConfigPanel.Efective_Parus;
+        Run("click decksStats0/button#0", "click officerButtonPrefab(Clone)");
+        Assert.Equal(navigator._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[45]].Get());
+        Assert.True(ConfigPanel.Efective_Parus > sailing);
     }
 
     [Fact]
