@@ -206,6 +206,7 @@ public static class Scenes
         ["T_Core.Octopus"] = "+Octopus",
         ["Explore.CrewPrefab"] = "+Skeleton",
         ["Explore.CrewPrefabSkel"] = "+Skeleton",
+        ["Explore.ExitAreaPref"] = "+MeshRenderer",
         ["T_Core.Marker"] = "- Slider((Image)) Slider((Image) - -) Slider((Image)) Image(- TextMesh) - - - Text -",
         ["Team_managment_new.FlyPrefab"] = "+Image +flyAnim",
         ["Team_managment_new.team_abor"] = "+Dragable",
@@ -607,6 +608,9 @@ public static class Scenes
         ship.BoardingArea1.SetActive(false);
         ship.BoardingArea2.SetActive(false);
         for (int i = 0; i < 5; i++) Child(ship.CrewSpounPoints, "CrewPoint" + i, true).transform.localPosition = new Vector3(0.05f, 0f, 0.15f * (i - 2));
+        // The first-person point, where the hero comes on deck and the exit area is put after a boarding, stands on the deck
+        // (0.2293 high, the sloop's hull at 0.1905) behind the boarders, beyond the lift near the boarding line (local x 0.07).
+        ship.FirstPersonCampos.localPosition = new Vector3(0.1f, 0.039f, 0f);
         return go;
     }
 
