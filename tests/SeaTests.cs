@@ -233,6 +233,20 @@ public class SeaTests : GameTest
         Assert.Equal(0, pirate.case_HP.Get());
         Assert.Equal(1, SavesManager.Statictics.abordagesTotal.Get());
         Assert.Equal(1, SavesManager.Statictics.kills.Get());
+        // The way back: the hero walks (keys along his heading) to the exit area, where he came on deck, and is back at sea.
+        var hero = Explore.Singletone.Personague;
+        var exit = Explore.Singletone.ExitAreaInited.transform.position;
+        Assert.Contains("position", Run("show ExitAreaPref(Clone)"));
+        for (int i = 0; i < 100 && Explore.AbordageMode; i++)
+        {
+            var to = hero.InverseTransformDirection(exit - hero.position);
+            Run(Mathf.Abs(to.z) > Mathf.Abs(to.x) ? (to.z > 0 ? "key W 5" : "key S 5") : (to.x > 0 ? "key D 5" : "key A 5"));
+        }
+        Assert.False(Explore.AbordageMode || NewGlobalMap.MapShowed);
+        Assert.Contains("ForcesBar active=false", Run("show ForcesBar"));
+        Assert.Contains("Personague active=false", Run("show Personague"));
+        Run("call ConfigPanel Call_Exit", "frames 60");
+        Assert.True(NewGlobalMap.MapShowed);
         Assert.False(Application.quitRequested);
     }
 
