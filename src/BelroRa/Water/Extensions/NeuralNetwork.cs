@@ -22,7 +22,7 @@ namespace BelroRa.Water.Extensions
 		[NonSerialized]
 		private bool preparedForTraining;
 
-		private const int maxLayerCount = 3;
+		private const int maxLayerCount = 4;
 		private const int maxLayerSize = 256;
 		private const float momentum = 0.9f;
 
@@ -93,7 +93,7 @@ namespace BelroRa.Water.Extensions
 			// below read.
 			Compute(inputs);
 
-			if (!preparedForTraining)
+			if (!preparedForTraining || layers[0].AccumulatedDeltas == null)
 				PrepareForTraining();
 
 			float[][] buffers = Buffers;
