@@ -250,7 +250,7 @@ namespace BelroRa.Water.Extensions
 
 				// Angular drag grows with the square of the spin and acts along a lever from the
 				// center of mass; angularDragPart is negative, so the force opposes the rotation.
-				force = Vector3.Cross(localAngularVelocity * FastMath.Magnitude(ref localAngularVelocity), radius) * angularDragPart;
+				force = transform.TransformDirection(Vector3.Cross(localAngularVelocity * FastMath.Magnitude(ref localAngularVelocity), radius) * angularDragPart);
 
 				pos = transform.TransformPoint(pos); // We do not care about the scale as long as moving the rigidbody with the same directed force produces the same amount of torque for every world config.
 
@@ -262,12 +262,12 @@ namespace BelroRa.Water.Extensions
 		{
 			// Maps each collider's mesh bounds into this component's local space so voxels and
 			// network outputs share one frame.
-			var mtx = usedColliders[0].transform.localToWorldMatrix * transform.worldToLocalMatrix;
+			var mtx = transform.worldToLocalMatrix * usedColliders[0].transform.localToWorldMatrix;
 			var bounds = TransformBounds(mtx, usedColliders[0].sharedMesh.bounds);
 
 			for (int i = 1; i < usedColliders.Length; i++)
 			{
-				mtx = usedColliders[i].transform.localToWorldMatrix * transform.worldToLocalMatrix;
+				mtx = transform.worldToLocalMatrix * usedColliders[i].transform.localToWorldMatrix;
 				bounds.Encapsulate(TransformBounds(mtx, usedColliders[i].sharedMesh.bounds));
 			}
 
