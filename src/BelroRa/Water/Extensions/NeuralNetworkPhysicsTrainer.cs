@@ -138,7 +138,7 @@ namespace BelroRa.Water.Extensions
 			for (int i = 0; i < colliders.Length; ++i)
 			{
 				MeshCollider collider = colliders[i];
-				Matrix4x4 localToWorld = collider.transform.localToWorldMatrix * transform.worldToLocalMatrix;
+				Matrix4x4 localToWorld = transform.worldToLocalMatrix * collider.transform.localToWorldMatrix;
 				Mesh mesh = collider.sharedMesh;
 
 				Vector3[] localVertices = mesh.vertices;
@@ -256,7 +256,7 @@ namespace BelroRa.Water.Extensions
 
 			// This runs only after the outputs are filled, so their helpers use the unshifted
 			// matrix. Moving it earlier changes the training targets.
-			objectSpaceToWaterSurface.m23 += seed;
+			objectSpaceToWaterSurface.m23 += seed / frequency;
 
 			for (int j = 0; j < voxels.Length; j++)
 			{
