@@ -72,7 +72,7 @@ public class CanonBall : MonoBehaviour
 						Vector3 shieldCenter=target.transform.position;
 						// The box test on x and z is a cheap reject before the distance call; a
 						// hit only counts inside 0.7 of the shield center.
-						if ((targetAsShip.Artef_Shld > 0f) && (Mathf.Abs(shieldCenter.x-currentPosition.x)<0.8f) && (Mathf.Abs(shieldCenter.z-currentPosition.z)<0.8f))
+						if ((targetAsShip.Artef_Shld > 0f) && (Mathf.Abs(shieldCenter.x-currentPosition.x)<0.8f) && (Mathf.Abs(shieldCenter.z-currentPosition.z)<0.8f) && (H_math.FindDistance3D_opt(shieldCenter, currentPosition)<0.7f))
 						{
 							float curr_dst=H_math.FindDistance3D_opt(shieldCenter, currentPosition);
 							if (curr_dst<0.7f)
