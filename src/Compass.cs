@@ -122,9 +122,11 @@ public class Compass : SingletonMonoBehaviour<Compass> {
                     ang += 360;
                 }
 
-                if (myEnemies < Enemy.Length && Mathf.Abs(Ship.ShipsArray[i1].FracIndex - T_Core.MyShip.FracIndex) > 50) {
-                    Enemy[myEnemies].transform.localPosition = new Vector3(ang_to_coord(ang), 0.9f, 0);
-                    myEnemies++;
+                if (Mathf.Abs(Ship.ShipsArray[i1].FracIndex - T_Core.MyShip.FracIndex) > 50) {
+                    if (myEnemies < Enemy.Length) {
+                        Enemy[myEnemies].transform.localPosition = new Vector3(ang_to_coord(ang), 0.9f, 0);
+                        myEnemies++;
+                    }
                 }
                 else {
                     if (myAllies < Allay.Length) {
