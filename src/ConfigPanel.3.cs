@@ -49,16 +49,23 @@ public partial class ConfigPanel : MonoBehaviour
                                 {
                                     if ((T.ID == "SYS_TOWN_1" && T2.ID == "IslLost") || (T.ID == "SYS_TOWN_2" && T2.ID == "IslOskolok"))
                                     {
-                                        // Index i belongs to T's script list and is reused to read
-                                        // T2's list, so T2.SCR must have at least i+1 entries.
+                                        // The island's own command 34 entry on the current map is
+                                        // looked up in T2's script list.
                                         // Unlike the town point, this position is divided by
                                         // NewGlobalMap.SCALE_COORD.
-                                        tpp = new Vector2((T2.SCR[i].param_flo[0]) / NewGlobalMap.SCALE_COORD, (T2.SCR[i].param_flo[1]) / NewGlobalMap.SCALE_COORD);
-                                        // Turning child 8 off and then on again restarts whatever
-                                        // that object plays when it is enabled, even if it was
-                                        // already active.
-                                        T2.SCR[i].visualComponent.transform.GetChild(8).gameObject.SetActive(false);
-                                        T2.SCR[i].visualComponent.transform.GetChild(8).gameObject.SetActive(true);
+                                        for (int j = 0; j < T2.SCR.Count; j++)
+                                        {
+                                            if (T2.SCR[j].cmd == 34 && T2.SCR[j].param_int[0] == SavesManager.Profile.map.currentMapNumber)
+                                            {
+                                                tpp = new Vector2((T2.SCR[j].param_flo[0]) / NewGlobalMap.SCALE_COORD, (T2.SCR[j].param_flo[1]) / NewGlobalMap.SCALE_COORD);
+                                                // Turning child 8 off and then on again restarts whatever
+                                                // that object plays when it is enabled, even if it was
+                                                // already active.
+                                                T2.SCR[j].visualComponent.transform.GetChild(8).gameObject.SetActive(false);
+                                                T2.SCR[j].visualComponent.transform.GetChild(8).gameObject.SetActive(true);
+                                                break;
+                                            }
+                                        }
                                         break;
                                     }
                                 }
