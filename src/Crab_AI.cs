@@ -86,6 +86,7 @@ public class Crab_AI : MonoBehaviour
             if (DIED)
             {
                 DeathSound.Play();
+                Attack.SetVisible(false);
                 GetComponent<Animation>().Stop();
                 GetComponent<Animation>().Play("CRAB_DIE");
                 enabled = false;
@@ -169,6 +170,7 @@ public class Crab_AI : MonoBehaviour
                 TimeToHit -= Time.deltaTime;
                 if (TimeToHit <= 0)
                 {
+                    Attack.SetVisible(false);
                     // The camera shakes twice as hard when the player's ship is the target.
                     if (NearestEnemyShip != null && NearestEnemyShip.is_Me) H_camera.ShakeOnce(120);
                     else H_camera.ShakeOnce(60);
