@@ -70,8 +70,7 @@ public class CustomizeEquipSlotMobile : RectTransformMonoBehaviour, IDropHandler
 
     /// <summary>
     /// The accept event fires only when the item is draggable and its type matches this slot's
-    /// equip type. The index recording below runs for any non-null item, whether or not the type
-    /// matched.
+    /// equip type. The index recording below runs only under the same conditions.
     /// </summary>
     public void OnDrop(PointerEventData eventData)
     {
@@ -85,7 +84,7 @@ public class CustomizeEquipSlotMobile : RectTransformMonoBehaviour, IDropHandler
 
         // Copies the index currently chosen in ConfigPanel for the dropped item's type into the
         // matching on-ship field. Types not listed here change nothing.
-        if (customizeItem && customizeItem.TovarData != null && customizeItem.TovarData.Tovar != null)
+        if (customizeItem && customizeItem.CanDragging && customizeItem.TovarData != null && customizeItem.TovarData.Tovar != null && customizeItem.TovarData.Tovar._Type == this.EquipSlot.EquipType)
         {
             if (customizeItem.TovarData.Tovar._Type == AWE_global.SlotType.Herb)
             {
