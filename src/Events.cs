@@ -2845,9 +2845,8 @@ public class Events : MonoBehaviour
 														initEventThis = localEVE;
 														init_count++;
 
-														// Here the slot's team flag is written before the
+														// Here the slot's team flag is written inside the
 														// bounds check.
-														init_as_questChangeTeam[init_count] = true;
 
 														// Unlike the explicit-ship branch, this check allows
 														// the last slot to be used.
@@ -2866,6 +2865,7 @@ public class Events : MonoBehaviour
 																init_as_quest[init_count] = initEventThis.HAVE_QWEST || initEventThis.IS_LEGEND;
 															}
 
+															init_as_questChangeTeam[init_count] = true;
 															init_frac[init_count] = fraction;
 															init_angle[init_count] = rotate + 20f;
 															init_coord[init_count] = new Vector2(posx + H_math.GRADsin(rotate) * (20 + dst), posz + H_math.GRADcos(rotate) * (20 + dst));
@@ -3848,7 +3848,7 @@ public class Events : MonoBehaviour
 							{
 								towar = ConfigPanel.Singleton.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[index2]];
 							}
-							if (conditions[j].valueName == towar._ID)
+							if (towar != null && conditions[j].valueName == towar._ID)
 							{
 								towerCheckResult = true;
 								break;
@@ -4280,6 +4280,14 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
+					int haveSail = 0;
+					for (int kk = 0; kk < 5; kk++)
+					{
+						haveSail += SavesManager.Profile.GetTowarCountUNIVERSAL("TA_" + (kk + 1).ToString());
+						haveSail += SavesManager.Profile.GetTowarCountUNIVERSAL("TP_" + (kk + 1).ToString());
+						haveSail += SavesManager.Profile.GetTowarCountUNIVERSAL("TC_" + (kk + 1).ToString());
+					}
+					clearCountSail = Mathf.Min(clearCountSail, haveSail);
 					while (clearCountSail > 0)
 					{
 						int rr = UnityEngine.Random.Range(0, 5);
@@ -4299,6 +4307,12 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
+					int haveFood = 0;
+					for (int kk = 0; kk < 5; kk++)
+					{
+						haveFood += SavesManager.Profile.GetTowarCountUNIVERSAL("TW_" + (kk + 1).ToString());
+					}
+					clearCountFood = Mathf.Min(clearCountFood, haveFood);
 					while (clearCountFood > 0)
 					{
 						int rr = UnityEngine.Random.Range(0, 5);

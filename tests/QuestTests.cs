@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -144,5 +145,24 @@ public class QuestTests : TownTest
         Run("call H_Message Act_Btn_1", "frames 60");
         Assert.Equal(0, Count(TowarListLoad.TEAM_rank_Wund1));
         Assert.Equal(healthy + 1, Count(TowarListLoad.TEAM_rank_C1) + Count(TowarListLoad.TEAM_rank_P1) + Count(TowarListLoad.TEAM_rank_A1));
+    }
+
+    [Fact]
+    public void Job30Rule_AFittedItemIsFoundPastEmptySlotsAndRemovingMoreSailorsThanAboardTakesThemAll()
+    {
+        ToWorldMap();
+        // The starter hull sits in slot 59, past the empty slots 1 to 58.
+        var choice = new CMD { cmd = 350 };
+        choice.multiChoice.Add(new OptionsForTask { conditions = { new TaskCondition { type = TaskTypes.IfItemEquipped,
+            valueName = ConfigPanel.Singleton.TowarListLoad.Tovars[Profile.itemProduct[Profile.allSlotsEqIndx[59]]]._ID } } });
+        var quest = new NewEvent();
+        quest.SCR.Add(choice);
+        Assert.True(Events.Singletone.PassIF(quest, 0, 350));
+        int Sailors() => Enumerable.Range(1, 5).Sum(k => Profile.GetTowarCountUNIVERSAL("TA_" + k) + Profile.GetTowarCountUNIVERSAL("TP_" + k) + Profile.GetTowarCountUNIVERSAL("TC_" + k));
+        var removal = new CMD { cmd = 358 };
+        removal.param_int.AddRange(new[] { Sailors() + 3, 0 });
+        quest.SCR.Add(removal);
+        Assert.True(Task.Run(() => Events.Singletone.Do_it(quest, 1, 358)).Wait(10000));
+        Assert.Equal(0, Sailors());
     }
 }
