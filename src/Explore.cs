@@ -227,6 +227,12 @@ public class Explore : MonoBehaviour
                     PersonagueSubRot.localRotation = Quaternion.Euler(0, SubRot, 0);
                     H_math.Fade(ref IK_hand.WeightIK, 1f, 3f, false);
                     H_math.Fade(ref aimFov, 32f, 70f, false);
+                    H_camera.CurCamera.GetComponent<Camera>().fieldOfView = aimFov;
+                    if (H_camera.Stereo3D)
+                    {
+                        H_camera.CurCamera.FirstEyeCamera.GetComponent<Camera>().fieldOfView = aimFov;
+                        H_camera.CurCamera.SecondEyeCamera.GetComponent<Camera>().fieldOfView = aimFov;
+                    }
 
                     // Auto-aim at the nearest visible enemy in front
                     Skeleton[] targets = Array.FindAll(AllEnemOrAllay, e => e != null && !e.Allay && e.HP > 0);
@@ -2294,6 +2300,7 @@ public class Explore : MonoBehaviour
     public void ExitBoarding(bool ChangeCamera = true, bool Victory = true)
     {
         canUsePistol = true;
+        canUseCannons = true;
         OnExit3rdPerson();
         SeaAmbient.volume = 0.22f;
         H_Sound_Music.playTrack(-1);
