@@ -64,7 +64,7 @@ public class H_Achieves : BaseWindow
 	            sc.y = 2.0f;
 	            H_Notify.singletone.Notify[i].transform.localScale = sc;
 	            
-	            Vector3 rt = H_Notify.singletone.Notify[i].rectTransform.position;
+	            Vector3 rt = H_Notify.singletone.Notify[i].rectTransform.anchoredPosition;
 	            rt.x = 0;
 	            H_Notify.singletone.Notify[i].rectTransform.anchoredPosition = rt;
 	            
