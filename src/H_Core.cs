@@ -403,10 +403,10 @@ public class H_Core : MonoBehaviour
             ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = true;
 
             // check for downgrade
-            for (int j = 0; j < 64; j++)
+            for (int j = 0; j < ConfigPanel.Singleton.AllSlots_New.Length; j++)
             {
-                if (ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[j].Auto_InedxNumber ||
-                ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[j].Auto_InedxNumber)
+                if (ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber ||
+                ConfigPanel.Singleton.AllSlots_New[j].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber)
                 {
                     if (ConfigPanel.Singleton.AllSlots_New[j].EquipType != AWE_global.SlotType.Officer_Abordage &&
                         ConfigPanel.Singleton.AllSlots_New[j].EquipType != AWE_global.SlotType.Officer_Canon &&
