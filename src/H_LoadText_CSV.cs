@@ -15,9 +15,9 @@ public class H_LoadText_CSV : MonoBehaviour
 		asset = null;
 		alltext = null;
 		
-		// Separator order matters: "\n" is tried first, so "\r\n" endings leave an empty entry
-		// between lines.
-		var newlines = new string[] { "\n", "\n\r", "\r", "\r\n"};
+		// Separator order matters: "\r\n" is tried first, so "\r\n" endings give one entry
+		// per line.
+		var newlines = new string[] { "\r\n", "\n\r", "\n", "\r"};
 		//(!загрузка! ФАЙЛОВ .csv из ресурсов)
 		asset = Resources.Load(FilenameCSV) as TextAsset;
 		
