@@ -96,12 +96,13 @@ public class H_Message : BaseWindow
         // Close pops the window and destroys any help or extra content before the handler runs. A
         // handler can therefore open the next message without it being torn down again.
         Close();
-        // A set _callback wins over the static _BtnFunc delegates. It is cleared after use, so it
-        // fires at most once per message.
+        // A set _callback wins over the static _BtnFunc delegates. It is cleared before it runs, so
+        // it fires at most once per message.
         if (_callback != null)
         {
-            _callback(ActButtonNumOne);
+            Action<int> callback = _callback;
             _callback = null;
+            callback(ActButtonNumOne);
         }
         else
         {
@@ -116,8 +117,9 @@ public class H_Message : BaseWindow
         Close();
         if (_callback != null)
         {
-            _callback(ActButtonNumTwo);
+            Action<int> callback = _callback;
             _callback = null;
+            callback(ActButtonNumTwo);
         }
         else
         {
@@ -132,8 +134,9 @@ public class H_Message : BaseWindow
         Close();
         if (_callback != null)
         {
-            _callback(ActButtonNumThree);
+            Action<int> callback = _callback;
             _callback = null;
+            callback(ActButtonNumThree);
         }
         else
         {
@@ -369,8 +372,9 @@ public class H_Message : BaseWindow
                 // Close runs before the callback, just as in Act_Btn_1..3, so the window is
                 // already popped when the callback runs.
                 Close();
-                _callback(-1);
+                Action<int> callback = _callback;
                 _callback = null;
+                callback(-1);
             }
             else
             {
