@@ -745,18 +745,18 @@ public class H_Settings : MonoBehaviour
 		num2 = 1200;
 		Resolution_List_W[4] = Mathf.RoundToInt(num);
 		Resolution_List_H[4] = Mathf.RoundToInt(num2);
-		Resol[3].gameObject.SetActive(true);
+		Resol[4].gameObject.SetActive(true);
 		Resolution_List_W[5] = Mathf.RoundToInt((float)num * 0.8f);
 		Resolution_List_H[5] = Mathf.RoundToInt((float)num2 * 0.8f);
-		Resol[3].gameObject.SetActive(true);
+		Resol[5].gameObject.SetActive(true);
 		num = 1280;
 		num2 = 1024;
 		Resolution_List_W[6] = Mathf.RoundToInt(num);
 		Resolution_List_H[6] = Mathf.RoundToInt(num2);
-		Resol[3].gameObject.SetActive(true);
+		Resol[6].gameObject.SetActive(true);
 		Resolution_List_W[7] = Mathf.RoundToInt((float)num * 0.8f);
 		Resolution_List_H[7] = Mathf.RoundToInt((float)num2 * 0.8f);
-		Resol[3].gameObject.SetActive(true);
+		Resol[7].gameObject.SetActive(true);
 		Resolution_Count = 8;
 		for (int j = 0; j < 8; j++)
 		{
