@@ -46,7 +46,7 @@ public class H_UI_label : MonoBehaviour
 					Text = Text.Remove(LastSpace+1, 1);
 					
 					// Scanning goes on after the new break with the counter back at zero.
-					i = LastSpace+2;
+					i = LastSpace;
 					
 					CalcSimbolBeforeN = 0;
 					LastSpace = -1;
@@ -83,7 +83,7 @@ public class H_UI_label : MonoBehaviour
 	                    value = value.Insert(LastSpace, "\n");
 	                    value = value.Remove(LastSpace + 1, 1);
 
-	                    i = LastSpace + 2;
+	                    i = LastSpace;
 
 	                    CalcSimbolBeforeN = 0;
 	                    LastSpace = -1;
