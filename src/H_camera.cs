@@ -561,7 +561,7 @@ public class H_camera : MonoBehaviour
 				if (CurCamera.GetComponent<AudioListener>() != null)
 					CurCamera.GetComponent<AudioListener>().enabled = false;
 
-				if (CurCamera.transform.childCount != 0)
+				if (CurCamera.transform.childCount >= 2 && CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
 				{
 					CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = false;
 					CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = false;
@@ -609,7 +609,7 @@ public class H_camera : MonoBehaviour
 				CameraLink.transparencySortMode = TransparencySortMode.Perspective;
 				Camera.SetupCurrent(CameraLink.GetComponent<Camera>());
 				CameraLink.GetComponent<H_camera>().ResetStereo3D();
-				if (CurCamera.transform.childCount != 0)
+				if (CurCamera.transform.childCount >= 2 && CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>() != null && CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>() != null)
 				{
 					CurCamera.transform.GetChild(0).GetComponent<ParticleSystem>().enableEmission = Events.RAIN;
 					CurCamera.transform.GetChild(1).GetComponent<ParticleSystem>().enableEmission = Events.WIND;
@@ -753,7 +753,8 @@ public class H_camera : MonoBehaviour
         if (!InitialCamera)
         {
             this.enabled = false;
-            GetComponent<AudioListener>().enabled = false;
+            if (GetComponent<AudioListener>() != null)
+                GetComponent<AudioListener>().enabled = false;
             GetComponent<Camera>().enabled = false;
         }
         else if (CurCamera == null)
