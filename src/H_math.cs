@@ -311,7 +311,7 @@ public class H_math : MonoBehaviour
         }
         // When the target is within one step the angle snaps to it; both angles are left in [0,
         // PI2).
-        if (res == 0)
+        if (res == 0 && stepAutoTF > 0 && (Mathf.Abs(difference) < PI || Mathf.Abs(difference_back) < PI || Mathf.Abs(difference_pforv) < PI))
         {
             who = to;
         }
