@@ -29,9 +29,8 @@ public class HelpContentMobile : RectTransformMonoBehaviour
 
             var helpPanel = Instantiate(helpPanelPrefab);
             helpPanel.gameObject.SetActive(true);
-            // Reparented without worldPositionStays=false, unlike separators, so scale may follow
-            // the world transform.
-            helpPanel.transform.SetParent(verticalPanel.transform);
+            // Reparented with worldPositionStays=false, like separators, so local values are kept.
+            helpPanel.transform.SetParent(verticalPanel.transform, false);
 
             // The image and text are each optional; a missing one is hidden so the layout ignores
             // it.
