@@ -3,23 +3,24 @@ using UnityEngine.SocialPlatforms;
 
 public class LeaderboardIos : MonoBehaviour
 {
-	private readonly string leaderboardName = "com.talrinix.game.tempest.arenascores";
+	private static readonly string leaderboardName = "com.talrinix.game.tempest.arenascores";
 
 	public static void AddScoreToLeaderboard(long score)
 	{
 		Debug.Log("Achievements: OpenGameCenter");
 		if (Social.localUser.authenticated)
 		{
-			// The leaderboard ID passed here is the literal shown, not the leaderboardName field.
-			Social.ReportScore (score, "yourLeaderboardIDinQuotes", HighScoreCheck);
+			// The leaderboard ID passed here is the leaderboardName field.
+			Social.ReportScore (score, leaderboardName, HighScoreCheck);
 		}
 		else
 		{
-			// Not signed in: asks to log in and then opens the achievements UI even if login
-			// failed.
+			// Not signed in: asks to log in and then reports the score if login
+			// succeeded.
 			H_Menu.singletone.LoginInSocialNetwork(success =>
 			{
-				Social.ShowAchievementsUI();
+				if (success)
+					Social.ReportScore (score, leaderboardName, HighScoreCheck);
 			});
 		}
 	}

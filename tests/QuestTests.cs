@@ -69,7 +69,7 @@ public class QuestTests : TownTest
         Assert.Equal(ExploreLandingArena.GetPointsForWave(5), ExploreLandingArena.PointsTotal);
         // The hero stands idle and falls to the sixth wave: the points are posted, and the map comes back with the defeat's and
         // the sinking's messages; both closed, the clock runs as the ship sails into Janetta.
-        Assert.Contains("score 15000 on yourLeaderboardIDinQuotes", Run("frames 1500"));
+        Assert.Contains("score 15000 on com.talrinix.game.tempest.arenascores", Run("frames 1500"));
         Assert.False(Explore.ExploreMode);
         Assert.True(NewGlobalMap.MapShowed);
         float hour = SavesManager.Profile.map.time;
