@@ -1027,7 +1027,10 @@ public class M_Event_ResultWin : MonoBehaviour {
 
     // The back action is popped here directly, so the handlers below see backActionInStack as
     // false and do not pop a second time.
-    ConfigPanel.Singleton.PopBackActionMobile();
+    if (this.backActionInStack) {
+      ConfigPanel.Singleton.PopBackActionMobile();
+    }
+
     this.backActionInStack = false;
     if (!this.Accept.gameObject.activeSelf && !this.Decline.gameObject.activeSelf) {
       this.AcceptBtnAct();
