@@ -330,7 +330,7 @@ public class MicroEvent : MonoBehaviour
                     float Dist = H_math.FindDistance2D_opt(new Vector2(T_Core.MyShip.transform.position.x, T_Core.MyShip.transform.position.z), new Vector2(transform.position.x, transform.position.z));
                     // Between 2 and 5 units the circle is re-shown and the visit armed; under 2
                     // units it is hidden again.
-                    if (Dist < 5f && Dist > 2f)
+                    if (Dist < 5f && Dist > 2f && MyCircle != null)
                     {
                         if (!CHECK_VISIT)
                         {
@@ -343,7 +343,7 @@ public class MicroEvent : MonoBehaviour
                     }
                     if (Dist < 2f)
                     {
-                        if (CHECK_VISIT)
+                        if (CHECK_VISIT && MyCircle != null)
                         {
                             if (MyCircle.activeSelf)
                             {
