@@ -38,6 +38,11 @@ public class MyLOD : MonoBehaviour
         // cutoff 0.55; both reach 1 (hidden) only at distvalue 0 and 0.28 from opposite sides.
         cutoff = 0.5f + distvalue * 0.5f;
 
+        if (cutoff < .5f)
+        {
+            cutoff = .5f;
+        }
+
         // Caching the last cutoff skips property block writes and SetActive calls when nothing
         // changed.
         if (cutoff != oldCutoffMesh)
