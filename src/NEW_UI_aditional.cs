@@ -470,7 +470,7 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 		if (dlc_map_zoom % 2 == 0)
 		{
 			dlc_map_scale = dlc_map.GetComponent<RectTransform>().localScale;
-			dlc_map_pos = dlc_map.GetComponent<RectTransform>().position;
+			dlc_map_pos = dlc_map.GetComponent<RectTransform>().localPosition;
 			dlc_map.GetComponent<RectTransform>().localPosition = new Vector3(0f, 0f, 0f);
 			dlc_map.GetComponent<RectTransform>().localScale = dlc_map_scale * 2.5f;
 		}
@@ -534,7 +534,7 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 			Analytics.singletone.CheckForGoingBattle(UI_fight.activeSelf);
 		}
 		SetGameObjectActive(NewControlling.singletone.MoraleViolin, !UI_fight.activeSelf && NewControlling.AllowPlayViolin);
-		SetGameObjectActive(NewControlling.singletone.MoraleDrink, NewControlling.AllowDrinkRum && !UI_fight.activeSelf && !NewControlling.singletone.MoraleViolin);
+		SetGameObjectActive(NewControlling.singletone.MoraleDrink, NewControlling.AllowDrinkRum && !UI_fight.activeSelf && !NewControlling.singletone.MoraleViolin.activeSelf);
 		bool flag = true;
 		if (TUT.TUT_enabled)
 		{

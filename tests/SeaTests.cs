@@ -259,6 +259,9 @@ public class SeaTests : GameTest
         NewControlling.singletone.ChangeMorale(-80, -80, -80);
         float morale = NewControlling.singletone.Morale.value;
         int need = 1 + Team_managment_new.cnt_summ / 6;
+        // Out of a fight, with no violin to play, the rum button shows.
+        Run("frames 2");
+        Assert.True(NewControlling.singletone.MoraleDrink.activeSelf);
         Run("call NewControlling DringRum", "call H_Message Act_Btn_1");
         Assert.Equal(10 - need, Count("Rum"));
         Assert.Equal(morale + 45, NewControlling.singletone.Morale.value);
