@@ -32,9 +32,9 @@ public class PredlogItem : MonoBehaviour
             }
             // Counter cap: cannonballs 1000, gold 100, anything else 1.
             int max_count = 1;
-            if (temp._Type == AWE_global.SlotType.Canonballs)
+            if (temp != null && temp._Type == AWE_global.SlotType.Canonballs)
                 max_count = 1000;
-            if (temp._Type == AWE_global.SlotType.Gold)
+            if (temp != null && temp._Type == AWE_global.SlotType.Gold)
                 max_count = 100;
             NEW_UI_aditional.singletne.FF_PANEL.SetActive(true);
             ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, null, null, null, null, null, temp, -1, -1, -1, -1, -1, MyIndex_Slot, true, false, false, false, false, true, false, false, false, DESCRIB, true, false, ConfigPanel.LAST_ListFilter, true, false, false, max_count);
