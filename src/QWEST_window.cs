@@ -1010,6 +1010,7 @@ public class QWEST_window : MonoBehaviour
     /// </summary>
     private void OnLanguageChanged()
 	{
+		if (fraction < 0) { return; }
 		if (SavesManager.Profile.map.currentMapNumber == 3)
 		{
 			Frac_describe.text = H_Localization.GetTextLang("frac_descDLC");
