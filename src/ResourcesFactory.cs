@@ -66,6 +66,11 @@ public class ResourcesFactory : MonoBehaviour {
                 if (loadingQueue.Count > 0) {
                     currentLoader = StartLoadingQueue();
                 }
+                else {
+                    currentLoader = null;
+                    loadingDone = true;
+                    Debug.Log("Assets loading finished");
+                }
             }
             else if (currentLoader != null && currentLoader.isDone && loadingQueue.Count == 0) {
                 currentLoader = null;
