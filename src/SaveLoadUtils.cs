@@ -989,10 +989,10 @@ public class SaveLoadUtils
             bool totemFix = false;
             bool hasNewFileSize = true;
 
-            // Tail length picks the layout: 10 or more lines carry play time and rate-me timing,
+            // Tail length picks the layout: exactly 10 lines carry play time and rate-me timing,
             // exactly 3 carry the same without the new block, and other lengths carry totem buffs
             // and extra ship HP.
-            if (questinableData.Count >= 10)
+            if (questinableData.Count == 10)
             {
                 fixUpgrade = true;
                 hasNewFileSize = false;
