@@ -27,9 +27,12 @@ public class ScenesFactory : MonoBehaviour {
     }
 
     /// <summary>
-    /// Fires for every scene loaded by anyone, and assumes it is the head of this queue.
+    /// Fires for every scene loaded by anyone; only the head of this queue is handled.
     /// </summary>
     void OnSceneLoaded (Scene s, LoadSceneMode mode) {
+        if (loadingQueue.Count == 0 || !IsQueueHead(s)) {
+            return;
+        }
         currentLoader = null;
         GameObject[] rootGameObjects = s.GetRootGameObjects();
         // A scene with any other root count stays at the head of the queue, so later entries never
@@ -72,6 +75,11 @@ public class ScenesFactory : MonoBehaviour {
             loadingDone = false;
             currentLoader = StartLoadingQueue();
         }
+    }
+
+    bool IsQueueHead (Scene s) {
+        string id = loadingQueue[0].id;
+        return s.name == id || id.EndsWith("/" + s.name + ".unity");
     }
 
     bool LoadingQueueContainsResource (string resource) {
