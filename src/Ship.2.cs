@@ -491,7 +491,7 @@ public partial class Ship : MonoBehaviour
                     }
                 }
             }
-            if (InitedFromHere != null && InitedFromHere.ENABLE.Get() == 1)
+            if (InitedFromHere != null && InitedFromHere.ENABLE.Get() == 1 && InitedFromHere.EXE.Get() < InitedFromHere.SCR.Count)
             {
                 int step = InitedFromHere.EXE.Get();
                 // The kill is counted for the spawning event only while that event sits on its
