@@ -69,7 +69,7 @@ public partial class Ship : MonoBehaviour {
                             SavesManager.Profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, 1, 0);
                             ConfigPanel.DamageAccumC -= TowarListLoad.TEAM_rank_C2._CaseHP * th;
                             H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.TEAM_rank_C2), 3, false, "-1 ");
-                            if (Random.Range(0, 100) > AdvCnfg.PercentKill - sk) SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_Wund2._SysIndex, 1, 1);
+                            if (Random.Range(0, 100) > AdvCnfg.PercentKill - sk) SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_Wund2._SysIndex, 1, 0);
                             NewControlling.singletone.ChangeMorale(-1, -1, -2);
                         }
 						if (ConfigPanel.DamageAccumC > TowarListLoad.TEAM_rank_C3._CaseHP * th && SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, 0) >= 1)
