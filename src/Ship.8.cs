@@ -1218,17 +1218,17 @@ public partial class Ship : MonoBehaviour
                                         AI_AmunitionDst = 0;
                                         AI_AmunitionDmg = null;
 
-                                        if (AI_Amunition == 0)
+                                        if (AI_Amunition == 0 && ParamsLink.Amunition_case != null)
                                         {
                                             AI_AmunitionDmg = ParamsLink.Amunition_case;
                                             AI_AmunitionDst = ParamsLink.Amunition_case._distance;
                                         }
-                                        else if (AI_Amunition == 1)
+                                        else if (AI_Amunition == 1 && ParamsLink.Amunition_paru != null)
                                         {
                                             AI_AmunitionDmg = ParamsLink.Amunition_paru;
                                             AI_AmunitionDst = ParamsLink.Amunition_paru._distance;
                                         }
-                                        else
+                                        else if (AI_Amunition == 2 && ParamsLink.Amunition_team != null)
                                         {
                                             AI_AmunitionDmg = ParamsLink.Amunition_team;
                                             AI_AmunitionDst = ParamsLink.Amunition_team._distance;
