@@ -71,6 +71,7 @@ public partial class Ship : MonoBehaviour
 			}
             else
             { if (CaseDET_Macht != null) CaseDET_Macht.SetActive(false);
+				if (MapFP != null) MapFP.gameObject.SetActive(false);
 				if (MyNightLightsPFX != null) MyNightLightsPFX.gameObject.SetActive(true);
 				if (FirstPersonCampos != null) FirstPersonCampos.gameObject.SetActive(false);
 				for (int i = 0; i < WithCollisionsOrRigid.Length; i++) WithCollisionsOrRigid[i].SetActive(false);
@@ -180,6 +181,13 @@ public partial class Ship : MonoBehaviour
 			if (CaseLOD != null) CaseLOD.SetActive(false);
 			if (CaseDET_Macht != null) CaseDET_Macht.SetActive(true);
 			if (MapFP != null) MapFP.gameObject.SetActive(false);
+			for (int i = 0; i < WithCollisionsOrRigid.Length; i++)
+			{ WithCollisionsOrRigid[i].SetActive(true);
+				if (WithCollisionsOrRigid[i].GetComponent<CapsuleCollider>() != null) WithCollisionsOrRigid[i].GetComponent<CapsuleCollider>().enabled = false;
+				if (WithCollisionsOrRigid[i].GetComponent<MeshCollider>() != null) WithCollisionsOrRigid[i].GetComponent<MeshCollider>().enabled = false;
+				if (WithCollisionsOrRigid[i].GetComponent<BoxCollider>() != null) WithCollisionsOrRigid[i].GetComponent<BoxCollider>().enabled = false;
+				if (WithCollisionsOrRigid[i].GetComponent<Rigidbody>() != null) WithCollisionsOrRigid[i].GetComponent<Rigidbody>().isKinematic = true;
+			}
 			if (CaseDET != null) {  AllowOffixerSprite = false;  CaseDET.gameObject.SetActive(true); }
 			if (CaseDET != null) { CaseDET.gameObject.SetActive(true);
 				CaseDET.transform.parent = MyNewVisualTransform.GetChild(0);
@@ -206,7 +214,7 @@ public partial class Ship : MonoBehaviour
         if (is_Preview)
         { AllowOffixerSprite = false; Officers1.gameObject.SetActive(false);
 			foreach (var thisI in Decor_AURA.Union(Decor_BORT).Union(Decor_NOSE).Union(Decor_PTCH).Union(Decor_WATR))
-				thisI.gameObject.SetActive(false);
+				if (thisI != null) thisI.gameObject.SetActive(false);
         }
 	}
 	public NewEvent InitedFromHere { get; set; }
