@@ -56,8 +56,8 @@ public class ShipDecorative : MonoBehaviour
     void Update()
     {
         // Highest water quality uses the two spawned wave track points; other levels sample the
-        // sea grid. Wave1 and Wave2 exist only if T_Core.MySelf was set in Start.
-        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3)
+        // sea grid, as does any level without them. Wave1 and Wave2 exist only if T_Core.MySelf was set in Start.
+        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3 && Wave1 != null)
         {
             float drop = Wave1.transform.position.y;
             float rod = Wave2.transform.position.y;
@@ -75,7 +75,7 @@ public class ShipDecorative : MonoBehaviour
         float mid = 0;
         float fullength = 0.55f;
 
-        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3)
+        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3 && Wave1 != null)
         {
             mid = (Wave1.transform.position.y + Wave2.transform.position.y) * 0.5f;
             H_math.Flow(ref smoothMID, mid, 3, 4);
@@ -141,7 +141,7 @@ public class ShipDecorative : MonoBehaviour
         transform.position = pos;
 
 
-        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3)
+        if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3 && Wave1 != null)
         {
             WavesRotationX = Quaternion.LookRotation(
                  new Vector3(Wave1.transform.position.x, SmoothWave1, Wave1.transform.position.z) - new Vector3(Wave2.transform.position.x, SmoothWave2, Wave2.transform.position.z)
