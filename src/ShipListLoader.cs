@@ -56,13 +56,13 @@ public class ShipListLoader : MonoBehaviour
 			string[] dataArry;
 			if (H_Core.DEV_MODE)
 			{
-				// Splitting on '\n' only leaves a trailing '\r' on CRLF lines, which then fails to
-				// match a keyword or number.
-				dataArry = text.Split(new char[] { ' ', '\t', '\n' });
+				// Splitting on '\r' as well keeps the carriage return of CRLF lines from clinging
+				// to a keyword or number.
+				dataArry = text.Split(new char[] { ' ', '\t', '\r', '\n' });
 			}
 			else
 			{
-				dataArry = textAsset.text.Split(new char[] { ' ', '\t', '\n' });
+				dataArry = textAsset.text.Split(new char[] { ' ', '\t', '\r', '\n' });
 			}
 
 			int i1 = 0;

@@ -234,10 +234,12 @@ public class RulesTests : GameTest
         Assert.Equal(points, ExploreLandingArena.GetPointsForWave(wave));
     }
 
-    [Fact]
-    public void Job23_ShipListParsesEntriesCopiesAndTheEndMarker()
+    [Theory]
+    [InlineData("\n")]
+    [InlineData("\r\n")]
+    public void Job23_ShipListParsesEntriesCopiesAndTheEndMarker(string lineEnd)
     {
-        Resources.Provider = (path, type) => path == "ShipsListEnemy" ? new TextAsset(string.Join("\n",
+        Resources.Provider = (path, type) => path == "ShipsListEnemy" ? new TextAsset(string.Join(lineEnd,
             "<Добавить>", "ID A", "Корпус 3", "Фракция 2", "Лут L1", "Абордаж_урон 4 9", "Корпус_HP 700",
             "Артефакт X", "Артефакт Nope", "Артефакт X", "Артефакт X", "Артефакт X", "Артефакт X",
             "<Копировать_предыдущий>", "ID B", "Меткость_по_нам 40",
