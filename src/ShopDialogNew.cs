@@ -21,11 +21,11 @@ public class ShopDialogNew : MonoBehaviour
 	private const float bundleScale = 0.95f;
 	private const float bundleScaleIPhoneX = 0.8f;
 	/// <summary>
-	/// Static and scaled in every Awake, so each new instance shrinks these again, e.g. 900 becomes
-	/// 855 and then 812.25.
+	/// Static and scaled only in the first Awake, e.g. 900 becomes 855.
 	/// </summary>
 	private static float elementOffset = 300;
 	private static float elementWidth = 900;
+	private static bool elementSizesScaled = false;
 
 	private float OffsetX = elementOffset;
 	private float TargOffsetX = elementOffset;
@@ -74,6 +74,11 @@ public class ShopDialogNew : MonoBehaviour
 	
 	private void Awake()
 	{
+		if (elementSizesScaled)
+		{
+			return;
+		}
+		elementSizesScaled = true;
 		if (H_Core.IsIphoneX)
 		{
 			elementOffset *= bundleScaleIPhoneX;
