@@ -76,6 +76,7 @@ public class TeamManageShipMobile : BaseMonoBehaviour
         // Each time the screen opens it starts at the top with the shadows hidden, which matches
         // isScrolledDown being false.
         scrollingPanel.anchoredPosition = new Vector2(scrollingPanel.anchoredPosition.x, 0);
+        isScrolledDown = false;
         topShadowImage.gameObject.SetActive(false);
         bottomShadowImage.gameObject.SetActive(false);
 
