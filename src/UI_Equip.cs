@@ -93,18 +93,7 @@ public class UI_Equip : MonoBehaviour
                     // then rebuild the rows so the freed copy shows up in the list again.
                     // Rebuilding after the icon refresh keeps the counts in step with the new slot
                     // contents.
-                    Slots[num].GetComponent<Button>().onClick.AddListener(() => {
-                        ConfigPanel.Singleton.Click_Unequip();
-                        SlotList.SetActive(false);
-                        ConfigPanel.Singleton.HideEquipmentDialog();
-
-                        ConfigPanel.Singleton.RefreshAllSlotsIcons();
-                        ConfigPanel.Singleton.RefreshArtefSlotsIcons();
-                        // Goes through the static singletne, which is set in Start, so it must
-                        // have run before any slot is clicked.
-                        singletne.DestroyItems();
-                        singletne.CheckItems();
-                    });
+                    Slots[num].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
                 }
 
                 // The same marking and unequip handling, applied to the extension slots.
@@ -114,16 +103,7 @@ public class UI_Equip : MonoBehaviour
                         SlotsExtentions[num].GetComponent<EquipSlot_new>().Equiped = true;
 
 
-                    SlotsExtentions[num].GetComponent<Button>().onClick.AddListener(() => {
-                        ConfigPanel.Singleton.Click_Unequip();
-                        SlotList.SetActive(false);
-                        ConfigPanel.Singleton.HideEquipmentDialog();
-
-                        ConfigPanel.Singleton.RefreshAllSlotsIcons();
-                        ConfigPanel.Singleton.RefreshArtefSlotsIcons();
-                        singletne.DestroyItems();
-                        singletne.CheckItems();
-                    });
+                    SlotsExtentions[num].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
                 }
             }
 
@@ -309,6 +289,20 @@ public class UI_Equip : MonoBehaviour
         if (!(Purchaser.Instance.IsMapsUnlocked()))
             refreshSlots = false;
     }
+    private void UnequipFromSlot()
+    {
+        ConfigPanel.Singleton.Click_Unequip();
+        SlotList.SetActive(false);
+        ConfigPanel.Singleton.HideEquipmentDialog();
+
+        ConfigPanel.Singleton.RefreshAllSlotsIcons();
+        ConfigPanel.Singleton.RefreshArtefSlotsIcons();
+        // Goes through the static singletne, which is set in Start, so it must
+        // have run before any slot is clicked.
+        singletne.DestroyItems();
+        singletne.CheckItems();
+    }
+
     private void Start()
     {
         // The static reference is set in Start, not Awake, so it is null until the first frame
@@ -613,6 +607,11 @@ public class UI_Equip : MonoBehaviour
             DestroyItems();
 
             DestroySelectors();
+
+            for (int num = 0; num < Slots.Length; num++)
+                Slots[num].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
+            for (int num = 0; num < SlotsExtentions.Length; num++)
+                SlotsExtentions[num].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
         }
     }
 }

@@ -260,6 +260,11 @@ public class TownTests : TownTest
         Assert.Equal(cannon._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[39]].Get());
         Assert.Equal(shots + cannon._CanonsShootCount, ConfigPanel.__CanonsShootCount);
         Assert.Equal(range + cannon._distance, ConfigPanel.__distance_addon);
+        // Out of town the slots' unequip taps, wired while the screen was open in town, are gone: the cannon stays.
+        PutToSea();
+        Run("call ConfigPanel CallEquipment", "frames 2", "call AllSlots_New39 ClickME");
+        Scenes.Find("Slots0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.Equal(cannon._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[39]].Get());
     }
 
     [Fact]
