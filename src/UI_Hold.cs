@@ -369,12 +369,14 @@ public class UI_Hold : MonoBehaviour
 		{
 			ItemList.transform.GetChild(i).transform.GetChild(0).gameObject.SetActive(value: false);
 		}
-		// Starts at 1 so child 0 survives; AddItems clones it as the template for every row.
-		// Destroy only takes effect at the end of the frame, so childCount stays steady during
-		// this loop.
-		for (int j = 1; j < ItemList.transform.childCount; j++)
+		// Stops at 1 so child 0 survives; AddItems clones it as the template for every row.
+		// Destroy only takes effect at the end of the frame, so each row is detached first and
+		// AddItems in this frame's LateUpdate sees only the template.
+		for (int j = ItemList.transform.childCount - 1; j >= 1; j--)
 		{
-			UnityEngine.Object.Destroy(ItemList.transform.GetChild(j).gameObject);
+			Transform oldRow = ItemList.transform.GetChild(j);
+			oldRow.SetParent(null, false);
+			UnityEngine.Object.Destroy(oldRow.gameObject);
 		}
 	}
 
