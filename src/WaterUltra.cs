@@ -31,8 +31,6 @@ public class WaterUltra : MonoBehaviour // на карте
             if (setW == -1) // Выкл.
             {
                 setW = 0;
-                WatFrom = WatTo;
-                WatTo = setW;
                 singletone.transform.position = new Vector3(0f, -0.05f, 0f);
             }
             else
