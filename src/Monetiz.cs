@@ -40,7 +40,7 @@ public class Monetiz : MonoBehaviour {
 
 	public void ResetMonetizFunctions(string ScriptText,bool FormWeb=false)
 	{
-		var script = ScriptText.Split(new char[]{' ','\t','\n'});
+		var script = ScriptText.Split(new char[]{' ','\t','\r','\n'});
 		int Group = 0;
 		int BtnCount = -1;
 		if(FormWeb) {
