@@ -618,7 +618,7 @@ public static class Scenes
         }
         Fill(ship, go.transform, 1);
         for (int i = 0; i < go.transform.childCount; i++) go.transform.GetChild(i).gameObject.SetActive(true);
-        // The boarding zones show only while the sails are frozen (Ship.8); the deck has five spawn points for the boarding
+        // The boarding zones show only while the sails are frozen (Ship.Update); the deck has five spawn points for the boarding
         // crew, on the ship's side of the boarding line (local x above the BoardingSizer's), from bow to stern.
         ship.BoardingArea1.SetActive(false);
         ship.BoardingArea2.SetActive(false);

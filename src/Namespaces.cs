@@ -1,4 +1,4 @@
-// Namespaces that the sources import (Ship.2, Explore, ConfigPanel_script) and that hold no types of their own.
+// Namespaces that the sources import (Ship.Artefacts, Explore, ConfigPanel_script) and that hold no types of their own.
 namespace Auto_WEAPON { }
 namespace ExploreLogic { }
 namespace Models.Profile { }
