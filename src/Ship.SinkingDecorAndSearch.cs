@@ -3,9 +3,9 @@ using UnityEngine;
 public partial class Ship : MonoBehaviour {
 
 	public void CheckForDestroing_And_SWIM() {
-		Rigidbody component = (Rigidbody)base.gameObject.GetComponent(typeof(Rigidbody));
+		Rigidbody shipBody = (Rigidbody)base.gameObject.GetComponent(typeof(Rigidbody));
 		// Speed reads as 0 when there is no Rigidbody.
-		Speed = ((component == null) ? 0f : component.velocity.magnitude);
+		Speed = ((shipBody == null) ? 0f : shipBody.velocity.magnitude);
 
 
 		if (!this.DEFEATED) {
@@ -36,9 +36,9 @@ public partial class Ship : MonoBehaviour {
 					this.RefreshShipDamageView();
 					if (this.is_Me) {
 						// When the player is beaten, every ship's marker is hidden.
-						Ship[] array = Ship.ShipsArray;
-						for (int i = 0; i < array.Length; i++) {
-							Ship ship = array[i];
+						Ship[] ships = Ship.ShipsArray;
+						for (int i = 0; i < ships.Length; i++) {
+							Ship ship = ships[i];
 
 							if (ship.MyMarker != null) {
 								ship.MyMarker.SetActive(false);
@@ -78,22 +78,22 @@ public partial class Ship : MonoBehaviour {
 								} else if (this.ParamsLink.CaseIndex <= 8) {
 									max = UnityEngine.Random.Range(4, 6);
 								}
-								int num = 0;
+								int pileCount = 0;
 								for (int j = 0; j < this.LootLink.TowarIndex.Length; j++) {
 									if (this.LootSolver[j]) {
 										// TowarMin and TowarMax go through the integer Range, so
 										// the maximum itself is never rolled.
-										int num2 = Mathf.RoundToInt((float)UnityEngine.Random.Range(this.LootLink.TowarMin[j], this.LootLink.TowarMax[j]));
+										int lootAmount = Mathf.RoundToInt((float)UnityEngine.Random.Range(this.LootLink.TowarMin[j], this.LootLink.TowarMax[j]));
 										if (this.LootLink.TowarChance[j] >= 100) {
 											// Items at 100% chance get a percentage bonus: 40
 											// units with __LootSearching 25 gives 40 + 10 = 50.
-											num2 += Mathf.RoundToInt((float)num2 / 100f * ConfigPanel.__LootSearching);
+											lootAmount += Mathf.RoundToInt((float)lootAmount / 100f * ConfigPanel.__LootSearching);
 										}
-										num++;
+										pileCount++;
 										// The scatter radius grows with max: 3 piles spread within
 										// ±0.75. Every pile after the first max gets its flag set
 										// to true.
-										T_Core.MySelf.Put_PickUp(this.MyTransform.position + new Vector3(UnityEngine.Random.Range(-0.25f, 0.25f), 0f, UnityEngine.Random.Range(-0.25f, 0.25f)) * (float)max, this.LootLink.TowarIndex[j], num2, num > max, null);
+										T_Core.MySelf.Put_PickUp(this.MyTransform.position + new Vector3(UnityEngine.Random.Range(-0.25f, 0.25f), 0f, UnityEngine.Random.Range(-0.25f, 0.25f)) * (float)max, this.LootLink.TowarIndex[j], lootAmount, pileCount > max, null);
 									}
 								}
 							}
@@ -119,36 +119,36 @@ public partial class Ship : MonoBehaviour {
 			}
 
 
-			Vector3 position = component.position;
+			Vector3 bodyPosition = shipBody.position;
 			// Half-length used for the bow and stern samples grows with hull class: CaseIndex 4
 			// gives 0.45 + 4 * 0.025 = 0.55.
-			float num3 = 0.45f + (float)this.ParamsLink.CaseIndex * 0.025f;
-			float num4 = 0f;
+			float halfLength = 0.45f + (float)this.ParamsLink.CaseIndex * 0.025f;
+			float hullHeight = 0f;
 			int waterQuality = SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality;
 			if (waterQuality == 3) {
-				num4 =(this.Wave1.transform.position.y + this.Wave2.transform.position.y) * 0.5f - this.sinkin;
+				hullHeight =(this.Wave1.transform.position.y + this.Wave2.transform.position.y) * 0.5f - this.sinkin;
 				if (NEW_UI_aditional.singletne.UI_conf_skill.activeSelf || (this.UnderAbordage != null && !NewControlling.singletone.BoardingResult.activeSelf)) {
 
 					if (this.is_Me)
-						num4 += 0.035f;
+						hullHeight += 0.035f;
 				}
 				if (Auto_camera.FirstPerson && this.is_Me) {
-					num4 += 0.03f;
+					hullHeight += 0.03f;
 				}
-				H_math.Flow(ref this.smoothMID, num4, 3, 4, false);
-				H_math.Flow(ref this.smoothMID, num4, 2, 3, false);
-				position.y = this.smoothMID;
+				H_math.Flow(ref this.smoothMID, hullHeight, 3, 4, false);
+				H_math.Flow(ref this.smoothMID, hullHeight, 2, 3, false);
+				bodyPosition.y = this.smoothMID;
 			} else {
-				Vector3 position2 = base.transform.position;
-				Vector3 v = position2 - base.transform.forward * (num3 + 0.1f);
-				Vector3 v2 = position2 + base.transform.forward * num3;
-				Vector3 v3 = position2 - base.transform.right * 0.22f;
-				Vector3 v4 = position2 + base.transform.right * 0.22f;
-				this.height[0] = SeaHeightGrid.singletone.GetDepth_Point(position2.x, position2.z) + 0.025f - this.sinkin;
-				this.height[1] = SeaHeightGrid.singletone.GetDepth_Point(v.x, v.z) + 0.025f - this.sinkin;
-				this.height[2] = SeaHeightGrid.singletone.GetDepth_Point(v2.x, v2.z) + 0.025f - this.sinkin;
-				this.height[3] = SeaHeightGrid.singletone.GetDepth_Point(v3.x, v3.z) + 0.025f - this.sinkin;
-				this.height[4] = SeaHeightGrid.singletone.GetDepth_Point(v4.x, v4.z) + 0.025f - this.sinkin;
+				Vector3 centrePoint = base.transform.position;
+				Vector3 backPoint = centrePoint - base.transform.forward * (halfLength + 0.1f);
+				Vector3 frontPoint = centrePoint + base.transform.forward * halfLength;
+				Vector3 leftPoint = centrePoint - base.transform.right * 0.22f;
+				Vector3 rightPoint = centrePoint + base.transform.right * 0.22f;
+				this.height[0] = SeaHeightGrid.singletone.GetDepth_Point(centrePoint.x, centrePoint.z) + 0.025f - this.sinkin;
+				this.height[1] = SeaHeightGrid.singletone.GetDepth_Point(backPoint.x, backPoint.z) + 0.025f - this.sinkin;
+				this.height[2] = SeaHeightGrid.singletone.GetDepth_Point(frontPoint.x, frontPoint.z) + 0.025f - this.sinkin;
+				this.height[3] = SeaHeightGrid.singletone.GetDepth_Point(leftPoint.x, leftPoint.z) + 0.025f - this.sinkin;
+				this.height[4] = SeaHeightGrid.singletone.GetDepth_Point(rightPoint.x, rightPoint.z) + 0.025f - this.sinkin;
 				for (int k = 0; k < 5; k++) {
 					// Each sample point is a damped spring toward its wave height. Below the
 					// target it accelerates up at 0.3 per second squared and keeps 60% of its
@@ -170,22 +170,22 @@ public partial class Ship : MonoBehaviour {
 				}
 				// Hull height while sinking is the plain mean of all five samples, centre
 				// included.
-				num4 = (this.bounce[0].x + this.bounce[1].x + this.bounce[2].x + this.bounce[3].x + this.bounce[4].x) * 0.2f;
-				position.y = num4;
+				hullHeight = (this.bounce[0].x + this.bounce[1].x + this.bounce[2].x + this.bounce[3].x + this.bounce[4].x) * 0.2f;
+				bodyPosition.y = hullHeight;
 			}
-			component.MovePosition(position);
+			shipBody.MovePosition(bodyPosition);
 
-			int waterQuality2 = SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality;
-			if (waterQuality2 == 3) {
+			int tiltWaterQuality = SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality;
+			if (tiltWaterQuality == 3) {
 				this.WavesRotationX = Quaternion.LookRotation(new Vector3(this.Wave1.transform.position.x, this.SmoothWave1, this.Wave1.transform.position.z) - new Vector3(this.Wave2.transform.position.x, this.SmoothWave2, this.Wave2.transform.position.z), Vector3.up).eulerAngles.x + 90f;
 			} else {
-				// Pitch comes from the bow-to-stern slope over a baseline of 2 * num3 + 0.1,
-				// matching the stern offset of num3 + 0.1. Multiplying by 57.29578 converts
+				// Pitch comes from the bow-to-stern slope over a baseline of 2 * halfLength + 0.1,
+				// matching the stern offset of halfLength + 0.1. Multiplying by 57.29578 converts
 				// radians to degrees.
-				float value = H_math.GetAngle2D(num3 * 2f + 0.1f, this.bounce[2].x * 0.6f, 0f, this.bounce[1].x * 0.6f) * 57.29578f;
-				H_math.Flow(ref this.WavesRotationX, value, 5f, false);
-				float value2 = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
-				H_math.Flow(ref this.WavesRotationY, value2, 1, 2, false);
+				float pitchAngle = H_math.GetAngle2D(halfLength * 2f + 0.1f, this.bounce[2].x * 0.6f, 0f, this.bounce[1].x * 0.6f) * 57.29578f;
+				H_math.Flow(ref this.WavesRotationX, pitchAngle, 5f, false);
+				float rollAngle = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
+				H_math.Flow(ref this.WavesRotationY, rollAngle, 1, 2, false);
 
 			}
 
@@ -196,8 +196,8 @@ public partial class Ship : MonoBehaviour {
 				this.WavesRotationY = 0f;
 			}
 
-			float num6 = Mathf.Sin(this.Waves) * (this.Ship_CurrentSpeed + 0.3f);
-			this.MyVisualTransform.localRotation = Quaternion.Euler(this.WavesRotationX + num6, 0f, 0f);
+			float waveSway = Mathf.Sin(this.Waves) * (this.Ship_CurrentSpeed + 0.3f);
+			this.MyVisualTransform.localRotation = Quaternion.Euler(this.WavesRotationX + waveSway, 0f, 0f);
 			this.MyNewVisualTransform.localRotation = Quaternion.Euler(this.sinkin * this.SinkinFront * 20f, -this.sinkin * this.SinkinLeft * 20f, -this.RotationAngular + this.WavesRotationY);
 			// Hull class 8 instead lingers until 2.85 deep, which takes about 142 s at the same
 			// rate, before it and its marker are removed.
@@ -235,44 +235,44 @@ public partial class Ship : MonoBehaviour {
 		if (!this.DEFEATED) {
 			// A ship that is not defeated is always held at zero sink depth.
 			this.sinkin = 0f;
-			Vector3 position2 = component.position;
-			float num4 = 0f;
-			float num3 = 0.45f + (float)this.ParamsLink.CaseIndex * 0.025f;
+			Vector3 bodyPosition = shipBody.position;
+			float hullHeight = 0f;
+			float halfLength = 0.45f + (float)this.ParamsLink.CaseIndex * 0.025f;
 			// Hull class 11 uses a fixed half-length instead of the class formula.
 			if (this.ParamsLink.CaseIndex == 11) {
-				num3 = 0.5f;
+				halfLength = 0.5f;
 			}
-			int waterQuality4 = SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality;
-			if (waterQuality4 == 3) {
+			int waterQuality = SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality;
+			if (waterQuality == 3) {
 				
-					num4 =(this.Wave1.transform.position.y + this.Wave2.transform.position.y) * 0.5f;
+					hullHeight =(this.Wave1.transform.position.y + this.Wave2.transform.position.y) * 0.5f;
 				if (NEW_UI_aditional.singletne.UI_conf_skill.activeSelf || (this.UnderAbordage != null && !NewControlling.singletone.BoardingResult.activeSelf)) {
 
 					if (this.is_Me)
-					num4 += 0.035f;
+					hullHeight += 0.035f;
 				}
 				if (Auto_camera.FirstPerson && this.is_Me) {
-					num4 += 0.03f;
+					hullHeight += 0.03f;
 				}
 			} else {
-				Vector3 position = base.transform.position;
-				Vector3 v = position - base.transform.forward * (num3 + 0.1f);
-				Vector3 v2 = position + base.transform.forward * num3;
-				Vector3 v3 = position - base.transform.right * 0.22f;
-				Vector3 v4 = position + base.transform.right * 0.22f;
-				Vector3 v5 = position - base.transform.forward * (num3 + 0.1f) * 0.5f;
-				Vector3 v6 = position + base.transform.forward * num3 * 0.5f;
-				Vector3 v7 = position - base.transform.right * 0.11f;
-				Vector3 v8 = position + base.transform.right * 0.11f;
-				this.height[0] = SeaHeightGrid.singletone.GetDepth_Point(position.x, position.z) + 0.025f;
-				this.height[1] = SeaHeightGrid.singletone.GetDepth_Point(v.x, v.z) + 0.025f;
-				this.height[2] = SeaHeightGrid.singletone.GetDepth_Point(v2.x, v2.z) + 0.025f;
-				this.height[3] = SeaHeightGrid.singletone.GetDepth_Point(v3.x, v3.z) + 0.025f;
-				this.height[4] = SeaHeightGrid.singletone.GetDepth_Point(v4.x, v4.z) + 0.025f;
-				this.height[5] = SeaHeightGrid.singletone.GetDepth_Point(v5.x, v5.z) + 0.025f;
-				this.height[6] = SeaHeightGrid.singletone.GetDepth_Point(v6.x, v6.z) + 0.025f;
-				this.height[7] = SeaHeightGrid.singletone.GetDepth_Point(v7.x, v7.z) + 0.025f;
-				this.height[8] = SeaHeightGrid.singletone.GetDepth_Point(v8.x, v8.z) + 0.025f;
+				Vector3 centrePoint = base.transform.position;
+				Vector3 backPoint = centrePoint - base.transform.forward * (halfLength + 0.1f);
+				Vector3 frontPoint = centrePoint + base.transform.forward * halfLength;
+				Vector3 leftPoint = centrePoint - base.transform.right * 0.22f;
+				Vector3 rightPoint = centrePoint + base.transform.right * 0.22f;
+				Vector3 midBackPoint = centrePoint - base.transform.forward * (halfLength + 0.1f) * 0.5f;
+				Vector3 midFrontPoint = centrePoint + base.transform.forward * halfLength * 0.5f;
+				Vector3 midLeftPoint = centrePoint - base.transform.right * 0.11f;
+				Vector3 midRightPoint = centrePoint + base.transform.right * 0.11f;
+				this.height[0] = SeaHeightGrid.singletone.GetDepth_Point(centrePoint.x, centrePoint.z) + 0.025f;
+				this.height[1] = SeaHeightGrid.singletone.GetDepth_Point(backPoint.x, backPoint.z) + 0.025f;
+				this.height[2] = SeaHeightGrid.singletone.GetDepth_Point(frontPoint.x, frontPoint.z) + 0.025f;
+				this.height[3] = SeaHeightGrid.singletone.GetDepth_Point(leftPoint.x, leftPoint.z) + 0.025f;
+				this.height[4] = SeaHeightGrid.singletone.GetDepth_Point(rightPoint.x, rightPoint.z) + 0.025f;
+				this.height[5] = SeaHeightGrid.singletone.GetDepth_Point(midBackPoint.x, midBackPoint.z) + 0.025f;
+				this.height[6] = SeaHeightGrid.singletone.GetDepth_Point(midFrontPoint.x, midFrontPoint.z) + 0.025f;
+				this.height[7] = SeaHeightGrid.singletone.GetDepth_Point(midLeftPoint.x, midLeftPoint.z) + 0.025f;
+				this.height[8] = SeaHeightGrid.singletone.GetDepth_Point(midRightPoint.x, midRightPoint.z) + 0.025f;
 				for (int i = 0; i < 9; i++) {
 					if (this.bounce[i].x < this.height[i]) {
 						this.bounce[i].y += Time.deltaTime * 0.3f;
@@ -290,40 +290,40 @@ public partial class Ship : MonoBehaviour {
 				}
 				// While afloat the centre sample is left out, and the eight outer and mid points
 				// are averaged (1/8 = 0.125).
-				num4 = (this.bounce[1].x + this.bounce[2].x + this.bounce[3].x + this.bounce[4].x + this.bounce[5].x + this.bounce[6].x + this.bounce[7].x + this.bounce[8].x) * 0.125f;
+				hullHeight = (this.bounce[1].x + this.bounce[2].x + this.bounce[3].x + this.bounce[4].x + this.bounce[5].x + this.bounce[6].x + this.bounce[7].x + this.bounce[8].x) * 0.125f;
 				if (NEW_UI_aditional.singletne.UI_conf_skill.activeSelf || Auto_camera.FirstPerson || (this.UnderAbordage != null && !NewControlling.singletone.BoardingResult.activeSelf)) {
 					if (is_Me)
-					num4 += 0.035f;
+					hullHeight += 0.035f;
 				}
 			}
 			// High water quality smooths the height twice per frame; the other modes smooth it
 			// once.
 			if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3) {
-				H_math.Flow(ref this.smoothMID, num4, 3, 4, false);
+				H_math.Flow(ref this.smoothMID, hullHeight, 3, 4, false);
 			}
-			H_math.Flow(ref this.smoothMID, num4, 2, 3, false);
-			position2.y = this.smoothMID;
-			component.MovePosition(position2);
+			H_math.Flow(ref this.smoothMID, hullHeight, 2, 3, false);
+			bodyPosition.y = this.smoothMID;
+			shipBody.MovePosition(bodyPosition);
 
 			if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.waterQuality == 3) {
 				this.WavesRotationX = Quaternion.LookRotation(new Vector3(this.Wave1.transform.position.x, this.SmoothWave1, this.Wave1.transform.position.z) - new Vector3(this.Wave2.transform.position.x, this.SmoothWave2, this.Wave2.transform.position.z), Vector3.up).eulerAngles.x + 90f;
 			} else {
-				float num7 = H_math.GetAngle2D(num3 * 2f, this.bounce[2].x * 0.6f, 0f, this.bounce[1].x * 0.6f) * 57.29578f;
-				float num8 = H_math.GetAngle2D(num3 + 0.05f, this.bounce[6].x * 0.6f, 0f, this.bounce[5].x * 0.6f) * 57.29578f;
+				float outerPitch = H_math.GetAngle2D(halfLength * 2f, this.bounce[2].x * 0.6f, 0f, this.bounce[1].x * 0.6f) * 57.29578f;
+				float midPitch = H_math.GetAngle2D(halfLength + 0.05f, this.bounce[6].x * 0.6f, 0f, this.bounce[5].x * 0.6f) * 57.29578f;
 				// The player's ship and its boarding partner tilt less and toward 45 degrees of
 				// the bow angle ((a + b + 180) / 4) during the skill screen or boarding. Others
 				// use the plain mean.
 				if ((is_Me && (NEW_UI_aditional.singletne.UI_conf_skill.activeSelf || (this.UnderAbordage != null && !NewControlling.singletone.BoardingResult.activeSelf ))) || (this.UnderAbordage != null && this.UnderAbordage.is_Me && !NewControlling.singletone.BoardingResult.activeSelf)) {
-					H_math.Flow(ref this.WavesRotationX, (num7 + num8 + 180f) * 0.25f, 5f, false);
-					float num20 = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
-					float num21 = H_math.GetAngle2D(this.bounce[8].x * 0.3f, 0.22f, this.bounce[7].x * 0.3f, 0f) * 57.29578f;
-					H_math.Flow(ref this.WavesRotationY, (num20 + num21) * 0.5f, 1, 2, false);
+					H_math.Flow(ref this.WavesRotationX, (outerPitch + midPitch + 180f) * 0.25f, 5f, false);
+					float outerRoll = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
+					float midRoll = H_math.GetAngle2D(this.bounce[8].x * 0.3f, 0.22f, this.bounce[7].x * 0.3f, 0f) * 57.29578f;
+					H_math.Flow(ref this.WavesRotationY, (outerRoll + midRoll) * 0.5f, 1, 2, false);
 
 				} else {
-					H_math.Flow(ref this.WavesRotationX, (num7 + num8) * 0.5f, 5f, false);
-					float num9 = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
-					float num10 = H_math.GetAngle2D(this.bounce[8].x * 0.3f, 0.22f, this.bounce[7].x * 0.3f, 0f) * 57.29578f;
-					H_math.Flow(ref this.WavesRotationY, (num9 + num10) * 0.1f, 1, 2, false);
+					H_math.Flow(ref this.WavesRotationX, (outerPitch + midPitch) * 0.5f, 5f, false);
+					float outerRoll = H_math.GetAngle2D(this.bounce[4].x * 0.3f, 0.44f, this.bounce[3].x * 0.3f, 0f) * 57.29578f;
+					float midRoll = H_math.GetAngle2D(this.bounce[8].x * 0.3f, 0.22f, this.bounce[7].x * 0.3f, 0f) * 57.29578f;
+					H_math.Flow(ref this.WavesRotationY, (outerRoll + midRoll) * 0.1f, 1, 2, false);
 				}
 			}
 
@@ -332,7 +332,7 @@ public partial class Ship : MonoBehaviour {
 				this.WavesRotationY = 0f;
 			}
 
-			float num5 = this.Ship_CurrentSpeed;
+			float thrust = this.Ship_CurrentSpeed;
 			if (this.is_Me) {
 				// When the load multiplier is 0 during a fight, 0.2 stands in for it, so forward
 				// thrust is not cancelled.
@@ -340,20 +340,20 @@ public partial class Ship : MonoBehaviour {
 					// At 100 or more on Journal.rabbit, the player gets +3 on the speed stat. The
 					// turning code below gives +2 on manoeuvre.
 					if (Journal.rabbit >= 100) {
-						num5 *= (ConfigPanel.__Speed + 3f) * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * 0.2f;
+						thrust *= (ConfigPanel.__Speed + 3f) * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * 0.2f;
 					} else {
-						num5 *= ConfigPanel.__Speed * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * 0.2f;
+						thrust *= ConfigPanel.__Speed * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * 0.2f;
 					}
 				} else {
 					if (Journal.rabbit >= 100) {
-						num5 *= (ConfigPanel.__Speed + 3f) * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * ConfigPanel.GRUZOPODJOMmul;
+						thrust *= (ConfigPanel.__Speed + 3f) * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * ConfigPanel.GRUZOPODJOMmul;
 					} else {
-						num5 *= ConfigPanel.__Speed * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * ConfigPanel.GRUZOPODJOMmul;
+						thrust *= ConfigPanel.__Speed * (0.7f + ConfigPanel.Efective_Parus * 0.3f) * 0.07f * ConfigPanel.GRUZOPODJOMmul;
 					}
 				}
 
 			} else {
-				num5 *= this.ParamsLink.Base_Speed * 0.07f;
+				thrust *= this.ParamsLink.Base_Speed * 0.07f;
 			}
 
 
@@ -361,97 +361,97 @@ public partial class Ship : MonoBehaviour {
 			// The freeze and slow debuffs stack: with both active, thrust is 0.1 * 0.6 = 0.06 of
 			// normal.
 			if (this.debuf_P_freez) {
-				num5 *= 0.1f;
+				thrust *= 0.1f;
 			}
 			if (this.debuf_P_slow) {
-				num5 *= 0.6f;
+				thrust *= 0.6f;
 			}
 
 
 			// The wind heading is the sum of world x and z plus the map offset, so it changes as
 			// the ship moves. Sailing along it gives a factor of 0.6, and sailing against it
 			// (DeltaAngle 180) gives 1.1.
-			float num11 = base.transform.position.x + NewGlobalMap.OFFSET.x + (base.transform.position.z + NewGlobalMap.OFFSET.z);
-			float num12 = 0f;
-			float num13 = Mathf.DeltaAngle(this.Ship_RotationCurr360, num11);
-			float num14 = 1f - Mathf.Abs(num13) / 180f;
-			num12 = 1f - num14 * 0.5f + 0.1f;
+			float windHeading = base.transform.position.x + NewGlobalMap.OFFSET.x + (base.transform.position.z + NewGlobalMap.OFFSET.z);
+			float windFactor = 0f;
+			float angleToWind = Mathf.DeltaAngle(this.Ship_RotationCurr360, windHeading);
+			float windAlignment = 1f - Mathf.Abs(angleToWind) / 180f;
+			windFactor = 1f - windAlignment * 0.5f + 0.1f;
 			if (this.is_Me) {
-				NewControlling.Player_Wind_Affect_keeper = num12;
-				this.windDirection.transform.localRotation = Quaternion.Euler(0f, num13 - 180f, 0f);
+				NewControlling.Player_Wind_Affect_keeper = windFactor;
+				this.windDirection.transform.localRotation = Quaternion.Euler(0f, angleToWind - 180f, 0f);
 			}
 			if (this.OctoOnMe != null) {
-				float num15 = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
+				float turnTorque = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
 				if (this.is_Me) {
-					num15 *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
+					turnTorque *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
 				} else {
-					num15 *= this.ParamsLink.Base_Maneur * 0.1f;
+					turnTorque *= this.ParamsLink.Base_Maneur * 0.1f;
 				}
-				num15 *= 0.8f;
+				turnTorque *= 0.8f;
 				// Thrust is applied along local -Z, so the model faces backward relative to its
 				// transform.
-				component.AddRelativeForce(0f, 0f, -num5 * Time.deltaTime * 5f * num12, ForceMode.VelocityChange);
+				shipBody.AddRelativeForce(0f, 0f, -thrust * Time.deltaTime * 5f * windFactor, ForceMode.VelocityChange);
 				// No steering torque is applied while boarding, because UnderAbordage holds the
 				// ship in place.
 				if (this.UnderAbordage == null) {
-					component.AddRelativeTorque(0f, num15 * Time.deltaTime, 0f, ForceMode.VelocityChange);
+					shipBody.AddRelativeTorque(0f, turnTorque * Time.deltaTime, 0f, ForceMode.VelocityChange);
 				}
 			} else if (this.Artef_speedUP > 0f) {
-				float num16 = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
+				float turnTorque = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
 				if (this.is_Me) {
-					num16 *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
+					turnTorque *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
 				} else {
-					num16 *= this.ParamsLink.Base_Maneur * 0.1f;
+					turnTorque *= this.ParamsLink.Base_Maneur * 0.1f;
 				}
-				num16 *= 10f;
+				turnTorque *= 10f;
 
 				if (!this.is_Me && this.debuf_P_freez) {
-					num16 *= 0.3f;
+					turnTorque *= 0.3f;
 				}
 
-				float num17 = Time.deltaTime;
+				float thrustStep = Time.deltaTime;
 				// This tutorial step uses a fixed 0.04 step, so the speed-up thrust does not
 				// depend on frame rate.
 				if (TUT.TUT_enabled && TUT.newTUT_visual2 && !SingletonMonoBehaviour<SavesManager>.Instance.Settings.tutorial.TUT_shooting && H_Core.UserSlowMo == 1f) {
-					num17 = 0.04f;
+					thrustStep = 0.04f;
 				}
-				component.AddRelativeForce(0f, 0f, -num5 * num17 * 25f * num12, ForceMode.VelocityChange);
+				shipBody.AddRelativeForce(0f, 0f, -thrust * thrustStep * 25f * windFactor, ForceMode.VelocityChange);
 				if (this.UnderAbordage == null) {
-					component.AddRelativeTorque(0f, num16 * num17, 0f, ForceMode.VelocityChange);
+					shipBody.AddRelativeTorque(0f, turnTorque * thrustStep, 0f, ForceMode.VelocityChange);
 				}
 				// Both forces apply in the same frame, so an active speed-up artefact adds 25 *
 				// step + 64 * deltaTime of thrust on top of each other.
-				component.AddRelativeForce(0f, 0f, -num5 * Time.deltaTime * 64f * num12, ForceMode.VelocityChange);
+				shipBody.AddRelativeForce(0f, 0f, -thrust * Time.deltaTime * 64f * windFactor, ForceMode.VelocityChange);
 				if (this.UnderAbordage == null) {
-					component.AddRelativeTorque(0f, num16 * Time.deltaTime, 0f, ForceMode.VelocityChange);
+					shipBody.AddRelativeTorque(0f, turnTorque * Time.deltaTime, 0f, ForceMode.VelocityChange);
 				}
 			} else {
-				float num18 = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
+				float turnTorque = this.Ship_RotationChange * (this.Ship_CurrentSpeed * 0.7f + 0.3f);
 				if (this.is_Me) {
 					if (Journal.rabbit >= 100) {
-						num18 *= (ConfigPanel.__Maneur + 2) * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
+						turnTorque *= (ConfigPanel.__Maneur + 2) * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
 					} else {
-						num18 *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
+						turnTorque *= ConfigPanel.__Maneur * (0.5f + ConfigPanel.Efective_Parus * 0.5f) * 0.1f;
 					}
 				} else {
-					num18 *= this.ParamsLink.Base_Maneur * 0.1f;
+					turnTorque *= this.ParamsLink.Base_Maneur * 0.1f;
 				}
-				num18 *= 7.25f;
+				turnTorque *= 7.25f;
 
 
 				if (!this.is_Me && this.debuf_P_freez) {
-					num18 *= 0.3f;
+					turnTorque *= 0.3f;
 				}
-				component.AddRelativeForce(0f, 0f, -num5 * Time.deltaTime * 25f * num12, ForceMode.VelocityChange);
+				shipBody.AddRelativeForce(0f, 0f, -thrust * Time.deltaTime * 25f * windFactor, ForceMode.VelocityChange);
 				if (this.UnderAbordage == null) {
-					component.AddRelativeTorque(0f, num18 * Time.deltaTime, 0f, ForceMode.VelocityChange);
+					shipBody.AddRelativeTorque(0f, turnTorque * Time.deltaTime, 0f, ForceMode.VelocityChange);
 				}
 			}
 
 			// The rotor artefact adds a constant yaw spin that is independent of speed and
 			// controls.
 			if (this.Artef_Rotor > 0f && this.UnderAbordage == null) {
-				component.AddRelativeTorque(0f, 24f * Time.deltaTime, 0f, ForceMode.VelocityChange);
+				shipBody.AddRelativeTorque(0f, 24f * Time.deltaTime, 0f, ForceMode.VelocityChange);
 			}
 			this.Ship_RotationCurr360 = this.MyTransform.rotation.eulerAngles.y;
 			this.Ship_RotationCurr = this.Ship_RotationCurr360 / 180f * H_math.PI;
@@ -468,8 +468,8 @@ public partial class Ship : MonoBehaviour {
 			if (this.Ship_RotationCurr <= 0f) {
 				this.Ship_RotationCurr += H_math.PI2;
 			}
-			float num19 = Mathf.Sin(this.Waves) * (this.Ship_CurrentSpeed + 0.3f);
-			this.MyVisualTransform.localRotation = Quaternion.Euler(this.WavesRotationX + num19, 0f, num19);
+			float waveSway = Mathf.Sin(this.Waves) * (this.Ship_CurrentSpeed + 0.3f);
+			this.MyVisualTransform.localRotation = Quaternion.Euler(this.WavesRotationX + waveSway, 0f, waveSway);
 			this.MyNewVisualTransform.localRotation = Quaternion.Euler(0f, 0f, -this.RotationAngular + this.WavesRotationY);
 
 		}
@@ -484,33 +484,33 @@ public partial class Ship : MonoBehaviour {
 	}
 
 	public void ResetMyArtefacts() {
-		int num = 0;
-		while (num < this.ArtefactsLimit) {
-			if (this.WasArtefactOnBoard[num] != this.ArtefactOnBoard[num]) {
-				if (this.ArtefactOnBoard[num] != 0) {
+		int slotIndex = 0;
+		while (slotIndex < this.ArtefactsLimit) {
+			if (this.WasArtefactOnBoard[slotIndex] != this.ArtefactOnBoard[slotIndex]) {
+				if (this.ArtefactOnBoard[slotIndex] != 0) {
 					for (int i = 0; i < ConfigPanel.Singleton.TowarListLoad.Tovars.Count; i++) {
 						Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[i];
-						if (tovar._Type == AWE_global.SlotType.Artefact && tovar._UnvrsalSysIndex == this.ArtefactOnBoard[num]) {
-							this.ArtefactTovar[num] = tovar;
+						if (tovar._Type == AWE_global.SlotType.Artefact && tovar._UnvrsalSysIndex == this.ArtefactOnBoard[slotIndex]) {
+							this.ArtefactTovar[slotIndex] = tovar;
 							break;
 						}
 					}
 				}
-				if (this.ArtefactGO[num] != null) {
+				if (this.ArtefactGO[slotIndex] != null) {
 					// DestroyImmediate clears the slot before the replacement is spawned in the
 					// same pass.
-					UnityEngine.Object.DestroyImmediate(this.ArtefactGO[num]);
-					this.ArtefactGO[num] = null;
+					UnityEngine.Object.DestroyImmediate(this.ArtefactGO[slotIndex]);
+					this.ArtefactGO[slotIndex] = null;
 				}
-				this.WasArtefactOnBoard[num] = this.ArtefactOnBoard[num];
-				if (this.ArtefactOnBoard[num] != 0 && this.ArtefactPlacingGO != null) {
+				this.WasArtefactOnBoard[slotIndex] = this.ArtefactOnBoard[slotIndex];
+				if (this.ArtefactOnBoard[slotIndex] != 0 && this.ArtefactPlacingGO != null) {
 					// Artefact id 0 means an empty slot, so prefabs are indexed from id - 1. Child
-					// num of ArtefactPlacingGO must exist for each slot.
-					this.ArtefactGO[num] = (UnityEngine.Object.Instantiate(T_Core.MySelf.Pref_Artefacts[this.ArtefactOnBoard[num] - 1], this.ArtefactPlacingGO.GetChild(num).position, this.MyTransform.rotation) as GameObject);
-					this.ArtefactGO[num].transform.parent = this.MyVisualTransform;
+					// slotIndex of ArtefactPlacingGO must exist for each slot.
+					this.ArtefactGO[slotIndex] = (UnityEngine.Object.Instantiate(T_Core.MySelf.Pref_Artefacts[this.ArtefactOnBoard[slotIndex] - 1], this.ArtefactPlacingGO.GetChild(slotIndex).position, this.MyTransform.rotation) as GameObject);
+					this.ArtefactGO[slotIndex].transform.parent = this.MyVisualTransform;
 				}
 			}
-			num++;
+			slotIndex++;
 		}
 		NewControlling.singletone.CheckArtefactEnabing();
 	}
@@ -518,17 +518,17 @@ public partial class Ship : MonoBehaviour {
 	public void SetFlag(int index, bool frac) {
 		// Flags are only changed when the ship has more than one shoot point.
 		if (this.MyShootPoints.childCount > 1) {
-			int index2 = index;
+			int displayIndex = index;
 			// Hundreds are stripped up to three times: 250 becomes 50 and 399 becomes 99. The
 			// stored index keeps the raw value.
-			if (index2 >= 100) {
-				index2 -= 100;
+			if (displayIndex >= 100) {
+				displayIndex -= 100;
 			}
-			if (index2 >= 100) {
-				index2 -= 100;
+			if (displayIndex >= 100) {
+				displayIndex -= 100;
 			}
-			if (index2 >= 100) {
-				index2 -= 100;
+			if (displayIndex >= 100) {
+				displayIndex -= 100;
 			}
 			if ((frac && (this.FracIndex != index)) || ((!frac) && (this.FlagIndex != index))) {
 				if (index >= 0) {
@@ -546,9 +546,9 @@ public partial class Ship : MonoBehaviour {
 						H_Flag hflag = this.FlagsArray[i];
 						// Flag 1 shows the faction, and all other flags show the personal flag.
 						if ((i == 1) && frac) {
-							hflag.SetFlag(index2);
+							hflag.SetFlag(displayIndex);
 						} else if (((!frac) && (i != 1))) {
-							hflag.SetFlag(index2);
+							hflag.SetFlag(displayIndex);
 						}
 					}
 				}
@@ -640,16 +640,16 @@ public partial class Ship : MonoBehaviour {
 
 	public void FindNearesShip(bool AlsoSearchTowersAndForts, float minDst = 110f, bool IgnoreOctopused = false, bool SearchEscaped = false) {
 		this.NearestEnemyShip = null;
-		int num = Ship.ShipsArray.Length;
-		for (int i = 0; i < num; i++) {
+		int shipCount = Ship.ShipsArray.Length;
+		for (int i = 0; i < shipCount; i++) {
 			Ship ship = Ship.ShipsArray[i];
 			// A ship counts as an enemy when the FracIndex difference is over 50, and as an ally
 			// when it is under 50. A difference of exactly 50 is neither. minDst shrinks as closer
 			// ships are found, so the last one kept is the nearest.
 			if (!(ship.gameObject == base.gameObject) && ship.gameObject.activeInHierarchy && (SearchEscaped || !ship.ESC_SURREND) && !ship.DEFEATED && Mathf.Abs(this.FracIndex - ship.FracIndex) > 50 && (!ship.IsTower || AlsoSearchTowersAndForts) && (!IgnoreOctopused || ship.OctoOnMe == null)) {
-				float num2 = H_math.FindDistance2D_opt(new Vector2(this.MyTransform.position.x, this.MyTransform.position.z), new Vector2(ship.transform.position.x, ship.transform.position.z));
-				if (num2 < minDst) {
-					minDst = num2;
+				float distance = H_math.FindDistance2D_opt(new Vector2(this.MyTransform.position.x, this.MyTransform.position.z), new Vector2(ship.transform.position.x, ship.transform.position.z));
+				if (distance < minDst) {
+					minDst = distance;
 					this.NearestEnemyShip = ship;
 					this.NearestEnemyShip_dst = minDst;
 				
@@ -659,8 +659,8 @@ public partial class Ship : MonoBehaviour {
 	}
 
 	public GameObject FindFarShip(float minDst = 110f) {
-		int num = Ship.ShipsArray.Length;
-		for (int i = 0; i < num; i++) {
+		int shipCount = Ship.ShipsArray.Length;
+		for (int i = 0; i < shipCount; i++) {
 			Ship ship = Ship.ShipsArray[i];
 			// Returns the first ship at or beyond minDst in array order, not the farthest one.
 			if (!(ship.gameObject == base.gameObject) && ship.gameObject.activeInHierarchy && !ship.GetComponent<Ship>().IsTower && H_math.FindDistance2D_opt(new Vector2(this.MyTransform.position.x, this.MyTransform.position.z), new Vector2(ship.transform.position.x, ship.transform.position.z)) >= minDst) {
@@ -671,8 +671,8 @@ public partial class Ship : MonoBehaviour {
 	}
 
 	public Ship FindNearesAllay(float minDst = 110f) {
-		int num = Ship.ShipsArray.Length;
-		for (int i = 0; i < num; i++) {
+		int shipCount = Ship.ShipsArray.Length;
+		for (int i = 0; i < shipCount; i++) {
 			Ship ship = Ship.ShipsArray[i];
 			// Only ships that are not AI count as allies, and the first one in range is returned,
 			// not the nearest.
