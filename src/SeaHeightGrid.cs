@@ -14,74 +14,74 @@ public class SeaHeightGrid : MonoBehaviour
 
     public float GetDepth_Smoots(float x, float y)
     {
-        float num = T_Core.MySelf.Sea.transform.localScale.y * 0.1f;
+        float heightScale = T_Core.MySelf.Sea.transform.localScale.y * 0.1f;
         // Maps world x to a grid column: cells are 0.125 wide, offset half a cell, centered at 40;
         // e.g. x equal to the sea origin plus 0.0625 gives column 40.
-        int num2 = Mathf.RoundToInt((x - T_Core.MySelf.Sea.transform.position.x - 0.0625f) / 0.125f + 40f);
-        int num3 = Mathf.RoundToInt((y - T_Core.MySelf.Sea.transform.position.z - 0.0625f) / 0.125f + 40f);
+        int column = Mathf.RoundToInt((x - T_Core.MySelf.Sea.transform.position.x - 0.0625f) / 0.125f + 40f);
+        int row = Mathf.RoundToInt((y - T_Core.MySelf.Sea.transform.position.z - 0.0625f) / 0.125f + 40f);
         // C# remainder keeps the sign, so negatives are shifted up by 80 to wrap the grid as a
         // tile.
-        int num4 = num2 % 80;
-        int num5 = num3 % 80;
-        if (num4 < 0)
+        int wrappedColumn = column % 80;
+        int wrappedRow = row % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        if (num5 < 0)
+        if (wrappedRow < 0)
         {
-            num5 += 80;
+            wrappedRow += 80;
         }
 
         // Flat index is column * 80 + row, matching the order Start fills HEIGHT_NEW in generator
         // mode.
-        int num6 = num4 * 80 + num5;
-        num4 = Mathf.RoundToInt(num2 + 1) % 80;
-        if (num4 < 0)
+        int cellIndex = wrappedColumn * 80 + wrappedRow;
+        wrappedColumn = Mathf.RoundToInt(column + 1) % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        int num7 = num4 * 80 + num5;
-        num4 = Mathf.RoundToInt(num2 - 1) % 80;
-        if (num4 < 0)
+        int nextColumnIndex = wrappedColumn * 80 + wrappedRow;
+        wrappedColumn = Mathf.RoundToInt(column - 1) % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        int num8 = num4 * 80 + num5;
-        num4 = Mathf.RoundToInt(num2) % 80;
-        num5 = Mathf.RoundToInt(num3 + 1) % 80;
-        if (num4 < 0)
+        int prevColumnIndex = wrappedColumn * 80 + wrappedRow;
+        wrappedColumn = Mathf.RoundToInt(column) % 80;
+        wrappedRow = Mathf.RoundToInt(row + 1) % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        if (num5 < 0)
+        if (wrappedRow < 0)
         {
-            num5 += 80;
+            wrappedRow += 80;
         }
 
-        int num9 = num4 * 80 + num5;
-        num5 = Mathf.RoundToInt(num3 - 1) % 80;
-        if (num4 < 0)
+        int nextRowIndex = wrappedColumn * 80 + wrappedRow;
+        wrappedRow = Mathf.RoundToInt(row - 1) % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        if (num5 < 0)
+        if (wrappedRow < 0)
         {
-            num5 += 80;
+            wrappedRow += 80;
         }
 
-        int num10 = num4 * 80 + num5;
+        int prevRowIndex = wrappedColumn * 80 + wrappedRow;
         // Five-point average of the cell and its four neighbours, scaled by the sea's vertical
         // scale times 0.1; high water uses its own grid damped to 70%.
         if (Events.HighWATER)
         {
-            return (HEIGHT_NEW[num6] + HEIGHT_NEW[num8] + HEIGHT_NEW[num7] + HEIGHT_NEW[num10] + HEIGHT_NEW[num9]) * 0.2f * num * 0.7f;
+            return (HEIGHT_NEW[cellIndex] + HEIGHT_NEW[prevColumnIndex] + HEIGHT_NEW[nextColumnIndex] + HEIGHT_NEW[prevRowIndex] + HEIGHT_NEW[nextRowIndex]) * 0.2f * heightScale * 0.7f;
         }
-        return (HEIGHT80[num6] + HEIGHT80[num8] + HEIGHT80[num7] + HEIGHT80[num10] + HEIGHT80[num9]) * 0.2f * num;
+        return (HEIGHT80[cellIndex] + HEIGHT80[prevColumnIndex] + HEIGHT80[nextColumnIndex] + HEIGHT80[prevRowIndex] + HEIGHT80[nextRowIndex]) * 0.2f * heightScale;
     }
 
     /// <summary>
@@ -90,46 +90,46 @@ public class SeaHeightGrid : MonoBehaviour
     /// </summary>
     public float GetDepth_Point(float x, float y)
     {
-        float num = T_Core.MySelf.Sea.transform.localScale.y * 0.1f;
-        int num2 = Mathf.RoundToInt((x - T_Core.MySelf.Sea.transform.position.x - 0.0625f) / 0.125f + 40f);
-        int num3 = Mathf.RoundToInt((y - T_Core.MySelf.Sea.transform.position.z - 0.0625f) / 0.125f + 40f);
-        int num4 = num2 % 80;
-        int num5 = num3 % 80;
-        if (num4 < 0)
+        float heightScale = T_Core.MySelf.Sea.transform.localScale.y * 0.1f;
+        int column = Mathf.RoundToInt((x - T_Core.MySelf.Sea.transform.position.x - 0.0625f) / 0.125f + 40f);
+        int row = Mathf.RoundToInt((y - T_Core.MySelf.Sea.transform.position.z - 0.0625f) / 0.125f + 40f);
+        int wrappedColumn = column % 80;
+        int wrappedRow = row % 80;
+        if (wrappedColumn < 0)
         {
-            num4 += 80;
+            wrappedColumn += 80;
         }
 
-        if (num5 < 0)
+        if (wrappedRow < 0)
         {
-            num5 += 80;
+            wrappedRow += 80;
         }
 
-        int num6 = num4 * 80 + num5;
+        int cellIndex = wrappedColumn * 80 + wrappedRow;
         if (Events.HighWATER)
         {
-            return HEIGHT_NEW[num6] * num * 0.7f;
+            return HEIGHT_NEW[cellIndex] * heightScale * 0.7f;
         }
-        return HEIGHT80[num6] * num;
+        return HEIGHT80[cellIndex] * heightScale;
     }
 
     private void Start()
     {
         if (GENERATOR_MODE)
         {
-            int num = 0;
+            int heightIndex = 0;
             for (int i = 0; i < 80; i++)
             {
                 for (int j = 0; j < 80; j++)
                 {
-                    GameObject gameObject = Object.Instantiate(boxpref, base.transform.position + new Vector3((i - 40) * 0.125f + 0.0625f, 0f, (j - 40) * 0.125f + 0.0625f), H_math.ZeroAngle);
+                    GameObject box = Object.Instantiate(boxpref, base.transform.position + new Vector3((i - 40) * 0.125f + 0.0625f, 0f, (j - 40) * 0.125f + 0.0625f), H_math.ZeroAngle);
                     // A miss leaves the counter unchanged, so later heights shift to earlier
                     // indexes and the last entries stay unwritten.
-                    if (Physics.Raycast(gameObject.transform.position + Vector3.up * 10f, Vector3.down * 20f, out RaycastHit hitInfo))
+                    if (Physics.Raycast(box.transform.position + Vector3.up * 10f, Vector3.down * 20f, out RaycastHit hitInfo))
                     {
-                        gameObject.transform.position = hitInfo.point;
-                        HEIGHT_NEW[num] = hitInfo.point.y - base.transform.position.y;
-                        num++;
+                        box.transform.position = hitInfo.point;
+                        HEIGHT_NEW[heightIndex] = hitInfo.point.y - base.transform.position.y;
+                        heightIndex++;
                     }
                 }
             }
