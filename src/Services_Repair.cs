@@ -32,42 +32,42 @@ public class Services_Repair : MonoBehaviour
 
         if (T_Core.MyShip != null)
         {
-            int num = T_Core.MyShip.case_HP.Get();
-            int num2 = T_Core.MyShip.parus_HP.Get();
-            int num3 = T_Core.MyShip.Max_HP_case.Get();
-            int num4 = T_Core.MyShip.Max_HP_parus.Get();
-            float num5 = 0f;
-            if (num < num3)
+            int hullHP = T_Core.MyShip.case_HP.Get();
+            int sailHP = T_Core.MyShip.parus_HP.Get();
+            int maxHullHP = T_Core.MyShip.Max_HP_case.Get();
+            int maxSailHP = T_Core.MyShip.Max_HP_parus.Get();
+            float rawPrice = 0f;
+            if (hullHP < maxHullHP)
             {
-                num5 += num3 - num;
+                rawPrice += maxHullHP - hullHP;
             }
 
-            if (num2 < num4)
+            if (sailHP < maxSailHP)
             {
-                num5 += num4 - num2;
+                rawPrice += maxSailHP - sailHP;
             }
 
-            num5 *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
-            num5 *= 0.01f * RepairVal.value;
-            int num6 = Mathf.RoundToInt(num5);
-            int num7 = Mathf.RoundToInt(num5 * AdvCnfg.MulPriceRepairPremium);
+            rawPrice *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
+            rawPrice *= 0.01f * RepairVal.value;
+            int piastrePrice = Mathf.RoundToInt(rawPrice);
+            int goldPrice = Mathf.RoundToInt(rawPrice * AdvCnfg.MulPriceRepairPremium);
             // Both prices have a floor of 1 so a repair is never free.
-            if (num6 == 0)
+            if (piastrePrice == 0)
             {
-                num6 = 1;
+                piastrePrice = 1;
             }
 
-            if (num7 == 0)
+            if (goldPrice == 0)
             {
-                num7 = 1;
+                goldPrice = 1;
             }
 
             Pricing_Perc.text = RepairVal.value + "%";
-            Pricing_Piastr.text = num6.ToString();
-            Pricing_Gold.text = num7.ToString();
+            Pricing_Piastr.text = piastrePrice.ToString();
+            Pricing_Gold.text = goldPrice.ToString();
             // This check uses the unclamped rounded price, so it can test against 0 while the
             // label shows 1.
-            if (SavesManager.Profile.IsEnoughPiastres(Mathf.RoundToInt(num5)))
+            if (SavesManager.Profile.IsEnoughPiastres(Mathf.RoundToInt(rawPrice)))
             {
                 Pricing_Piastr.color = new Color32(byte.MaxValue, (byte)208, (byte)137, byte.MaxValue);
             }
@@ -76,7 +76,7 @@ public class Services_Repair : MonoBehaviour
                 Pricing_Piastr.color = Color.red;
             }
 
-            if (SavesManager.Profile.IsEnoughGold(num7))
+            if (SavesManager.Profile.IsEnoughGold(goldPrice))
             {
                 Pricing_Gold.color = new Color32(byte.MaxValue, (byte)208, (byte)137, byte.MaxValue);
             }
@@ -87,63 +87,63 @@ public class Services_Repair : MonoBehaviour
 
             // Closes the repair panel once the ship is at full HP, including right after a
             // complete repair.
-            if (num + num2 >= num3 + num4)
+            if (hullHP + sailHP >= maxHullHP + maxSailHP)
             {
                 NEW_UI_aditional.singletne.UI_RepairServ.SetActive(false);
             }
 
-            RepairPrice = new int_z(num6);
+            RepairPrice = new int_z(piastrePrice);
         }
     }
 
     public void Repair_Act_Btn()
     {
-        int num = T_Core.MyShip.case_HP.Get();
-        int num2 = T_Core.MyShip.parus_HP.Get();
-        int num3 = T_Core.MyShip.Max_HP_case.Get();
-        int num4 = T_Core.MyShip.Max_HP_parus.Get();
-        float f = 0f;
-        if (num < num3)
+        int hullHP = T_Core.MyShip.case_HP.Get();
+        int sailHP = T_Core.MyShip.parus_HP.Get();
+        int maxHullHP = T_Core.MyShip.Max_HP_case.Get();
+        int maxSailHP = T_Core.MyShip.Max_HP_parus.Get();
+        float rawPrice = 0f;
+        if (hullHP < maxHullHP)
         {
-            f += num3 - num;
+            rawPrice += maxHullHP - hullHP;
         }
 
-        if (num2 < num4)
+        if (sailHP < maxSailHP)
         {
-            f += num4 - num2;
+            rawPrice += maxSailHP - sailHP;
         }
 
-        f *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
-        f *= 0.01f * RepairVal.value;
-        int num5 = Mathf.RoundToInt(f);
-        if (num5 == 0)
+        rawPrice *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
+        rawPrice *= 0.01f * RepairVal.value;
+        int piastrePrice = Mathf.RoundToInt(rawPrice);
+        if (piastrePrice == 0)
         {
-            num5 = 1;
+            piastrePrice = 1;
         }
 
         // The action flag makes this check part of the purchase; coins are only deducted below if
         // HP actually changed.
-        if (SavesManager.Profile.IsEnoughPiastres(num5, action: true))
+        if (SavesManager.Profile.IsEnoughPiastres(piastrePrice, action: true))
         {
-            if (num < num3)
+            if (hullHP < maxHullHP)
             {
                 // Restores the slider's share of each missing amount, rounded; e.g. 30 missing at
                 // 50% adds 15.
-                T_Core.MyShip.case_HP += Mathf.RoundToInt((num3 - num) * 0.01f * RepairVal.value);
+                T_Core.MyShip.case_HP += Mathf.RoundToInt((maxHullHP - hullHP) * 0.01f * RepairVal.value);
             }
 
-            if (num2 < num4)
+            if (sailHP < maxSailHP)
             {
-                T_Core.MyShip.parus_HP += Mathf.RoundToInt((num4 - num2) * 0.01f * RepairVal.value);
+                T_Core.MyShip.parus_HP += Mathf.RoundToInt((maxSailHP - sailHP) * 0.01f * RepairVal.value);
             }
 
             // CaseIndex is one-based, so the saved per-ship arrays are indexed with CaseIndex - 1.
             SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1] = T_Core.MyShip.case_HP;
             SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1] = T_Core.MyShip.parus_HP;
             // If rounding restored nothing, no coins are taken.
-            if (num != T_Core.MyShip.case_HP.Get() || num2 != T_Core.MyShip.parus_HP.Get())
+            if (hullHP != T_Core.MyShip.case_HP.Get() || sailHP != T_Core.MyShip.parus_HP.Get())
             {
-                SavesManager.Profile.ChangePiastres(-num5, print: true);
+                SavesManager.Profile.ChangePiastres(-piastrePrice, print: true);
                 ConfigPanel.CalculateShipParametrs(true, true);
                 ProgerssbarChanging();
                 T_Core.MyShip.RefreshShipDamageView();
@@ -153,47 +153,47 @@ public class Services_Repair : MonoBehaviour
 
     public void Repair_PREM_Act_Btn()
     {
-        int num = T_Core.MyShip.case_HP.Get();
-        int num2 = T_Core.MyShip.parus_HP.Get();
-        int num3 = T_Core.MyShip.Max_HP_case.Get();
-        int num4 = T_Core.MyShip.Max_HP_parus.Get();
-        float f = 0f;
-        if (num < num3)
+        int hullHP = T_Core.MyShip.case_HP.Get();
+        int sailHP = T_Core.MyShip.parus_HP.Get();
+        int maxHullHP = T_Core.MyShip.Max_HP_case.Get();
+        int maxSailHP = T_Core.MyShip.Max_HP_parus.Get();
+        float rawPrice = 0f;
+        if (hullHP < maxHullHP)
         {
-            f += num3 - num;
+            rawPrice += maxHullHP - hullHP;
         }
 
-        if (num2 < num4)
+        if (sailHP < maxSailHP)
         {
-            f += num4 - num2;
+            rawPrice += maxSailHP - sailHP;
         }
 
-        f *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
-        f *= 0.01f * RepairVal.value;
+        rawPrice *= AdvCnfg.MulPriceRepair * SingletonMonoBehaviour<SavesManager>.Instance.Settings.difficulty;
+        rawPrice *= 0.01f * RepairVal.value;
         // Premium price is the coin price times the premium multiplier, with its own floor of 1.
-        int num5 = Mathf.RoundToInt(f * AdvCnfg.MulPriceRepairPremium);
-        if (num5 == 0)
+        int goldPrice = Mathf.RoundToInt(rawPrice * AdvCnfg.MulPriceRepairPremium);
+        if (goldPrice == 0)
         {
-            num5 = 1;
+            goldPrice = 1;
         }
 
-        if (SavesManager.Profile.IsEnoughGold(num5, action: true))
+        if (SavesManager.Profile.IsEnoughGold(goldPrice, action: true))
         {
-            if (num < num3)
+            if (hullHP < maxHullHP)
             {
-                T_Core.MyShip.case_HP += Mathf.RoundToInt((num3 - num) * 0.01f * RepairVal.value);
+                T_Core.MyShip.case_HP += Mathf.RoundToInt((maxHullHP - hullHP) * 0.01f * RepairVal.value);
             }
 
-            if (num2 < num4)
+            if (sailHP < maxSailHP)
             {
-                T_Core.MyShip.parus_HP += Mathf.RoundToInt((num4 - num2) * 0.01f * RepairVal.value);
+                T_Core.MyShip.parus_HP += Mathf.RoundToInt((maxSailHP - sailHP) * 0.01f * RepairVal.value);
             }
 
             SavesManager.Profile.shipCaseHP[T_Core.MyShip.CaseIndex - 1] = T_Core.MyShip.case_HP;
             SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1] = T_Core.MyShip.parus_HP;
-            if (num != T_Core.MyShip.case_HP.Get() || num2 != T_Core.MyShip.parus_HP.Get())
+            if (hullHP != T_Core.MyShip.case_HP.Get() || sailHP != T_Core.MyShip.parus_HP.Get())
             {
-                SavesManager.Profile.ChangeGold(-num5);
+                SavesManager.Profile.ChangeGold(-goldPrice);
                 ConfigPanel.CalculateShipParametrs(true, true);
                 ProgerssbarChanging();
                 T_Core.MyShip.RefreshShipDamageView();
