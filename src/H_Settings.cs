@@ -421,10 +421,10 @@ public class H_Settings : MonoBehaviour
 		Analytics.singletone.EventProgressReset();
 		GUIWindowsController.Instance.CloseAndPop();
 		NEW_UI_aditional.tutorWasSkiped = true;
-		List<PointOnMap> list = NewGlobalMap.singletone.PointsOnMap.FindAll((PointOnMap p) => p.ClickHighlight.activeSelf && p.IsTown);
-		foreach (PointOnMap item in list)
+		List<PointOnMap> highlightedTowns = NewGlobalMap.singletone.PointsOnMap.FindAll((PointOnMap p) => p.ClickHighlight.activeSelf && p.IsTown);
+		foreach (PointOnMap town in highlightedTowns)
 		{
-			item.ClickHighlight.SetActive(false);
+			town.ClickHighlight.SetActive(false);
 		}
 		TUT.singletone.ExitTutorial();
 		H_Core.isTutorEnabled = false;
@@ -441,14 +441,14 @@ public class H_Settings : MonoBehaviour
 			H_camera.CurCamera.Rot_By_LMB_or_Finger = true;
 			H_camera.CurCamera.Rot_By_RMB_or_TwoFingers = true;
 		}
-		string[] array = new string[3]
+		string[] landSaveFiles = new string[3]
 		{
 			"land1.save",
 			"land2.save",
 			"land3.save"
 		};
-		string[] array2 = array;
-		foreach (string path in array2)
+		string[] filesToDelete = landSaveFiles;
+		foreach (string path in filesToDelete)
 		{
 			string persistentFilePath = SaveLoadUtils.GetPersistentFilePath(path);
 			if (System.IO.File.Exists(persistentFilePath))
@@ -725,37 +725,37 @@ public class H_Settings : MonoBehaviour
 			Resol[i].gameObject.SetActive(false);
 		}
 		Resol[8].gameObject.SetActive(false);
-		int num = 1920;
-		int num2 = 1080;
-		Resolution_List_W[0] = num;
-		Resolution_List_H[0] = num2;
+		int width = 1920;
+		int height = 1080;
+		Resolution_List_W[0] = width;
+		Resolution_List_H[0] = height;
 		Resol[0].gameObject.SetActive(true);
-		Resolution_List_W[1] = Mathf.RoundToInt((float)num * 0.8f);
-		Resolution_List_H[1] = Mathf.RoundToInt((float)num2 * 0.8f);
+		Resolution_List_W[1] = Mathf.RoundToInt((float)width * 0.8f);
+		Resolution_List_H[1] = Mathf.RoundToInt((float)height * 0.8f);
 		Resol[1].gameObject.SetActive(true);
-		num = 1920;
-		num2 = 1200;
-		Resolution_List_W[2] = Mathf.RoundToInt(num);
-		Resolution_List_H[2] = Mathf.RoundToInt(num2);
+		width = 1920;
+		height = 1200;
+		Resolution_List_W[2] = Mathf.RoundToInt(width);
+		Resolution_List_H[2] = Mathf.RoundToInt(height);
 		Resol[2].gameObject.SetActive(true);
-		Resolution_List_W[3] = Mathf.RoundToInt((float)num * 0.8f);
-		Resolution_List_H[3] = Mathf.RoundToInt((float)num2 * 0.8f);
+		Resolution_List_W[3] = Mathf.RoundToInt((float)width * 0.8f);
+		Resolution_List_H[3] = Mathf.RoundToInt((float)height * 0.8f);
 		Resol[3].gameObject.SetActive(true);
-		num = 1600;
-		num2 = 1200;
-		Resolution_List_W[4] = Mathf.RoundToInt(num);
-		Resolution_List_H[4] = Mathf.RoundToInt(num2);
+		width = 1600;
+		height = 1200;
+		Resolution_List_W[4] = Mathf.RoundToInt(width);
+		Resolution_List_H[4] = Mathf.RoundToInt(height);
 		Resol[4].gameObject.SetActive(true);
-		Resolution_List_W[5] = Mathf.RoundToInt((float)num * 0.8f);
-		Resolution_List_H[5] = Mathf.RoundToInt((float)num2 * 0.8f);
+		Resolution_List_W[5] = Mathf.RoundToInt((float)width * 0.8f);
+		Resolution_List_H[5] = Mathf.RoundToInt((float)height * 0.8f);
 		Resol[5].gameObject.SetActive(true);
-		num = 1280;
-		num2 = 1024;
-		Resolution_List_W[6] = Mathf.RoundToInt(num);
-		Resolution_List_H[6] = Mathf.RoundToInt(num2);
+		width = 1280;
+		height = 1024;
+		Resolution_List_W[6] = Mathf.RoundToInt(width);
+		Resolution_List_H[6] = Mathf.RoundToInt(height);
 		Resol[6].gameObject.SetActive(true);
-		Resolution_List_W[7] = Mathf.RoundToInt((float)num * 0.8f);
-		Resolution_List_H[7] = Mathf.RoundToInt((float)num2 * 0.8f);
+		Resolution_List_W[7] = Mathf.RoundToInt((float)width * 0.8f);
+		Resolution_List_H[7] = Mathf.RoundToInt((float)height * 0.8f);
 		Resol[7].gameObject.SetActive(true);
 		Resolution_Count = 8;
 		for (int j = 0; j < 8; j++)
