@@ -81,29 +81,29 @@ public class UI_Equip : MonoBehaviour
 
                 //кнопки снятия
                 //привязываем кнопки выбранных ранее вещей к соответствующим слотам
-                for (int num = 0; num < Slots.Length; num++)
+                for (int i = 0; i < Slots.Length; i++)
                 {
                     // allSlotsEqIndx holds a profile item index per slot, with -1 meaning empty;
                     // any other value marks the slot as fitted.
-                    if (SavesManager.Profile.allSlotsEqIndx[Slots[num].GetComponent<EquipSlot_new>().Auto_InedxNumber].Get() != -1)
-                        Slots[num].GetComponent<EquipSlot_new>().Equiped = true;
+                    if (SavesManager.Profile.allSlotsEqIndx[Slots[i].GetComponent<EquipSlot_new>().Auto_InedxNumber].Get() != -1)
+                        Slots[i].GetComponent<EquipSlot_new>().Equiped = true;
 
 
                     // On click: unequip, close the slot list and dialog, redraw both icon sets,
                     // then rebuild the rows so the freed copy shows up in the list again.
                     // Rebuilding after the icon refresh keeps the counts in step with the new slot
                     // contents.
-                    Slots[num].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
+                    Slots[i].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
                 }
 
                 // The same marking and unequip handling, applied to the extension slots.
-                for (int num = 0; num < SlotsExtentions.Length; num++)
+                for (int i = 0; i < SlotsExtentions.Length; i++)
                 {
-                    if (SavesManager.Profile.allSlotsEqIndx[SlotsExtentions[num].GetComponent<EquipSlot_new>().Auto_InedxNumber].Get() != -1)
-                        SlotsExtentions[num].GetComponent<EquipSlot_new>().Equiped = true;
+                    if (SavesManager.Profile.allSlotsEqIndx[SlotsExtentions[i].GetComponent<EquipSlot_new>().Auto_InedxNumber].Get() != -1)
+                        SlotsExtentions[i].GetComponent<EquipSlot_new>().Equiped = true;
 
 
-                    SlotsExtentions[num].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
+                    SlotsExtentions[i].GetComponent<Button>().onClick.AddListener(UnequipFromSlot);
                 }
             }
 
@@ -608,10 +608,10 @@ public class UI_Equip : MonoBehaviour
 
             DestroySelectors();
 
-            for (int num = 0; num < Slots.Length; num++)
-                Slots[num].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
-            for (int num = 0; num < SlotsExtentions.Length; num++)
-                SlotsExtentions[num].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
+            for (int i = 0; i < Slots.Length; i++)
+                Slots[i].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
+            for (int i = 0; i < SlotsExtentions.Length; i++)
+                SlotsExtentions[i].GetComponent<Button>().onClick.RemoveListener(UnequipFromSlot);
         }
     }
 }
