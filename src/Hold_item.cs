@@ -97,28 +97,28 @@ public class Hold_Item : MonoBehaviour
 		}
 		// Count of the item held in location 0, taken from the first matching profile slot. It is
 		// 0 if there is none.
-		int num = 0;
+		int heldCount = 0;
         for(int i = 0; i < SavesManager.Profile.itemWhere.Length; i++)
         {
             if (SavesManager.Profile.itemProduct[i] == this.t_curr._SysIndex && SavesManager.Profile.itemWhere[i] == 0)
             {
-                num = SavesManager.Profile.itemCount[i];
+                heldCount = SavesManager.Profile.itemCount[i];
                 break;
             }
         }
 
-		UI_Hold.singletne.ItemAmountParam.text = num.ToString();
+		UI_Hold.singletne.ItemAmountParam.text = heldCount.ToString();
         if(this.t_curr._SysIndex == 353 && SavesManager.Profile.map.currentMapNumber != 3)
         {
-            UI_Hold.singletne.ItemPriceParam.text = (120 * num).ToString();
+            UI_Hold.singletne.ItemPriceParam.text = (120 * heldCount).ToString();
         }
         else
         {
-            UI_Hold.singletne.ItemPriceParam.text = (this.t_curr._Price_SELL.Get() * num).ToString();
+            UI_Hold.singletne.ItemPriceParam.text = (this.t_curr._Price_SELL.Get() * heldCount).ToString();
         }
 		// Rounded up so partial weight units still show. For example, mass 250 times 3 is 7.5,
 		// shown as 8.
-		UI_Hold.singletne.ItemWeightParam.text = Math.Ceiling((double)(this.t_curr._Mass / 100f * num)).ToString();
+		UI_Hold.singletne.ItemWeightParam.text = Math.Ceiling((double)(this.t_curr._Mass / 100f * heldCount)).ToString();
 		UI_Hold.singletne.ItemParamsTitle.text = UI_Hold.singletne.ItemParamsTitleOLD.text;
 		UI_Hold.singletne.ItemParams.text = UI_Hold.singletne.ItemParamsOLD.text;
         // Text is split in LateUpdate so the OLD fields have been refreshed this frame first.
@@ -144,18 +144,18 @@ public class Hold_Item : MonoBehaviour
         }
         for (int i = 0; i < t_curr._Price_TOW.Length; i++)
         {
-            CraftComponentMobile component = Instantiate(UI_Hold.singletne.craftComponentPrefab);
-            ConfigPanel.SetIconTovar(t_curr._Price_TOW[i], component.IconImage, true);
-            component.AmountText.text = (t_curr._Price_TOW_cnt[i].Get() * UI_Hold.singletne.currentAmountValue).ToString();
+            CraftComponentMobile componentRow = Instantiate(UI_Hold.singletne.craftComponentPrefab);
+            ConfigPanel.SetIconTovar(t_curr._Price_TOW[i], componentRow.IconImage, true);
+            componentRow.AmountText.text = (t_curr._Price_TOW_cnt[i].Get() * UI_Hold.singletne.currentAmountValue).ToString();
             if (SavesManager.Profile.GetTowarCountUNIVERSAL(t_curr._Price_TOW[i]._SysIndex, 0) >= t_curr._Price_TOW_cnt[i].Get() * UI_Hold.singletne.currentAmountValue)
             {
-                component.AmountText.color = ConfigPanel.Singleton.Normal_text;
+                componentRow.AmountText.color = ConfigPanel.Singleton.Normal_text;
             }
             else
             {
-                component.AmountText.color = ConfigPanel.Singleton.Reddy_text;
+                componentRow.AmountText.color = ConfigPanel.Singleton.Reddy_text;
             }
-            component.transform.SetParent(UI_Hold.singletne.craftComponentsPanel, false);
+            componentRow.transform.SetParent(UI_Hold.singletne.craftComponentsPanel, false);
         }
     }
 
@@ -165,24 +165,24 @@ public class Hold_Item : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-        int num;
+        int itemIndex;
         if (UI_Hold.WindowType == 0 || UI_Hold.WindowType == 2)
         {
-            num = SavesManager.Profile.itemProduct[this.gameObject.GetComponent<PredlogItem>().MyIndex_Slot].Get();
+            itemIndex = SavesManager.Profile.itemProduct[this.gameObject.GetComponent<PredlogItem>().MyIndex_Slot].Get();
         }
         else
         {
-            num = this.gameObject.GetComponent<PredlogItem>().MyIndex_Slot;
+            itemIndex = this.gameObject.GetComponent<PredlogItem>().MyIndex_Slot;
         }
-		if (num >= 0)
+		if (itemIndex >= 0)
 		{
             if (UI_Hold.WindowType == 0 || UI_Hold.WindowType == 2)
             {
-                this.t_curr = ConfigPanel.Singleton.TowarListLoad.Tovars[num];
+                this.t_curr = ConfigPanel.Singleton.TowarListLoad.Tovars[itemIndex];
             }
             else
             {
-                this.t_curr = Events.InTown_sale_list[num];
+                this.t_curr = Events.InTown_sale_list[itemIndex];
             }
 		}
 
