@@ -265,15 +265,15 @@ public class UI_Hold : MonoBehaviour
 
 	private void ProceedBuy()
 	{
-		bool flag = false;
+		bool cannotAfford = false;
 		// Affordability is checked before BUY_DEFAULT because the purchase changes the balance. If
 		// the player could not pay, the UI refresh is skipped.
 		if (!SavesManager.Profile.IsEnoughPiastres(GetTotalPrice(PredlogItem.CURRENT, currentAmountValue)))
 		{
-			flag = true;
+			cannotAfford = true;
 		}
 		ConfigPanel.Singleton.BUY_DEFAULT(currentAmountValue);
-		if (!flag)
+		if (!cannotAfford)
 		{
 			RefreshUIAfterTrade();
 		}
@@ -294,7 +294,7 @@ public class UI_Hold : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int stackCount = 0;
 		// Finds the bought product in the profile's item arrays to get the new stack count.
 		// Fraction items rebuild the whole category and stop here.
 		for (int i = 0; i < SavesManager.Profile.itemWhere.Length; i++)
@@ -303,7 +303,7 @@ public class UI_Hold : MonoBehaviour
 			{
 				continue;
 			}
-			num = (int)SavesManager.Profile.itemCount[i];
+			stackCount = (int)SavesManager.Profile.itemCount[i];
 			Trum_managment_new.singletone.RefreshTrum();
 			if (singletne.seletdedItem.t_curr._Type == AWE_global.SlotType.Fraction)
 			{
@@ -311,20 +311,20 @@ public class UI_Hold : MonoBehaviour
 				return;
 			}
 		}
-		// num stays 0 if the product was not found, and then the detail texts are left unchanged.
-		if (num != 0)
+		// stackCount stays 0 if the product was not found, and then the detail texts are left unchanged.
+		if (stackCount != 0)
 		{
 			singletne.ItemAmountParam.text = (Convert.ToInt32(singletne.ItemAmountParam.text) + currentAmountValue).ToString();
 			if (singletne.seletdedItem.t_curr._SysIndex == 353 && SavesManager.Profile.map.currentMapNumber != 3)
 			{
-				singletne.ItemPriceParam.text = (120 * num).ToString();
+				singletne.ItemPriceParam.text = (120 * stackCount).ToString();
 			}
 			else
 			{
-				singletne.ItemPriceParam.text = (singletne.seletdedItem.t_curr._Price_SELL.Get() * num).ToString();
+				singletne.ItemPriceParam.text = (singletne.seletdedItem.t_curr._Price_SELL.Get() * stackCount).ToString();
 			}
 			// Weight is rounded up to whole units for the detail panel.
-			singletne.ItemWeightParam.text = Math.Ceiling((float)singletne.seletdedItem.t_curr._Mass / 100f * (float)num).ToString();
+			singletne.ItemWeightParam.text = Math.Ceiling((float)singletne.seletdedItem.t_curr._Mass / 100f * (float)stackCount).ToString();
 		}
 	}
 
@@ -518,22 +518,22 @@ public class UI_Hold : MonoBehaviour
 					continue;
 				}
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(ItemList.transform.GetChild(0).gameObject);
-			gameObject.transform.SetParent(ItemList.transform);
-			gameObject.name = "Item" + i;
-			gameObject.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().sprite = ContentList.transform.GetChild(i).GetChild(0).GetComponent<UnityEngine.UI.Image>()
+			GameObject row = UnityEngine.Object.Instantiate(ItemList.transform.GetChild(0).gameObject);
+			row.transform.SetParent(ItemList.transform);
+			row.name = "Item" + i;
+			row.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().sprite = ContentList.transform.GetChild(i).GetChild(0).GetComponent<UnityEngine.UI.Image>()
 				.sprite;
-			gameObject.GetComponent<Hold_Item>().itemAmountBG.SetActive(WindowType != 1);
-			gameObject.GetComponent<Hold_Item>().itemAmount.text = ContentList.transform.GetChild(i).GetChild(1).GetComponent<UnityEngine.UI.Text>()
+			row.GetComponent<Hold_Item>().itemAmountBG.SetActive(WindowType != 1);
+			row.GetComponent<Hold_Item>().itemAmount.text = ContentList.transform.GetChild(i).GetChild(1).GetComponent<UnityEngine.UI.Text>()
 				.text;
 			// A blank amount label counts as a single item.
-			if (gameObject.GetComponent<Hold_Item>().itemAmount.text.Equals(" "))
+			if (row.GetComponent<Hold_Item>().itemAmount.text.Equals(" "))
 			{
-				gameObject.GetComponent<Hold_Item>().itemAmount.text = "1";
+				row.GetComponent<Hold_Item>().itemAmount.text = "1";
 			}
-			gameObject.GetComponent<PredlogItem>().MyIndex_Item = ContentList.transform.GetChild(i).GetComponent<PredlogItem>().MyIndex_Item;
-			gameObject.GetComponent<PredlogItem>().MyIndex_Slot = ContentList.transform.GetChild(i).GetComponent<PredlogItem>().MyIndex_Slot;
-			gameObject.SetActive(value: true);
+			row.GetComponent<PredlogItem>().MyIndex_Item = ContentList.transform.GetChild(i).GetComponent<PredlogItem>().MyIndex_Item;
+			row.GetComponent<PredlogItem>().MyIndex_Slot = ContentList.transform.GetChild(i).GetComponent<PredlogItem>().MyIndex_Slot;
+			row.SetActive(value: true);
 			// Runs on every appended row, so after each addition the first real row (child 1,
 			// right after the template) is selected again.
 			if (ItemList.transform.GetChild(1) != null)
@@ -544,7 +544,7 @@ public class UI_Hold : MonoBehaviour
 			// The market tutorial points at the row created for the cannonball entry.
 			if (TUT.TUT_market_enabled && WindowType == 1 && Events.InTown_sale_list[ContentList.transform.GetChild(i).GetComponent<PredlogItem>().MyIndex_Slot]._Type == AWE_global.SlotType.Canonballs)
 			{
-				TUT_Coord_Item = gameObject.transform;
+				TUT_Coord_Item = row.transform;
 			}
 		}
 		// Categories 2, 3 and 5 each cover two item types. The second Show_* call below loads the
