@@ -249,13 +249,13 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 	public void Ship_Map_TimeGoStop_nodelegat()
 	{
 		PointOnMap pointOnMap = null;
-		PointOnMap[] array = (PointOnMap[])UnityEngine.Object.FindObjectsOfType(typeof(PointOnMap));
-		for (int i = 0; i < array.Length; i++)
+		PointOnMap[] mapPoints = (PointOnMap[])UnityEngine.Object.FindObjectsOfType(typeof(PointOnMap));
+		for (int i = 0; i < mapPoints.Length; i++)
 		{
-			PointOnMap pointOnMap2 = array[i];
-			if (pointOnMap2.gameObject.activeInHierarchy && pointOnMap2.ClickHighlight.activeInHierarchy)
+			PointOnMap candidate = mapPoints[i];
+			if (candidate.gameObject.activeInHierarchy && candidate.ClickHighlight.activeInHierarchy)
 			{
-				pointOnMap = pointOnMap2;
+				pointOnMap = candidate;
 				break;
 			}
 		}
@@ -269,17 +269,17 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 		}
 		else
 		{
-			bool flag = false;
+			bool barActivated = false;
 			for (int j = 0; j < 3; j++)
 			{
 				if (Events.Singletone.FightBAR[j].activeSelf && Events.Singletone.FightBAR_skip1[j].color != Events.Singletone.skipAllay1)
 				{
 					Events.Singletone.FightBarAct(j);
-					flag = true;
+					barActivated = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!barActivated)
 			{
 				Events.FightBAR_cnt = 0;
 				Events.Singletone.FightBAR_icon[0].GetComponent<Button>().interactable = false;
@@ -299,7 +299,7 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 	public void Ship_Map_TimeGoStop(H_Core.H_delegate addIt = null)
 	{
 		NewGlobalMap.ClearMapTrack();
-		H_Core.H_delegate hH_delegate = delegate
+		H_Core.H_delegate leaveTown = delegate
 		{
 			Events.SetWeather(false);
 			Events.InTown = false;
@@ -316,25 +316,25 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 				ConfigPanel.Singleton.TownUpgradeBtn.SetActive(false);
 			}
 		};
-		bool flag = false;
+		bool otherShipHere = false;
 		if (H_Network.InRoom)
 		{
 			for (int i = 0; i < Ship.MapShipsArray.Length; i++)
 			{
 				if (!Ship.MapShipsArray[i].GetComponent<MapShip>().OwnerOnMap && (NewGlobalMap.singletone.ShipPoint.position - Ship.MapShipsArray[i].GetComponent<MapShip>().OSM_MustBeHere).sqrMagnitude < 0.01f)
 				{
-					flag = true;
+					otherShipHere = true;
 					break;
 				}
 			}
 		}
-		if (addIt == null || flag)
+		if (addIt == null || otherShipHere)
 		{
-			NewGlobalMap.singletone.ShowMap(false, hH_delegate, false);
+			NewGlobalMap.singletone.ShowMap(false, leaveTown, false);
 		}
 		else
 		{
-			NewGlobalMap.singletone.ShowMap(false, (H_Core.H_delegate)Delegate.Combine(hH_delegate, addIt), false);
+			NewGlobalMap.singletone.ShowMap(false, (H_Core.H_delegate)Delegate.Combine(leaveTown, addIt), false);
 		}
 	}
 
@@ -444,9 +444,9 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 		UnityEngine.Object.Destroy(ui_InfoBar_PC.gameObject);
 		SpeedUpAdTimer = UnityEngine.Object.Instantiate(adTimerPrefab);
 		SpeedUpAdTimer.transform.SetParent(UI_fight_victory_speedUP.transform, false);
-		bool flag = false;
-		flag = Purchaser.IAPMode == Purchaser.IAPModes.F2P || Purchaser.IAPMode == Purchaser.IAPModes.Premium;
-		if (flag)
+		bool piastrPurchasable = false;
+		piastrPurchasable = Purchaser.IAPMode == Purchaser.IAPModes.F2P || Purchaser.IAPMode == Purchaser.IAPModes.Premium;
+		if (piastrPurchasable)
 		{
 			UI_PiastrMobileButton.transform.localScale = new Vector3(1.5f, 1.5f);
 			UI_PiastrMobileButton.interactable = true;
@@ -506,22 +506,22 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 		SetGameObjectActive(UI_town, !H_Network.TournamentSpectator && Events.InTown && !NewGlobalMap.MapShowed && !NewControlling.zoom);
 		SetGameObjectActive(UI_top_title_parent.gameObject, !string.IsNullOrEmpty(UI_top_title.text));
 		SetGameObjectActive(UI_fraction_parent.gameObject, UI_town.activeSelf && UI_fight_controll.activeSelf && !string.IsNullOrEmpty(UI_fraction.text));
-		Vector2 anchoredPosition;
-		Vector2 anchoredPosition2;
+		Vector2 titlePosition;
+		Vector2 fractionPosition;
 		if (UI_fight_controll.activeSelf)
 		{
-			anchoredPosition = new Vector2(0f, -22f);
-			anchoredPosition2 = new Vector2(0f, -60f);
+			titlePosition = new Vector2(0f, -22f);
+			fractionPosition = new Vector2(0f, -60f);
 		}
 		else
 		{
 			UI_top_title_parent.anchoredPosition = new Vector2(0f, 1f);
 			UI_fraction_parent.anchoredPosition = new Vector2(0f, -47f);
-			anchoredPosition = new Vector2(0f, 0f);
-			anchoredPosition2 = new Vector2(0f, -37f);
+			titlePosition = new Vector2(0f, 0f);
+			fractionPosition = new Vector2(0f, -37f);
 		}
-		UI_top_title_parent.anchoredPosition = anchoredPosition;
-		UI_fraction_parent.anchoredPosition = anchoredPosition2;
+		UI_top_title_parent.anchoredPosition = titlePosition;
+		UI_fraction_parent.anchoredPosition = fractionPosition;
 		SetGameObjectActive(UI_SwitchToMap, !ConfigPanel.Singleton.BackBtn.activeSelf && !NewGlobalMap.MapShowed && !NewControlling.EnemyInAGR && ColossusAttack.AttackCount <= 0 && !T_Core.MyShip.DEFEATED && !M_Event_ResultWin.singletone.MySelf.activeSelf && NewGlobalMap.MapShowed == NewGlobalMap.MapTargetShowed && ((H_blackScreen.singletone != null && !H_blackScreen.singletone.gameObject.activeSelf) || H_blackScreen.ShowingPeek) && !UI_Journal.activeSelf);
 		SetGameObjectActive(UI_Zoom, !ConfigPanel.Singleton.BackBtn.activeSelf && NewControlling.zoom && !NewGlobalMap.MapShowed && ((H_blackScreen.singletone != null && !H_blackScreen.singletone.gameObject.activeSelf) || H_blackScreen.ShowingPeek));
 		if (TUT.TUT_enabled && TUT.newTUT && TUT.newTUT_visual2 && !save.TUT_shooting)
@@ -535,12 +535,12 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 		}
 		SetGameObjectActive(NewControlling.singletone.MoraleViolin, !UI_fight.activeSelf && NewControlling.AllowPlayViolin);
 		SetGameObjectActive(NewControlling.singletone.MoraleDrink, NewControlling.AllowDrinkRum && !UI_fight.activeSelf && !NewControlling.singletone.MoraleViolin.activeSelf);
-		bool flag = true;
+		bool centralPanelShown = true;
 		if (TUT.TUT_enabled)
 		{
-			flag = H_input.singletone.LinkCentralPanel[1].parent.gameObject.activeSelf && (H_input.singletone.LinkCentralPanel[0].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[1].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[2].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[3].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[4].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[5].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[6].gameObject.activeSelf);
+			centralPanelShown = H_input.singletone.LinkCentralPanel[1].parent.gameObject.activeSelf && (H_input.singletone.LinkCentralPanel[0].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[1].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[2].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[3].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[4].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[5].gameObject.activeSelf || H_input.singletone.LinkCentralPanel[6].gameObject.activeSelf);
 		}
-		SetGameObjectActive(UI_conf, UIConfVisibleExtra && flag && !UI_monetization.activeSelf && !NewGlobalMap.MapShowed && !NewControlling.zoom && !UI_fight.activeSelf && !UI_slot_predlog.activeSelf && NewGlobalMap.MapShowed == NewGlobalMap.MapTargetShowed && !M_Event_ResultWin.singletone.MySelf.activeSelf && !UI_Journal.activeSelf && !NewControlling.singletone.BoardingResult.activeSelf && !T_Core.MyShip.DEFEATED && ((H_blackScreen.singletone != null && !H_blackScreen.singletone.gameObject.activeSelf) || H_blackScreen.ShowingPeek) && !H_Network.TournamentSpectator && save.TUT_shooting);
+		SetGameObjectActive(UI_conf, UIConfVisibleExtra && centralPanelShown && !UI_monetization.activeSelf && !NewGlobalMap.MapShowed && !NewControlling.zoom && !UI_fight.activeSelf && !UI_slot_predlog.activeSelf && NewGlobalMap.MapShowed == NewGlobalMap.MapTargetShowed && !M_Event_ResultWin.singletone.MySelf.activeSelf && !UI_Journal.activeSelf && !NewControlling.singletone.BoardingResult.activeSelf && !T_Core.MyShip.DEFEATED && ((H_blackScreen.singletone != null && !H_blackScreen.singletone.gameObject.activeSelf) || H_blackScreen.ShowingPeek) && !H_Network.TournamentSpectator && save.TUT_shooting);
 		if (!save.TUT_team_main && Events.InTown)
 		{
 			SetGameObjectActive(UI_conf, true);
@@ -559,10 +559,10 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 			NewControlling.singletone.setRight_touch(false);
 		}
 		SetGameObjectActive(UI_Compass, T_Core.MyShip.UnderAbordage == null && !ConfigPanel.Singleton.BackBtn.activeSelf && !ConfigPanel.Singleton.BackBtnMobile.gameObject.activeSelf && !NewControlling.zoom && !NewGlobalMap.MapShowed && !T_Core.MyShip.DEFEATED && !M_Event_ResultWin.singletone.MySelf.activeSelf && !UI_Journal.activeSelf);
-		bool flag2 = ConfigPanel.__ArtefTovarLink[0] != null || ConfigPanel.__ArtefTovarLink[1] != null || ConfigPanel.__ArtefTovarLink[2] != null || ConfigPanel.__ArtefTovarLink[3] != null;
+		bool showArtefactButtons = ConfigPanel.__ArtefTovarLink[0] != null || ConfigPanel.__ArtefTovarLink[1] != null || ConfigPanel.__ArtefTovarLink[2] != null || ConfigPanel.__ArtefTovarLink[3] != null;
 		SetGameObjectActive(UI_fight_CanonsRotation, false);
-		flag2 &= UI_fight.activeSelf && UI_fight_controll.activeSelf;
-		SetGameObjectActive(UI_artefact_btns, flag2);
+		showArtefactButtons &= UI_fight.activeSelf && UI_fight_controll.activeSelf;
+		SetGameObjectActive(UI_artefact_btns, showArtefactButtons);
 		if (!TUT.TUT_enabled)
 		{
 			SetGameObjectActive(((Component)UI_fracBtnChange).gameObject, !UI_fight.activeSelf && NewGlobalMap.MapShowed == NewGlobalMap.MapTargetShowed && ((!ConfigPanel.Singleton.BackBtn.activeSelf && !UI_Journal.activeSelf && !M_Event_ResultWin.singletone.MySelf.activeSelf) || UI_RepairServ.activeInHierarchy));
@@ -648,18 +648,18 @@ public class NEW_UI_aditional : RectTransformMonoBehaviour
 
 	public static void ToggleUiDisplay()
 	{
-		bool flag = !singletne.gameObject.activeSelf;
-		singletne.gameObject.SetActive(flag);
+		bool show = !singletne.gameObject.activeSelf;
+		singletne.gameObject.SetActive(show);
 		for (int i = 0; i < H_Notify.singletone.Notify.Length; i++)
 		{
-			H_Notify.singletone.Notify[i].gameObject.SetActive(flag);
+			H_Notify.singletone.Notify[i].gameObject.SetActive(show);
 		}
 		if (!Explore.ExploreMode && !Explore.AbordageMode)
 		{
-			GameObject[] array = GameObject.FindGameObjectsWithTag("Telegraph");
-			foreach (GameObject gameObject in array)
+			GameObject[] telegraphs = GameObject.FindGameObjectsWithTag("Telegraph");
+			foreach (GameObject telegraph in telegraphs)
 			{
-				gameObject.SendMessage("AllowShow", flag);
+				telegraph.SendMessage("AllowShow", show);
 			}
 		}
 	}
