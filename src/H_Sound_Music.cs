@@ -18,9 +18,9 @@ public class H_Sound_Music : MonoBehaviour {
 	/// </summary>
 	public static void PlayClipAt(AudioClip clip, Vector3 pos = default(Vector3), float _Volume = 1f, float minDst = 3f, float maxDst = 25f)
 	{
-		GameObject gameObject = new GameObject("s");
-		gameObject.transform.position = pos;
-		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+		GameObject soundObject = new GameObject("s");
+		soundObject.transform.position = pos;
+		AudioSource audioSource = soundObject.AddComponent<AudioSource>();
 		audioSource.clip = clip;
 		audioSource.volume = _Volume;
 		// Mostly 3D. minDst and maxDst set the distance range over which it fades.
@@ -28,7 +28,7 @@ public class H_Sound_Music : MonoBehaviour {
 		audioSource.minDistance = minDst;
 		audioSource.maxDistance = maxDst;
 		audioSource.Play();
-		Object.Destroy(gameObject, clip.length);
+		Object.Destroy(soundObject, clip.length);
 	}
 
 	public static void playTrack(int Index)
@@ -80,21 +80,21 @@ public class H_Sound_Music : MonoBehaviour {
 					AllTracks[i].Play();
 					AllTracks[i].ignoreListenerVolume = true;
 				}
-				float num = AllTracks[i].volume;
-				if (num != SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume)
+				float volume = AllTracks[i].volume;
+				if (volume != SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume)
 				{
 					// Moves toward the target by 0.15 each step.
-					H_math.Fade(ref num, SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume, 0.15f);
-					AllTracks[i].volume = num;
+					H_math.Fade(ref volume, SingletonMonoBehaviour<SavesManager>.Instance.Settings.musicVolume, 0.15f);
+					AllTracks[i].volume = volume;
 				}
 			}
 			else if (AllTracks[i].isPlaying)
 			{
-				float num2 = AllTracks[i].volume;
-				H_math.Fade(ref num2, 0f, 0.15f);
-				AllTracks[i].volume = num2;
+				float volume = AllTracks[i].volume;
+				H_math.Fade(ref volume, 0f, 0.15f);
+				AllTracks[i].volume = volume;
 				// Other tracks are stopped only after their fade reaches exactly 0.
-				if (num2 == 0f)
+				if (volume == 0f)
 				{
 					AllTracks[i].Stop();
 				}
