@@ -72,15 +72,15 @@ public class H_Core : MonoBehaviour
 
     public static void GetReplaceChar()
     {
-        string text1 = "12.2455";
-        string text2 = "12,2456";
-        float text3;
-        if (float.TryParse(text1, out text3) && text3 < 13)
+        string dotSample = "12.2455";
+        string commaSample = "12,2456";
+        float parsed;
+        if (float.TryParse(dotSample, out parsed) && parsed < 13)
         {
             H_Core.rep_it = ',';
             H_Core.rep_on = '.';
         }
-        if (float.TryParse(text2, out text3) && text3 < 13)
+        if (float.TryParse(commaSample, out parsed) && parsed < 13)
         {
             H_Core.rep_it = '.';
             H_Core.rep_on = ',';
