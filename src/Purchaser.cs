@@ -20,9 +20,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
 			{
 				// Creating the instance lazily loads the prefab, whose own Awake also assigns the
 				// instance; reading the component afterwards only sets the same object again.
-				var obj = (GameObject) Instantiate(Resources.Load(purchaserPrefab));
-				DontDestroyOnLoad(obj);
-				instance = obj.GetComponent<Purchaser>();
+				var purchaserObject = (GameObject) Instantiate(Resources.Load(purchaserPrefab));
+				DontDestroyOnLoad(purchaserObject);
+				instance = purchaserObject.GetComponent<Purchaser>();
 			}
 			return instance;
 		}
