@@ -631,9 +631,9 @@ public class Journal : MonoBehaviour
 								System.Array.Resize(ref FullList, length + 1);
 								System.Array.Resize(ref FullListTownList, length + 1);
 								FullList[length] = n.SCR[0].param_tovar[i];
-								int length2 = town_indexes.Length;
-								System.Array.Resize(ref town_indexes, length2 + 1);
-								town_indexes[length2] = n.SaveIndex;
+								int townIndexCount = town_indexes.Length;
+								System.Array.Resize(ref town_indexes, townIndexCount + 1);
+								town_indexes[townIndexCount] = n.SaveIndex;
 								FullListTownList[length] = H_Localization.GetTextLang("YouCanBuyHere") + "\n\n";
 								FullListTownList[length] += H_Localization.GetTextLang(n.NAME) + "\n";
 							}
