@@ -731,15 +731,15 @@ public class TUT : MonoBehaviour
 				}
 				// The check starts true and any tower not yet spotted clears it. If ShipsArray
 				// holds no towers at all, the step passes at once.
-				bool flag6 = true;
+				bool allTowersSpotted = true;
 				for (int j = 0; j < Ship.ShipsArray.Length; j++)
 				{
 					if (Ship.ShipsArray[j].GetComponent<Ship>().IsTower && !Ship.ShipsArray[j].GetComponent<Ship>().Spoted_weak_areas)
 					{
-						flag6 = false;
+						allTowersSpotted = false;
 					}
 				}
-				if (allPass || flag6)
+				if (allPass || allTowersSpotted)
 				{
 					ButtonHighlight.SetActive(false);
 					proc += 1;
@@ -823,15 +823,15 @@ public class TUT : MonoBehaviour
 			else if (proc == 24)
 			{
 				// Passes as soon as any one tower is defeated.
-				bool flag5 = false;
+				bool towerDefeated = false;
 				for (int i = 0; i < Ship.ShipsArray.Length; i++)
 				{
 					if (Ship.ShipsArray[i].GetComponent<Ship>().IsTower && Ship.ShipsArray[i].GetComponent<Ship>().DEFEATED)
 					{
-						flag5 = true;
+						towerDefeated = true;
 					}
 				}
-                if (allPass || flag5)
+                if (allPass || towerDefeated)
                 {
                     ButtonHighlight.SetActive(false);
 				    Lock_firstPerson = false;
@@ -857,15 +857,15 @@ public class TUT : MonoBehaviour
 			else if (proc == 26)
 			{
 				// Passes only when no undefeated tower is left. With no towers it passes at once.
-				bool flag4 = false;
+				bool undefeatedTowerLeft = false;
 				for (int i = 0; i < Ship.ShipsArray.Length; i++)
 				{
 					if (Ship.ShipsArray[i].GetComponent<Ship>().IsTower && !Ship.ShipsArray[i].GetComponent<Ship>().DEFEATED)
 					{
-						flag4 = true;
+						undefeatedTowerLeft = true;
 					}
 				}
-                if (allPass || !flag4)
+                if (allPass || !undefeatedTowerLeft)
                 {
                     SetNoCurrentTask();
                     SetNoExplanation();
@@ -896,9 +896,9 @@ public class TUT : MonoBehaviour
 				// The ship's distance is measured from a fixed world point, shifted by
 				// NewGlobalMap.OFFSET the same way the tutorial locations are. Sailing more than
 				// 15 units from it ends the sailing task.
-				Vector3 vectorCalculator2 = T_Core.MyShip.transform.position - (new Vector3(31.41f, 6f, -85.13f) - NewGlobalMap.OFFSET);
-				float magnitude2 = vectorCalculator2.magnitude;
-				if (allPass || magnitude2 > 15f)
+				Vector3 offsetFromStart = T_Core.MyShip.transform.position - (new Vector3(31.41f, 6f, -85.13f) - NewGlobalMap.OFFSET);
+				float distanceFromStart = offsetFromStart.magnitude;
+				if (allPass || distanceFromStart > 15f)
 				{
 					proc += 1;
                     SetNoCurrentTask();
@@ -997,12 +997,12 @@ public class TUT : MonoBehaviour
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
                 // Distances here are squared. 0.006 means about 0.077 map units from the island,
                 // and 0.007 at step 43 about 0.084.
-                float sqrMagnitude1 = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
+                float selectionSqrDistance = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
 				if (!NewGlobalMap.DraggingFlag)
 				{
 					// If the player picks anything away from the island, the plotted route is
 					// cleared. The only route that survives is one to the island.
-					if (sqrMagnitude1 > 0.006f)
+					if (selectionSqrDistance > 0.006f)
 					{
 						NewGlobalMap.ClearMapTrack();
 					}
@@ -1018,8 +1018,8 @@ public class TUT : MonoBehaviour
             {
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).gameObject.SetActive(true);
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
-                float sqrMagnitude1 = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
-                if (!NewGlobalMap.DraggingFlag && sqrMagnitude1 > 0.006f)
+                float selectionSqrDistance = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
+                if (!NewGlobalMap.DraggingFlag && selectionSqrDistance > 0.006f)
                 {
                     NewGlobalMap.ClearMapTrack();
                 }
@@ -1035,8 +1035,8 @@ public class TUT : MonoBehaviour
             {
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).gameObject.SetActive(true);
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
-                float sqrMagnitude1 = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
-                if (!NewGlobalMap.DraggingFlag && sqrMagnitude1 > 0.006f)
+                float selectionSqrDistance = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
+                if (!NewGlobalMap.DraggingFlag && selectionSqrDistance > 0.006f)
                 {
                     NewGlobalMap.ClearMapTrack();
                 }
@@ -1045,8 +1045,8 @@ public class TUT : MonoBehaviour
             {
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).gameObject.SetActive(true);
                 LouisaIsland.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
-                float sqrMagnitude1 = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
-                if (!NewGlobalMap.DraggingFlag && sqrMagnitude1 > 0.007f)
+                float selectionSqrDistance = (NewGlobalMap.singletone.MySelection.transform.position - LouisaIsland.SCR[0].visualComponent.transform.position).sqrMagnitude;
+                if (!NewGlobalMap.DraggingFlag && selectionSqrDistance > 0.007f)
                 {
                     NewGlobalMap.ClearMapTrack();
                 }
@@ -1373,10 +1373,10 @@ public class TUT : MonoBehaviour
 			{
                 QuietHarbour.SCR[0].visualComponent.transform.GetChild(4).gameObject.SetActive(true);
                 QuietHarbour.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
-                float sqrMagnitude1 = (NewGlobalMap.singletone.ShipPoint.transform.position - QuietHarbour.SCR[0].visualComponent.transform.position).sqrMagnitude;
+                float shipSqrDistance = (NewGlobalMap.singletone.ShipPoint.transform.position - QuietHarbour.SCR[0].visualComponent.transform.position).sqrMagnitude;
 				// Squared distance 0.067 corresponds to about 0.26 map units between the ship
 				// marker and Quiet Harbour.
-				if (sqrMagnitude1 < 0.067f)
+				if (shipSqrDistance < 0.067f)
 				{
                     SetExplanation("explain7");
                     SetCurrentTask("task25", -1, -1, -1, -1);
@@ -1388,8 +1388,8 @@ public class TUT : MonoBehaviour
 			{
                 QuietHarbour.SCR[0].visualComponent.transform.GetChild(4).gameObject.SetActive(true);
                 QuietHarbour.SCR[0].visualComponent.transform.GetChild(4).GetComponent<SpriteRenderer>().enabled = true;
-                float sqrMagnitude1 = (NewGlobalMap.singletone.MySelection.transform.position - QuietHarbour.SCR[0].visualComponent.transform.position).sqrMagnitude;
-				if (!NewGlobalMap.DraggingFlag && sqrMagnitude1 > 0.007f)
+                float selectionSqrDistance = (NewGlobalMap.singletone.MySelection.transform.position - QuietHarbour.SCR[0].visualComponent.transform.position).sqrMagnitude;
+				if (!NewGlobalMap.DraggingFlag && selectionSqrDistance > 0.007f)
 				{
 					NewGlobalMap.ClearMapTrack();
 				}
@@ -3352,10 +3352,10 @@ public class TUT : MonoBehaviour
                     // Unity's default Vector2 formatting applies. With one decimal, a point at
                     // (-0.46, -0.07) prints as "(-0.5, -0.1)" and unlocks.
                     Lock_MapMovement = (!H_input.OnGui && !position.ToString().Equals("(-0.5, -0.1)") && !position.ToString().Equals("(-0.5, 0.0)") && !position.ToString().Equals("(-0.4, -0.1)") && !position.ToString().Equals("(-0.4, 0.0)"));
-                    float num = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), JanettaTown.GetComponent<PointOnMap>().mypos);
+                    float distanceToTown = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), JanettaTown.GetComponent<PointOnMap>().mypos);
                     // Arrival means a 2D distance under 0.1 map units from the town's map point.
                     // Only then are the map and journal unlocked and the guide saved as done.
-                    if (num < 0.1f)
+                    if (distanceToTown < 0.1f)
                     {
                         Lock_MapMovement = false;
                         Coord_SwitchMap.GetChild(0).GetComponent<Button>().interactable = true;
@@ -3585,8 +3585,8 @@ public class TUT : MonoBehaviour
                 // the cells the Amelia route uses. Any point that formats differently keeps
                 // Lock_MapMovement true.
                 Lock_MapMovement = (!H_input.OnGui && !position.ToString().Equals("(0.2, -0.4)") && !position.ToString().Equals("(0.3, -0.4)") && !position.ToString().Equals("(0.3, -0.3)") && !position.ToString().Equals("(0.2, -0.3)"));
-                float num = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), AmeliaTown.GetComponent<PointOnMap>().mypos);
-                if (num < 0.1f)
+                float distanceToTown = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), AmeliaTown.GetComponent<PointOnMap>().mypos);
+                if (distanceToTown < 0.1f)
                 {
                     Lock_MapMovement = false;
                     Coord_SwitchMap.GetChild(0).GetComponent<Button>().interactable = true;
@@ -3765,8 +3765,8 @@ public class TUT : MonoBehaviour
         {
             Vector2 position = new Vector2(H_input.PlaneIntersect[0].x, H_input.PlaneIntersect[0].z);
             Lock_MapMovement = (!H_input.OnGui && !position.ToString().Equals("(0.2, -0.4)") && !position.ToString().Equals("(0.3, -0.4)") && !position.ToString().Equals("(0.3, -0.3)") && !position.ToString().Equals("(0.2, -0.3)"));
-            float num = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), AmeliaTown.GetComponent<PointOnMap>().mypos);
-            if (num < 0.1f)
+            float distanceToTown = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), AmeliaTown.GetComponent<PointOnMap>().mypos);
+            if (distanceToTown < 0.1f)
             {
                 Lock_MapMovement = false;
                 Coord_SwitchMap.GetChild(0).GetComponent<Button>().interactable = true;
@@ -3797,8 +3797,8 @@ public class TUT : MonoBehaviour
         {
             Vector2 position = new Vector2(H_input.PlaneIntersect[0].x, H_input.PlaneIntersect[0].z);
             Lock_MapMovement = (!H_input.OnGui && !position.ToString().Equals("(-0.5, -0.1)") && !position.ToString().Equals("(-0.5, 0.0)") && !position.ToString().Equals("(-0.4, -0.1)") && !position.ToString().Equals("(-0.4, 0.0)"));
-            float num = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), JanettaTown.GetComponent<PointOnMap>().mypos);
-            if (num < 0.1f)
+            float distanceToTown = H_math.FindDistance2D(new Vector2(NewGlobalMap.singletone.ShipPoint.position.x, NewGlobalMap.singletone.ShipPoint.position.z), JanettaTown.GetComponent<PointOnMap>().mypos);
+            if (distanceToTown < 0.1f)
             {
                 Lock_MapMovement = false;
                 Coord_SwitchMap.GetChild(0).GetComponent<Button>().interactable = true;
