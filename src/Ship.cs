@@ -241,10 +241,10 @@ public partial class Ship : MonoBehaviour
     {
         if (ArtefactGO[indx] != null)
         {   Artefact_ON_pfx[indx] = true;
-            Transform obj = ArtefactGO[indx].transform;
-            for (var i1 = 0; i1 < obj.childCount; i1++)
-                if (obj.GetChild(i1).GetComponent<ParticleSystem>() != null)
-                    obj.GetChild(i1).GetComponent<ParticleSystem>().Play(false);
+            Transform artefactTransform = ArtefactGO[indx].transform;
+            for (var i1 = 0; i1 < artefactTransform.childCount; i1++)
+                if (artefactTransform.GetChild(i1).GetComponent<ParticleSystem>() != null)
+                    artefactTransform.GetChild(i1).GetComponent<ParticleSystem>().Play(false);
         }
     }
     /// <summary>
