@@ -179,36 +179,36 @@ public class SeaWaterAnim : MonoBehaviour
 		// catch up.
 		for (int i = 0; i < 20; i++)
 		{
-			bool flag = false;
+			bool snapped = false;
 			if (base.transform.position.z < H_camera.CurCamera.transform.position.z - 5f)
 			{
 				Vector3 position = base.transform.position;
 				position.z += 10f;
 				base.transform.position = position;
-				flag = true;
+				snapped = true;
 			}
 			else if (base.transform.position.z > H_camera.CurCamera.transform.position.z + 5f)
 			{
-				Vector3 position2 = base.transform.position;
-				position2.z -= 10f;
-				base.transform.position = position2;
-				flag = true;
+				Vector3 position = base.transform.position;
+				position.z -= 10f;
+				base.transform.position = position;
+				snapped = true;
 			}
 			if (base.transform.position.x < H_camera.CurCamera.transform.position.x - 5f)
 			{
-				Vector3 position3 = base.transform.position;
-				position3.x += 10f;
-				base.transform.position = position3;
-				flag = true;
+				Vector3 position = base.transform.position;
+				position.x += 10f;
+				base.transform.position = position;
+				snapped = true;
 			}
 			else if (base.transform.position.x > H_camera.CurCamera.transform.position.x + 5f)
 			{
-				Vector3 position4 = base.transform.position;
-				position4.x -= 10f;
-				base.transform.position = position4;
-				flag = true;
+				Vector3 position = base.transform.position;
+				position.x -= 10f;
+				base.transform.position = position;
+				snapped = true;
 			}
-			if (!flag)
+			if (!snapped)
 			{
 				break;
 			}
