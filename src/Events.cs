@@ -4570,7 +4570,7 @@ public class Events : MonoBehaviour
 						next.EXE.Set(0);
 					}
 				}
-				bool f = false;
+				bool legendStepReached = false;
 				foreach (NewEvent LP in Singletone.NewEventsList)
 				{
 					if (LP.ID == "LegPrinc")
@@ -4580,7 +4580,7 @@ public class Events : MonoBehaviour
 							if (next.ID == "IslOskolok" && LP.debug_EXE == 18 && LP.SCR[LP.debug_EXE].param_int[0] == 20 && LP.SCR[LP.debug_EXE].cmd == 44 &&
 								LP.SCR[LP.debug_EXE].WAIT)
 							{
-								f = true;
+								legendStepReached = true;
 							}
 							else if (next.ID == "IslLost" || next.ID == "Land_Title_1")
 							{
@@ -4600,25 +4600,25 @@ public class Events : MonoBehaviour
 										}
 									}
 
-									f = true;
+									legendStepReached = true;
 								}
 							}
 
 							if (next.ID == "IslOskolok" && LP.debug_EXE == 24 && LP.SCR[LP.debug_EXE].param_int[0] == 20 && LP.SCR[LP.debug_EXE].cmd == 44 &&
 								LP.SCR[LP.debug_EXE].WAIT)
 							{
-								f = true;
+								legendStepReached = true;
 							}
 							else if (next.ID == "IslForgotten" && LP.debug_EXE == 55 && LP.SCR[LP.debug_EXE].param_int[0] == 29 && LP.SCR[LP.debug_EXE].cmd == 44 &&
 								LP.SCR[LP.debug_EXE].WAIT)
 							{
 								next.SCR[0].visualComponent.SetActive(true);
 								next.ENABLE.Set(1);
-								f = true;
+								legendStepReached = true;
 							}
 						}
 
-						if (f)
+						if (legendStepReached)
 						{
 							next.SCR[0].visualComponent.transform.GetChild(3).gameObject.SetActive(true);
 
