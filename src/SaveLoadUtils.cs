@@ -529,11 +529,11 @@ public class SaveLoadUtils
                 //ответ на вопрос: показать на экране?
                 if (firstTime)
                 {
-                    bool temp = false;
+                    bool showOnMap = false;
 
-                    if (bool.TryParse(GetDataFromStringArr(questinableData), out temp))
+                    if (bool.TryParse(GetDataFromStringArr(questinableData), out showOnMap))
                     {
-                        newEvent.ShowOnMap = temp;
+                        newEvent.ShowOnMap = showOnMap;
                     }
                     else
                     {
