@@ -568,32 +568,32 @@ public class TownDetector
     // A small nonzero value here is used elsewhere as a trigger for recounting quests after entry.
     ConfigPanel.Singleton.InTownRefreshQwests = 0.01f;
 
-    var s = SavesManager.Instance.Settings.tutorial;
+    var tutorialSettings = SavesManager.Instance.Settings.tutorial;
 
     // Tutorials start only when no enemy is aggroed and no colossus attack is active. The else-if
     // chain starts only the first unfinished stage, so one stage runs per entry.
     if (NewControlling.EnemyInAGR == null && ColossusAttack.AttackCount <= 0)
     {
-      if (!s.TUT_team_main)
+      if (!tutorialSettings.TUT_team_main)
       {
-        s.TUT_shooting = true;
+        tutorialSettings.TUT_shooting = true;
         TUT.TUT_team_enabled = true;
         H_InterfacePresetup.singletone.NewTutorial.SetActive(true);
         TUT.proc = 1000;
       }
-      else if (s.TUT_team_main && !s.TUT_swimming)
+      else if (tutorialSettings.TUT_team_main && !tutorialSettings.TUT_swimming)
       {
         TUT.TUT_swimming_enabled = true;
         TUT.proc = 1000;
-        s.step = 0;
+        tutorialSettings.step = 0;
         H_InterfacePresetup.singletone.NewTutorial.SetActive(true);
       }
-      else if (s.TUT_team_main && !s.TUT_market)
+      else if (tutorialSettings.TUT_team_main && !tutorialSettings.TUT_market)
       {
         TUT.TUT_market_enabled = true;
         H_InterfacePresetup.singletone.NewTutorial.SetActive(true);
         TUT.proc = 1000;
-        s.step = 0;
+        tutorialSettings.step = 0;
       }
     }
 
