@@ -930,10 +930,10 @@ public class M_Event_ResultWin : MonoBehaviour {
   /// Mobile sizing is fixed at startup: 82 px tall buttons, font size 40, 165x205 reward cells.
   /// </summary>
   private void SetupUIMobile() {
-    RectTransform t = this.Accept.GetComponent<RectTransform>();
-    t.sizeDelta = new Vector2(t.sizeDelta.x, 82);
-    RectTransform t1 = this.Decline.GetComponent<RectTransform>();
-    t1.sizeDelta = new Vector2(t1.sizeDelta.x, 82);
+    RectTransform acceptRect = this.Accept.GetComponent<RectTransform>();
+    acceptRect.sizeDelta = new Vector2(acceptRect.sizeDelta.x, 82);
+    RectTransform declineRect = this.Decline.GetComponent<RectTransform>();
+    declineRect.sizeDelta = new Vector2(declineRect.sizeDelta.x, 82);
     Text acceptmainText = this.Accept.transform.GetChild(0).GetComponent<Text>();
     Text declinetext = this.Decline.transform.GetChild(0).GetComponent<Text>();
     acceptmainText.fontSize = declinetext.fontSize = 40;
@@ -941,9 +941,9 @@ public class M_Event_ResultWin : MonoBehaviour {
     this.contentRewardLayoutGroup.cellSize = new Vector2(165, 205);
 
     for (int i = 0; i < this.Choose.Length; i++) {
-      RectTransform t2 =
+      RectTransform chooseTextRect =
           this.Choose[i].transform.GetChild(0).GetComponent<RectTransform>();
-      t2.anchoredPosition = new Vector2(t2.anchoredPosition.x, -70);
+      chooseTextRect.anchoredPosition = new Vector2(chooseTextRect.anchoredPosition.x, -70);
       Text choosetext = this.Choose[i].transform.GetChild(0).GetComponent<Text>();
       choosetext.fontSize = 40;
     }
