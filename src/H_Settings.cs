@@ -447,8 +447,7 @@ public class H_Settings : MonoBehaviour
 			"land2.save",
 			"land3.save"
 		};
-		string[] filesToDelete = landSaveFiles;
-		foreach (string path in filesToDelete)
+		foreach (string path in landSaveFiles)
 		{
 			string persistentFilePath = SaveLoadUtils.GetPersistentFilePath(path);
 			if (System.IO.File.Exists(persistentFilePath))
@@ -730,32 +729,32 @@ public class H_Settings : MonoBehaviour
 		Resolution_List_W[0] = width;
 		Resolution_List_H[0] = height;
 		Resol[0].gameObject.SetActive(true);
-		Resolution_List_W[1] = Mathf.RoundToInt((float)width * 0.8f);
-		Resolution_List_H[1] = Mathf.RoundToInt((float)height * 0.8f);
+		Resolution_List_W[1] = Mathf.RoundToInt(width * 0.8f);
+		Resolution_List_H[1] = Mathf.RoundToInt(height * 0.8f);
 		Resol[1].gameObject.SetActive(true);
 		width = 1920;
 		height = 1200;
-		Resolution_List_W[2] = Mathf.RoundToInt(width);
-		Resolution_List_H[2] = Mathf.RoundToInt(height);
+		Resolution_List_W[2] = width;
+		Resolution_List_H[2] = height;
 		Resol[2].gameObject.SetActive(true);
-		Resolution_List_W[3] = Mathf.RoundToInt((float)width * 0.8f);
-		Resolution_List_H[3] = Mathf.RoundToInt((float)height * 0.8f);
+		Resolution_List_W[3] = Mathf.RoundToInt(width * 0.8f);
+		Resolution_List_H[3] = Mathf.RoundToInt(height * 0.8f);
 		Resol[3].gameObject.SetActive(true);
 		width = 1600;
 		height = 1200;
-		Resolution_List_W[4] = Mathf.RoundToInt(width);
-		Resolution_List_H[4] = Mathf.RoundToInt(height);
+		Resolution_List_W[4] = width;
+		Resolution_List_H[4] = height;
 		Resol[4].gameObject.SetActive(true);
-		Resolution_List_W[5] = Mathf.RoundToInt((float)width * 0.8f);
-		Resolution_List_H[5] = Mathf.RoundToInt((float)height * 0.8f);
+		Resolution_List_W[5] = Mathf.RoundToInt(width * 0.8f);
+		Resolution_List_H[5] = Mathf.RoundToInt(height * 0.8f);
 		Resol[5].gameObject.SetActive(true);
 		width = 1280;
 		height = 1024;
-		Resolution_List_W[6] = Mathf.RoundToInt(width);
-		Resolution_List_H[6] = Mathf.RoundToInt(height);
+		Resolution_List_W[6] = width;
+		Resolution_List_H[6] = height;
 		Resol[6].gameObject.SetActive(true);
-		Resolution_List_W[7] = Mathf.RoundToInt((float)width * 0.8f);
-		Resolution_List_H[7] = Mathf.RoundToInt((float)height * 0.8f);
+		Resolution_List_W[7] = Mathf.RoundToInt(width * 0.8f);
+		Resolution_List_H[7] = Mathf.RoundToInt(height * 0.8f);
 		Resol[7].gameObject.SetActive(true);
 		Resolution_Count = 8;
 		for (int j = 0; j < 8; j++)
