@@ -74,22 +74,18 @@ public class CanonBall : MonoBehaviour
 						// hit only counts inside 0.7 of the shield center.
 						if ((targetAsShip.Artef_Shld > 0f) && (Mathf.Abs(shieldCenter.x-currentPosition.x)<0.8f) && (Mathf.Abs(shieldCenter.z-currentPosition.z)<0.8f) && (H_math.FindDistance3D_opt(shieldCenter, currentPosition)<0.7f))
 						{
-							float curr_dst=H_math.FindDistance3D_opt(shieldCenter, currentPosition);
-							if (curr_dst<0.7f)
-							{
-								Vector3 forHit=(shieldCenter-currentPosition);
-								// Puts the effect just outside the shield, 0.77 from the center
-								// with x scaled by 0.7, so it sits on the flatter side of the
-								// bubble.
-								forHit=forHit.normalized*0.77f;
-								forHit.x*=0.7f;
-								Vector3 HitPos=target.transform.position-forHit;
-								// GetAngle2D gives radians; dividing by PI and times 180 turns it
-								// into the degrees that Euler expects.
-								Instantiate(T_Core.MySelf.HitFX_Shield, HitPos, Quaternion.Euler(0f, H_math.GetAngle2D(HitPos.x,HitPos.z,shieldCenter.x,shieldCenter.z)/H_math.PI*180f, 0f));
-								T_Core.MySelf.PutShieldHit(HitPos);
-								Destroy(gameObject);
-							}
+							Vector3 forHit=(shieldCenter-currentPosition);
+							// Puts the effect just outside the shield, 0.77 from the center
+							// with x scaled by 0.7, so it sits on the flatter side of the
+							// bubble.
+							forHit=forHit.normalized*0.77f;
+							forHit.x*=0.7f;
+							Vector3 HitPos=target.transform.position-forHit;
+							// GetAngle2D gives radians; dividing by PI and times 180 turns it
+							// into the degrees that Euler expects.
+							Instantiate(T_Core.MySelf.HitFX_Shield, HitPos, Quaternion.Euler(0f, H_math.GetAngle2D(HitPos.x,HitPos.z,shieldCenter.x,shieldCenter.z)/H_math.PI*180f, 0f));
+							T_Core.MySelf.PutShieldHit(HitPos);
+							Destroy(gameObject);
 						}  else
 						{
 							H_light.PutLight(FlyTo.position, 0.5f, Random.Range(9,12), H_light.colorMeteorFire);
