@@ -72,11 +72,6 @@ public class ResourcesFactory : MonoBehaviour {
                     Debug.Log("Assets loading finished");
                 }
             }
-            else if (currentLoader != null && currentLoader.isDone && loadingQueue.Count == 0) {
-                currentLoader = null;
-                loadingDone = true;
-                Debug.Log("Assets loading finished");
-            }
         }
     }
 
