@@ -227,14 +227,6 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
                 }
                 return false;
             }
-            profile = container.profile;
-            ApplyLoadedEvents(container.events);
-            settings.difficulty = container.difficulty;
-            H_Core.timeInGame = settings.timeInGame = container.timeInGame;
-            // A cloud-restored player skips the tutorial.
-            H_Core.isTutorEnabled = false;
-            settings.tutorial.Completed = true;
-            settings.tutorial.step = -1;
             for (var i=0;i<container.maps.Length;i++)
             {
                 string map_file_name = "nw_save1" + container.mapsIDs[i] + ".save";
@@ -255,6 +247,14 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
                     }
                 }
             }
+            profile = container.profile;
+            ApplyLoadedEvents(container.events);
+            settings.difficulty = container.difficulty;
+            H_Core.timeInGame = settings.timeInGame = container.timeInGame;
+            // A cloud-restored player skips the tutorial.
+            H_Core.isTutorEnabled = false;
+            settings.tutorial.Completed = true;
+            settings.tutorial.step = -1;
             // Called after the map files are written, so OnProfileLoaded listeners see the full
             // restore.
             SetProfile(container.profile);

@@ -148,6 +148,7 @@ public class RulesTests : GameTest
     [Theory]
     [InlineData("older")]
     [InlineData("hash")]
+    [InlineData("map not writable")]
     public void Job04_OlderOrBrokenCloudSaveIsRefused(string fault)
     {
         ToWorldMap();
@@ -155,8 +156,14 @@ public class RulesTests : GameTest
         H_Core.timeInGame = TimeSpan.FromHours(fault == "older" ? 0 : 10);
         var cloud = SavesManager.Instance.CreateCloudSave();
         if (fault == "hash") cloud = cloud.Replace("777", "778");
+        if (fault == "map not writable")
+        {
+            var map = Path.Combine(DataPath, "nw_save10.save");
+            File.Delete(map);
+            Directory.CreateDirectory(map);
+        }
         SavesManager.Profile.piastresAmount.Set(5);
-        SavesManager.Instance.Settings.timeInGame = TimeSpan.FromHours(2);
+        H_Core.timeInGame = TimeSpan.FromHours(2);
         Assert.False(SavesManager.Instance.LoadCloudSave(cloud));
         Assert.Equal(5, SavesManager.Profile.piastresAmount.Get());
     }
