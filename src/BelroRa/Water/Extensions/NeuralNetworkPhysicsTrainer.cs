@@ -36,8 +36,6 @@ namespace BelroRa.Water.Extensions
 			for (int i = 0; i < colliders.Length; i++)
 				volume += colliders[i].ComputeVolume();
 
-			totalMeshArea *= 0.5f;
-
 			Vector3 centerOfMass = rigidBody.centerOfMass;
 			// The centre of mass is normalised to the min/size box, so min + size/2 maps to (0.5,
 			// 0.5, 0.5).
