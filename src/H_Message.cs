@@ -400,8 +400,7 @@ public class H_Message : BaseWindow
 
     public static void ShowMessageChoice(string MsgText, string Btn_1, string Btn_2, H_Core.H_delegate BtnFunc1 = null, H_Core.H_delegate BtnFunc2 = null, Transform extraContent = null)
     {
-        // Passes null as extraContent, so the extraContent argument of this overload is not used.
-        ShowMessage(MsgText, Btn_1, Btn_2, BtnFunc1, BtnFunc2, null);
+        ShowMessage(MsgText, Btn_1, Btn_2, BtnFunc1, BtnFunc2, extraContent);
         // A button without a delegate stays visible but cannot be pressed. CheckBtnsInteractable
         // then greys its label.
         singletone.Btns[ActButtonNumOne].interactable = (BtnFunc1 != null);
