@@ -228,7 +228,7 @@ public class Monetiz : MonoBehaviour {
 		if(FormWeb) {
 			for(int i=5;i<15;i++) {
 				string Link = ImageFilename[i];
-				WEB_www[i-5]=new WWW(Link);
+				if(!string.IsNullOrEmpty(Link)) WEB_www[i-5]=new WWW(Link);
 				WEB_SpriteSetuped[i-5]=false;
 			}
 			return;
