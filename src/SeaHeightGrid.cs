@@ -123,14 +123,13 @@ public class SeaHeightGrid : MonoBehaviour
                 for (int j = 0; j < 80; j++)
                 {
                     GameObject box = Object.Instantiate(boxpref, base.transform.position + new Vector3((i - 40) * 0.125f + 0.0625f, 0f, (j - 40) * 0.125f + 0.0625f), H_math.ZeroAngle);
-                    // A miss leaves the counter unchanged, so later heights shift to earlier
-                    // indexes and the last entries stay unwritten.
+                    // A miss leaves that cell's height as it was; every cell keeps its index i * 80 + j.
                     if (Physics.Raycast(box.transform.position + Vector3.up * 10f, Vector3.down * 20f, out RaycastHit hitInfo))
                     {
                         box.transform.position = hitInfo.point;
                         HEIGHT_NEW[heightIndex] = hitInfo.point.y - base.transform.position.y;
-                        heightIndex++;
                     }
+                    heightIndex++;
                 }
             }
         }
