@@ -117,19 +117,17 @@ public class SeaHeightGrid : MonoBehaviour
     {
         if (GENERATOR_MODE)
         {
-            int heightIndex = 0;
             for (int i = 0; i < 80; i++)
             {
                 for (int j = 0; j < 80; j++)
                 {
                     GameObject box = Object.Instantiate(boxpref, base.transform.position + new Vector3((i - 40) * 0.125f + 0.0625f, 0f, (j - 40) * 0.125f + 0.0625f), H_math.ZeroAngle);
-                    // A miss leaves that cell's height as it was; every cell keeps its index i * 80 + j.
+                    // A miss leaves that cell's height as it was.
                     if (Physics.Raycast(box.transform.position + Vector3.up * 10f, Vector3.down * 20f, out RaycastHit hitInfo))
                     {
                         box.transform.position = hitInfo.point;
-                        HEIGHT_NEW[heightIndex] = hitInfo.point.y - base.transform.position.y;
+                        HEIGHT_NEW[i * 80 + j] = hitInfo.point.y - base.transform.position.y;
                     }
-                    heightIndex++;
                 }
             }
         }
